@@ -1,0 +1,119 @@
+using System;
+using Boo.Lang;
+using Boo.Lang.Runtime;
+using UnityEngine;
+
+/// <summary>
+/// Coin store panel, shown by sliding it in and hidden by moving it off-screen, which calls back
+/// the requester on close.
+/// </summary>
+[Serializable]
+public class IAP : MonoBehaviour
+{
+	private GameObject returnGO;
+
+	private string returnFunc;
+
+	public GameObject offset;
+
+	public UIScrollBar scrollBar;
+
+	public GameObject freeOffersGO;
+
+	public IAP()
+	{
+		returnFunc = string.Empty;
+	}
+
+	public virtual void Start()
+	{
+		offset.SetActive(true);
+	}
+
+	/// <summary>
+	/// _params must contain "Go", the object to notify on close, and "Func", the method name; both
+	/// are coerced to their types.
+	/// </summary>
+	public virtual void showIAP(System.Collections.Hashtable _params)
+	{
+		GameObject gameObject = null;
+		IAP iAP = this;
+		object value = _params[(object)"Go"];
+		if (!(value is GameObject))
+		{
+			value = RuntimeServices.Coerce(value, typeof(GameObject));
+		}
+		iAP.returnGO = (GameObject)value;
+		IAP iAP2 = this;
+		object value2 = _params[(object)"Func"];
+		if (!(value2 is string))
+		{
+			value2 = RuntimeServices.Coerce(value2, typeof(string));
+		}
+		iAP2.returnFunc = (string)value2;
+		// Starts at y -500 and eases up to 0 over 0.3 s.
+		int y = -500;
+		Vector3 localPosition = offset.transform.localPosition;
+		offset.transform.localPosition = new Vector3(localPosition.x, y, localPosition.z);
+		GameObject go = offset;
+		System.Collections.Hashtable args = new Hash();
+		((System.Collections.Hashtable)args).Add((object)"y", (object)0);
+		((System.Collections.Hashtable)args).Add((object)"time", (object)0.3f);
+		((System.Collections.Hashtable)args).Add((object)"islocal", (object)true);
+		((System.Collections.Hashtable)args).Add((object)"easetype", (object)"easeOutQuad");
+		iTween.MoveTo(go, args);
+		// The scroll reset and titles only apply when the full store layout exists in the scene.
+		if (GameObject.Find("IAP-Full") != null)
+		{
+			scrollBar.value = 0.002f;
+			freeOffersGO.SendMessage("UpdateAvailableButtons");
+			gameObject = GameObject.Find("IAPItem 000/Title");
+			if (gameObject != null)
+			{
+				((UILabel)gameObject.GetComponent(typeof(UILabel))).text = I2.Loc.LocalizationManager.GetTermTranslation("COINS0");
+			}
+			gameObject = GameObject.Find("IAPItem 001/Title");
+			if (gameObject != null)
+			{
+				((UILabel)gameObject.GetComponent(typeof(UILabel))).text = I2.Loc.LocalizationManager.GetTermTranslation("COINSBAG");
+			}
+			gameObject = GameObject.Find("IAPItem 002/Title");
+			if (gameObject != null)
+			{
+				((UILabel)gameObject.GetComponent(typeof(UILabel))).text = I2.Loc.LocalizationManager.GetTermTranslation("COINSCHEST");
+			}
+		}
+		gameObject = GameObject.Find("FreeOffersOnly");
+		if (gameObject != null)
+		{
+			gameObject.SendMessage("UpdateAvailableButtons");
+		}
+	}
+
+	public virtual void closeIAP()
+	{
+		AudioController.Play("Button");
+		int y = -3000;
+		Vector3 localPosition = offset.transform.localPosition;
+		offset.transform.localPosition = new Vector3(localPosition.x, y, localPosition.z);
+		// The callback runs only once per opening because returnFunc is cleared afterwards.
+		if (returnGO != null && returnFunc != string.Empty)
+		{
+			returnGO.SendMessage(returnFunc);
+		}
+		returnFunc = string.Empty;
+	}
+
+	/// <summary>
+	/// buttonName is not used; this shows the contacting-store notice and then closes the store.
+	/// </summary>
+	public virtual void buyAndClose(string buttonName)
+	{
+		System.Collections.Hashtable value = new Hash();
+		((System.Collections.Hashtable)value).Add((object)"Info", (object)I2.Loc.LocalizationManager.GetTermTranslation("CONTACTING_STORE"));
+		((System.Collections.Hashtable)value).Add((object)"Placement", (object)"Bottom");
+		System.Collections.Hashtable hash = (System.Collections.Hashtable)value;
+		GameObject.Find("Panel-QuickMessage").SendMessage("open", hash);
+		closeIAP();
+	}
+}

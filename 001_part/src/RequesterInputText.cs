@@ -1,0 +1,195 @@
+using System;
+using System.Collections;
+using Boo.Lang;
+using Boo.Lang.Runtime;
+using UnityEngine;
+using UnityEngine.UI;
+
+[Serializable]
+public class RequesterInputText : MonoBehaviour
+{
+	private GameObject returnGO;
+
+	private string returnFunc;
+
+	public GameObject Content;
+
+	public RectTransform BG;
+
+	public RectTransform Glow;
+
+	public Text headerText;
+
+	public Text infoText;
+
+	public InputField inputField;
+
+	public Text submitButtonText;
+
+	public GameObject blackBG;
+
+	public Text charsLeft;
+
+	private int maxChars;
+
+	public RequesterInputText()
+	{
+		returnFunc = string.Empty;
+	}
+
+	/// <summary>
+	/// Keys are optional except Go and Func; a missing Header shows "Info", while a missing Info or
+	/// Submit keeps the previous text.
+	/// </summary>
+	public virtual void open(Hashtable @params)
+	{
+		if (!RuntimeServices.EqualityOperator(@params[(object)"Header"], null))
+		{
+			headerText.text = (string)RuntimeServices.Coerce(@params[(object)"Header"], typeof(string));
+		}
+		else
+		{
+			headerText.text = "Info";
+		}
+		if (!RuntimeServices.EqualityOperator(@params[(object)"Info"], null))
+		{
+			infoText.text = (string)RuntimeServices.Coerce(@params[(object)"Info"], typeof(string));
+		}
+		if (!RuntimeServices.EqualityOperator(@params[(object)"Submit"], null))
+		{
+			submitButtonText.text = (string)RuntimeServices.Coerce(@params[(object)"Submit"], typeof(string));
+		}
+		returnGO = (GameObject)RuntimeServices.Coerce(@params[(object)"Go"], typeof(GameObject));
+		returnFunc = (string)RuntimeServices.Coerce(@params[(object)"Func"], typeof(string));
+		Content.SetActive(true);
+		// Without Width or Height the dialog keeps its current background size.
+		int num = (int)BG.rect.height;
+		int num2 = (int)BG.rect.width;
+		if (!RuntimeServices.EqualityOperator(@params[(object)"Width"], null))
+		{
+			num2 = RuntimeServices.UnboxInt32(@params[(object)"Width"]);
+		}
+		if (!RuntimeServices.EqualityOperator(@params[(object)"Height"], null))
+		{
+			num = RuntimeServices.UnboxInt32(@params[(object)"Height"]);
+		}
+		// BG must be present and true to darken the screen; it is only cleared again in
+		// endCloseRequester.
+		if (!RuntimeServices.EqualityOperator(@params[(object)"BG"], null) && RuntimeServices.ToBool(@params[(object)"BG"]))
+		{
+			blackBG.SetActive(true);
+		}
+		if (!RuntimeServices.EqualityOperator(@params[(object)"MaxChars"], null))
+		{
+			maxChars = RuntimeServices.UnboxInt32(@params[(object)"MaxChars"]);
+			charsLeft.text = RuntimeServices.op_Addition(string.Empty, maxChars);
+			inputField.characterLimit = maxChars;
+		}
+		else
+		{
+			// Zero means no limit, so the counter is blanked and inputFieldUpdated stops updating
+			// it.
+			maxChars = 0;
+			charsLeft.text = string.Empty;
+			inputField.characterLimit = 0;
+		}
+		inputField.text = string.Empty;
+		BG.sizeDelta = new Vector2((float)num2, (float)num);
+		// The glow is 34 larger in each dimension, 17 per side, so a 400 by 200 box gets a 434 by
+		// 234 glow.
+		Glow.sizeDelta = new Vector2(num2 + 34f, num + 34f);
+		((Component)this).gameObject.transform.localScale = new Vector3(0.1f, 0.1f, 0.1f);
+		iTween.ScaleTo(((Component)this).gameObject, new Hash
+		{
+			{
+				"scale",
+				Vector3.one
+			},
+			{
+				"time",
+				0.6f
+			},
+			{
+				"islocal",
+				true
+			},
+			{
+				"easetype",
+				"easeOutBack"
+			}
+		});
+	}
+
+	public virtual void inputFieldUpdated()
+	{
+		if (maxChars > 0)
+		{
+			// Remaining characters, for example a limit of 20 with 5 typed shows 15.
+			int num = maxChars - inputField.text.Length;
+			charsLeft.text = RuntimeServices.op_Addition(string.Empty, num);
+		}
+	}
+
+	public virtual void buttonSubmitPressed()
+	{
+		if (returnGO != (UnityEngine.Object)null && returnFunc != string.Empty && returnGO.activeInHierarchy)
+		{
+			returnGO.SendMessage(returnFunc, inputField.text);
+		}
+		((Component)((Component)this).transform.parent).gameObject.SendMessage("playButtonSound");
+		closeRequester();
+	}
+
+	/// <summary>
+	/// Exit also sends the typed text back, same as submit; only the sound differs.
+	/// </summary>
+	public virtual void buttonExitPressed()
+	{
+		if (returnGO != (UnityEngine.Object)null && returnFunc != string.Empty && returnGO.activeInHierarchy)
+		{
+			returnGO.SendMessage(returnFunc, inputField.text);
+		}
+		((Component)((Component)this).transform.parent).gameObject.SendMessage("playExitButtonSound");
+		closeRequester();
+	}
+
+	public virtual void closeRequester()
+	{
+		iTween.ScaleTo(((Component)this).gameObject, new Hash
+		{
+			{
+				"scale",
+				new Vector3(0.1f, 0.1f, 0.1f)
+			},
+			{
+				"time",
+				0.3f
+			},
+			{
+				"islocal",
+				true
+			},
+			{
+				"easetype",
+				"easeInQuad"
+			},
+			{
+				"oncompletetarget",
+				((Component)this).gameObject
+			},
+			{
+				"oncomplete",
+				"endCloseRequester"
+			}
+		});
+	}
+
+	/// <summary>
+	/// Runs when the shrink tween finishes, so content stays visible during the animation.
+	/// </summary>
+	public virtual void endCloseRequester()
+	{
+		blackBG.SetActive(false);
+		Content.SetActive(false);
+	}
+}

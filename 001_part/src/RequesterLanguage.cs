@@ -1,0 +1,178 @@
+using System;
+using System.Collections;
+using Boo.Lang;
+using Boo.Lang.Runtime;
+
+/// <summary>
+/// Language picker dialog. The chosen code is kept in PlayerPrefs under "Lang" and replayed on the
+/// first scene, so the stored value must match one of the lowercase method names below.
+/// </summary>
+[Serializable]
+public class RequesterLanguage : UnityEngine.MonoBehaviour
+{
+	private UnityEngine.GameObject returnGO;
+	private string returnFunc;
+	public UnityEngine.GameObject requesterGO;
+	public UILabel headerText;
+	public UnityEngine.GameObject languageButtonGO;
+	public UISprite languageButtonFlag;
+	public UILabel languageButtonLabel;
+	public RequesterLanguage()
+	{
+		returnFunc = string.Empty;
+	}
+
+	public virtual void Start()
+	{
+		// Only on scene index 0 is the saved language restored. SendMessage calls the method named
+		// by the stored code, for example "de" calls de().
+		if (UnityEngine.Application.loadedLevel == 0)
+		{
+			if (UnityEngine.PlayerPrefs.HasKey("Lang"))
+			{
+				((UnityEngine.Component)this).gameObject.SendMessage(UnityEngine.PlayerPrefs.GetString("Lang").ToLower());
+			}
+		}
+	}
+
+	/// <summary>
+	/// Opens the picker. "Go" and "Func" name the receiver of the chosen language, and "Header",
+	/// "Width" and "Height" are optional. The language button stays hidden until the close
+	/// animation finishes.
+	/// </summary>
+	public virtual void open(Hashtable @params)
+	{
+		languageButtonGO.SetActive(false);
+		if (@params[(object)"Header"] != null)
+		{
+			headerText.text = (string)((object)@params[(object)"Header"] is string ? @params[(object)"Header"] : RuntimeServices.Coerce(@params[(object)"Header"], typeof(string)));
+		}
+		returnGO = (UnityEngine.GameObject)((object)@params[(object)"Go"] is UnityEngine.GameObject ? @params[(object)"Go"] : RuntimeServices.Coerce(@params[(object)"Go"], typeof(UnityEngine.GameObject)));
+		returnFunc = (string)((object)@params[(object)"Func"] is string ? @params[(object)"Func"] : RuntimeServices.Coerce(@params[(object)"Func"], typeof(string)));
+		requesterGO.SetActive(true);
+		// The background is looked up by scene path, so renaming that object silently skips the
+		// resize.
+		UnityEngine.GameObject gameObject = UnityEngine.GameObject.Find("RequesterLanguage/Sprite-BG");
+		if (@params[(object)"Width"] != null)
+		{
+			if (gameObject != null)
+			{
+				((UISprite)gameObject.GetComponent(typeof(UISprite))).width = RuntimeServices.UnboxInt32(@params[(object)"Width"]);
+			}
+		}
+		if (@params[(object)"Height"] != null)
+		{
+			if (gameObject != null)
+			{
+				((UISprite)gameObject.GetComponent(typeof(UISprite))).height = RuntimeServices.UnboxInt32(@params[(object)"Height"]);
+			}
+		}
+		((UnityEngine.Component)this).gameObject.transform.localScale = new UnityEngine.Vector3(0.1f, 0.1f, 0.1f);
+		Hashtable dictionary = new Hash();
+		dictionary.Add((object)"scale", (object)UnityEngine.Vector3.one);
+		dictionary.Add((object)"time", (object)0.6f);
+		dictionary.Add((object)"islocal", (object)true);
+		dictionary.Add((object)"easetype", (object)"easeOutBack");
+		iTween.ScaleTo(((UnityEngine.Component)this).gameObject, dictionary);
+	}
+
+	public virtual void en()
+	{
+		setLanguage("EN", "English", "English");
+	}
+
+	public virtual void de()
+	{
+		setLanguage("DE", "Deutsch", "German");
+	}
+
+	public virtual void fr()
+	{
+		setLanguage("FR", "Français", "French");
+	}
+
+	public virtual void es()
+	{
+		setLanguage("ES", "Español", "Spanish");
+	}
+
+	public virtual void it()
+	{
+		setLanguage("IT", "Italiano", "Italian");
+	}
+
+	public virtual void no()
+	{
+		setLanguage("NO", "Norsk", "Norwegian");
+	}
+
+	public virtual void se()
+	{
+		setLanguage("SE", "Svenska", "Swedish");
+	}
+
+	public virtual void dk()
+	{
+		setLanguage("DK", "Dansk", "Danish");
+	}
+
+	/// <summary>
+	/// sp is both the flag sprite name and the saved code, lowercased for the Start lookup. lang
+	/// must be a language name known to the localization manager.
+	/// </summary>
+	public virtual void setLanguage(string sp, string lbl, string lang)
+	{
+		I2.Loc.LocalizationManager.CurrentLanguage = lang;
+		languageButtonFlag.spriteName = sp;
+		languageButtonLabel.text = lbl;
+		UnityEngine.PlayerPrefs.SetString("Lang", sp.ToLower());
+		UnityEngine.PlayerPrefs.Save();
+		if (returnGO != null)
+		{
+			// The callback needs both a receiver and a function name, and it receives the English
+			// language name.
+			if (returnFunc != string.Empty)
+			{
+				returnGO.SendMessage(returnFunc, (object)lang);
+			}
+		}
+		closeRequester();
+	}
+
+	public virtual void languageButton()
+	{
+		// Opening from the language button passes no "Go" or "Func", so returnGO is cleared and no
+		// callback fires.
+		Hash hash = new Hash();
+		hash.Add((object)"Header", (object)I2.Loc.LocalizationManager.GetTermTranslation("LANGUAGE"));
+		Hashtable dictionary = hash;
+		open(dictionary);
+	}
+
+	public virtual void closeRequester()
+	{
+		Hashtable dictionary = new Hash();
+		dictionary.Add((object)"scale", (object)new UnityEngine.Vector3(0.1f, 0.1f, 0.1f));
+		dictionary.Add((object)"time", (object)0.3f);
+		dictionary.Add((object)"islocal", (object)true);
+		dictionary.Add((object)"easetype", (object)"easeInQuad");
+		dictionary.Add((object)"oncompletetarget", (object)((UnityEngine.Component)this).gameObject);
+		dictionary.Add((object)"oncomplete", (object)"endCloseRequester");
+		iTween.ScaleTo(((UnityEngine.Component)this).gameObject, dictionary);
+	}
+
+	/// <summary>
+	/// Runs as the iTween oncomplete of closeRequester, so this method name must stay in step with
+	/// that string.
+	/// </summary>
+	public virtual void endCloseRequester()
+	{
+		requesterGO.SetActive(false);
+		((UnityEngine.Component)this).gameObject.transform.localScale = UnityEngine.Vector3.one;
+		languageButtonGO.SetActive(true);
+	}
+
+	public virtual void Main()
+	{
+	}
+}

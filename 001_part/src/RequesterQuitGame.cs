@@ -1,0 +1,150 @@
+using System;
+using System.Collections;
+using Boo.Lang;
+using Boo.Lang.Runtime;
+using UnityScript.Lang;
+
+/// <summary>
+/// Quit confirmation that also shows buttons for other games. GameBundleId entries are store
+/// package ids, matched by index to gameGO and the game_N handlers.
+/// </summary>
+[Serializable]
+public class RequesterQuitGame : UnityEngine.MonoBehaviour
+{
+	private UnityEngine.GameObject returnGO;
+	private string returnFunc;
+	public bool enableEscapeKeyChk;
+	public UnityEngine.GameObject requesterGO;
+	public UnityEngine.GameObject[] gameGO;
+	public string[] GameBundleId;
+	private bool[] canShow;
+	private int canShowCount;
+	public RequesterQuitGame()
+	{
+		returnFunc = string.Empty;
+		enableEscapeKeyChk = true;
+	}
+
+	public virtual void Start()
+	{
+		// canShow and canShowCount are sized to GameBundleId and all start true.
+		canShowCount = ((global::System.Array)GameBundleId).Length;
+		canShow = new bool[((global::System.Array)GameBundleId).Length];
+		int num = default(int);
+		for (num = 0; num < ((global::System.Array)GameBundleId).Length; num++)
+		{
+			canShow[num] = true;
+		}
+	}
+
+	public virtual void Update()
+	{
+		if (enableEscapeKeyChk)
+		{
+			// Escape (the Android back key) opens the dialog with no callback, so none fires on
+			// close.
+			if (UnityEngine.Input.GetKeyDown(UnityEngine.KeyCode.Escape))
+			{
+				Hashtable @params = new Hash();
+				open(@params);
+			}
+		}
+	}
+
+	public virtual void open(Hashtable @params)
+	{
+		returnGO = (UnityEngine.GameObject)((object)@params[(object)"Go"] is UnityEngine.GameObject ? @params[(object)"Go"] : RuntimeServices.Coerce(@params[(object)"Go"], typeof(UnityEngine.GameObject)));
+		returnFunc = (string)((object)@params[(object)"Func"] is string ? @params[(object)"Func"] : RuntimeServices.Coerce(@params[(object)"Func"], typeof(string)));
+		// A missing "Func" is mapped to empty so the later comparison in endCloseRequester works.
+		if (returnFunc == (string)null)
+		{
+			returnFunc = string.Empty;
+		}
+		requesterGO.SetActive(true);
+		((UnityEngine.Component)this).gameObject.transform.localScale = new UnityEngine.Vector3(0.1f, 0.1f, 0.1f);
+		Hashtable dictionary = new Hash();
+		dictionary.Add((object)"scale", (object)UnityEngine.Vector3.one);
+		dictionary.Add((object)"time", (object)0.6f);
+		dictionary.Add((object)"islocal", (object)true);
+		dictionary.Add((object)"easetype", (object)"easeOutBack");
+		iTween.ScaleTo(((UnityEngine.Component)this).gameObject, dictionary);
+	}
+
+	public virtual void hideGames()
+	{
+		// This loops over GameBundleId's length, so gameGO needs at least that many entries.
+		for (int num = 0; num < ((global::System.Array)GameBundleId).Length; num++)
+		{
+			gameGO[num].SetActive(false);
+		}
+	}
+
+	public virtual void buttonYesPressed()
+	{
+		UnityEngine.Application.Quit();
+	}
+
+	public virtual void buttonNoPressed()
+	{
+		closeRequester();
+	}
+
+	public virtual void closeRequester()
+	{
+		Hashtable dictionary = new Hash();
+		dictionary.Add((object)"scale", (object)new UnityEngine.Vector3(0.1f, 0.1f, 0.1f));
+		dictionary.Add((object)"time", (object)0.3f);
+		dictionary.Add((object)"islocal", (object)true);
+		dictionary.Add((object)"easetype", (object)"easeInQuad");
+		dictionary.Add((object)"oncompletetarget", (object)((UnityEngine.Component)this).gameObject);
+		dictionary.Add((object)"oncomplete", (object)"endCloseRequester");
+		iTween.ScaleTo(((UnityEngine.Component)this).gameObject, dictionary);
+	}
+
+	/// <summary>
+	/// The caller is told only after the close animation has finished and the game buttons are
+	/// hidden. The callback takes no argument.
+	/// </summary>
+	public virtual void endCloseRequester()
+	{
+		hideGames();
+		requesterGO.SetActive(false);
+		if (returnGO != null)
+		{
+			if (returnFunc != string.Empty)
+			{
+				returnGO.SendMessage(returnFunc);
+			}
+		}
+	}
+
+	public virtual void gameButtonPressed(string gameId)
+	{
+		int num = UnityBuiltins.parseInt(gameId);
+		UnityEngine.Application.OpenURL(RuntimeServices.op_Addition("market://details?id=", GameBundleId[num]));
+	}
+
+	public virtual void game_0()
+	{
+		gameButtonPressed("0");
+	}
+
+	public virtual void game_1()
+	{
+		gameButtonPressed("1");
+	}
+
+	public virtual void game_2()
+	{
+		gameButtonPressed("2");
+	}
+
+	public virtual void game_3()
+	{
+		gameButtonPressed("3");
+	}
+
+	public virtual void Main()
+	{
+	}
+}

@@ -1,0 +1,128 @@
+using System;
+using System.Collections;
+using Boo.Lang;
+using Boo.Lang.Runtime;
+
+/// <summary>
+/// Share dialog. Only the native-share button is currently shown, and the actions are forwarded by
+/// name to a scene object named "tsFacebook".
+/// </summary>
+[Serializable]
+public class RequesterShare : UnityEngine.MonoBehaviour
+{
+	public UnityEngine.GameObject requesterGO;
+	public UILabel headerText;
+	public UILabel infoText;
+	public UnityEngine.GameObject fbBtn;
+	public UnityEngine.GameObject twBtn;
+	public UnityEngine.GameObject msgBtn;
+	public UnityEngine.GameObject shareButtonLeft;
+	public UnityEngine.GameObject shareAndroid;
+	public UnityEngine.GameObject shareButtonRight;
+	public RequesterShare()
+	{
+	}
+
+	public virtual void open(Hashtable @params)
+	{
+		if (@params[(object)"Header"] != null)
+		{
+			headerText.text = (string)((object)@params[(object)"Header"] is string ? @params[(object)"Header"] : RuntimeServices.Coerce(@params[(object)"Header"], typeof(string)));
+		}
+		// "Info" is always written, so a missing entry leaves the label empty.
+		infoText.text = (string)((object)@params[(object)"Info"] is string ? @params[(object)"Info"] : RuntimeServices.Coerce(@params[(object)"Info"], typeof(string)));
+		UnityEngine.GameObject gameObject = UnityEngine.GameObject.Find("RequesterShare/Sprite-BG");
+		if (@params[(object)"Width"] != null)
+		{
+			if (gameObject != null)
+			{
+				((UISprite)gameObject.GetComponent(typeof(UISprite))).width = RuntimeServices.UnboxInt32(@params[(object)"Width"]);
+			}
+		}
+		if (@params[(object)"Height"] != null)
+		{
+			if (gameObject != null)
+			{
+				((UISprite)gameObject.GetComponent(typeof(UISprite))).height = RuntimeServices.UnboxInt32(@params[(object)"Height"]);
+			}
+		}
+		// flag is fixed to true, so open always proceeds to show and animate the dialog.
+		bool flag = true;
+		shareAndroid.SetActive(true);
+		fbBtn.SetActive(false);
+		twBtn.SetActive(false);
+		msgBtn.SetActive(false);
+		shareButtonLeft.SetActive(false);
+		shareButtonRight.SetActive(false);
+		if (!flag)
+		{
+			endCloseRequester();
+			return;
+		}
+		requesterGO.SetActive(true);
+		((UnityEngine.Component)this).gameObject.transform.localScale = new UnityEngine.Vector3(0.1f, 0.1f, 0.1f);
+		Hashtable dictionary = new Hash();
+		dictionary.Add((object)"scale", (object)UnityEngine.Vector3.one);
+		dictionary.Add((object)"time", (object)0.6f);
+		dictionary.Add((object)"islocal", (object)true);
+		dictionary.Add((object)"easetype", (object)"easeOutBack");
+		iTween.ScaleTo(((UnityEngine.Component)this).gameObject, dictionary);
+	}
+
+	public virtual void closeRequester()
+	{
+		Hashtable dictionary = new Hash();
+		dictionary.Add((object)"scale", (object)new UnityEngine.Vector3(0.1f, 0.1f, 0.1f));
+		dictionary.Add((object)"time", (object)0.3f);
+		dictionary.Add((object)"islocal", (object)true);
+		dictionary.Add((object)"easetype", (object)"easeInQuad");
+		dictionary.Add((object)"oncompletetarget", (object)((UnityEngine.Component)this).gameObject);
+		dictionary.Add((object)"oncomplete", (object)"endCloseRequester");
+		iTween.ScaleTo(((UnityEngine.Component)this).gameObject, dictionary);
+	}
+
+	public virtual void endCloseRequester()
+	{
+		requesterGO.SetActive(false);
+	}
+
+	public virtual void fbButton()
+	{
+		// These buttons hide the dialog at once, without the scale-out animation, before
+		// forwarding the action.
+		endCloseRequester();
+		goFunction("fbButton");
+	}
+
+	public virtual void twButton()
+	{
+		endCloseRequester();
+		goFunction("twButton");
+	}
+
+	public virtual void msgButton()
+	{
+		endCloseRequester();
+		goFunction("sendEmail");
+	}
+
+	public virtual void shareButton()
+	{
+		// Unlike goFunction, this does not check for null, so a missing tsFacebook object throws
+		// here.
+		UnityEngine.GameObject.Find("tsFacebook").SendMessage("openNativeShare");
+	}
+
+	public virtual void goFunction(string func)
+	{
+		UnityEngine.GameObject gameObject = UnityEngine.GameObject.Find("tsFacebook");
+		if (gameObject != null)
+		{
+			gameObject.SendMessage(func);
+		}
+	}
+
+	public virtual void Main()
+	{
+	}
+}

@@ -1,0 +1,162 @@
+using System;
+using System.Collections;
+using Boo.Lang;
+using Boo.Lang.Runtime;
+
+/// <summary>
+/// Countdown dialog. The callback receives true when time runs out, and false only if endTimer is
+/// called earlier from elsewhere.
+/// </summary>
+[Serializable]
+public class RequesterTimer : UnityEngine.MonoBehaviour
+{
+	private UnityEngine.GameObject returnGO;
+	private string returnFunc;
+	public UnityEngine.GameObject requesterGO;
+	public UILabel headerText;
+	public UILabel infoText;
+	public UnityEngine.GameObject blackBG;
+	public UILabel timeLabel;
+	private float timer;
+	public bool timerActive;
+	private bool timerReachedGoal;
+	public RequesterTimer()
+	{
+		returnFunc = string.Empty;
+	}
+
+	public virtual void open(Hashtable @params)
+	{
+		if (@params[(object)"Header"] != null)
+		{
+			headerText.text = (string)((object)@params[(object)"Header"] is string ? @params[(object)"Header"] : RuntimeServices.Coerce(@params[(object)"Header"], typeof(string)));
+		}
+		if (@params[(object)"Info"] != null)
+		{
+			infoText.text = (string)((object)@params[(object)"Info"] is string ? @params[(object)"Info"] : RuntimeServices.Coerce(@params[(object)"Info"], typeof(string)));
+		}
+		returnGO = (UnityEngine.GameObject)((object)@params[(object)"Go"] is UnityEngine.GameObject ? @params[(object)"Go"] : RuntimeServices.Coerce(@params[(object)"Go"], typeof(UnityEngine.GameObject)));
+		returnFunc = (string)((object)@params[(object)"Func"] is string ? @params[(object)"Func"] : RuntimeServices.Coerce(@params[(object)"Func"], typeof(string)));
+		requesterGO.SetActive(true);
+		// "Time" is in seconds and required, since a missing entry cannot be unboxed to a float.
+		timer = RuntimeServices.UnboxSingle(@params[(object)"Time"]);
+		timerActive = true;
+		timerReachedGoal = false;
+		// Any non-null "BG" value turns the dimming backdrop on, whatever its contents.
+		if (@params[(object)"BG"] != null)
+		{
+			blackBG.SetActive(true);
+		}
+		else
+		{
+			blackBG.SetActive(false);
+		}
+		// This looks up the RequesterInfoOK background, not a timer-named object, so that path
+		// must exist for the sizing to apply.
+		UnityEngine.GameObject gameObject = UnityEngine.GameObject.Find("RequesterInfoOK/Sprite-BG");
+		if (@params[(object)"Width"] != null)
+		{
+			if (gameObject != null)
+			{
+				((UISprite)gameObject.GetComponent(typeof(UISprite))).width = RuntimeServices.UnboxInt32(@params[(object)"Width"]);
+			}
+		}
+		if (@params[(object)"Height"] != null)
+		{
+			if (gameObject != null)
+			{
+				((UISprite)gameObject.GetComponent(typeof(UISprite))).height = RuntimeServices.UnboxInt32(@params[(object)"Height"]);
+			}
+		}
+		((UnityEngine.Component)this).gameObject.transform.localScale = new UnityEngine.Vector3(0.1f, 0.1f, 0.1f);
+		Hashtable dictionary = new Hash();
+		dictionary.Add((object)"scale", (object)UnityEngine.Vector3.one);
+		dictionary.Add((object)"time", (object)0.6f);
+		dictionary.Add((object)"islocal", (object)true);
+		dictionary.Add((object)"easetype", (object)"easeOutBack");
+		iTween.ScaleTo(((UnityEngine.Component)this).gameObject, dictionary);
+	}
+
+	public virtual void Update()
+	{
+		if (timerActive)
+		{
+			timer -= UnityEngine.Time.deltaTime;
+			// Zero or negative time ends the timer on the first frame. endTimer clears
+			// timerActive, so the callback fires once.
+			if (!(timer > 0f))
+			{
+				timerReachedGoal = true;
+				endTimer();
+			}
+			else
+			{
+				setTimeLabel();
+			}
+		}
+	}
+
+	public virtual void endTimer()
+	{
+		timerActive = false;
+		if (returnGO != null)
+		{
+			if (returnFunc != string.Empty)
+			{
+				returnGO.SendMessage(returnFunc, (object)timerReachedGoal);
+			}
+		}
+		closeRequester();
+	}
+
+	public virtual void closeRequester()
+	{
+		Hashtable dictionary = new Hash();
+		dictionary.Add((object)"scale", (object)new UnityEngine.Vector3(0.1f, 0.1f, 0.1f));
+		dictionary.Add((object)"time", (object)0.3f);
+		dictionary.Add((object)"islocal", (object)true);
+		dictionary.Add((object)"easetype", (object)"easeInQuad");
+		dictionary.Add((object)"oncompletetarget", (object)((UnityEngine.Component)this).gameObject);
+		dictionary.Add((object)"oncomplete", (object)"endCloseRequester");
+		iTween.ScaleTo(((UnityEngine.Component)this).gameObject, dictionary);
+	}
+
+	public virtual void endCloseRequester()
+	{
+		blackBG.SetActive(false);
+		requesterGO.SetActive(false);
+	}
+
+	/// <summary>
+	/// Formats as MM:SS with truncated seconds. For example, 125.7 gives 02:05, and 6000 gives
+	/// 100:00, since minutes are not capped.
+	/// </summary>
+	public virtual void setTimeLabel()
+	{
+		int num = (int)UnityEngine.Mathf.Floor(timer);
+		int num2 = (int)UnityEngine.Mathf.Floor((float)(num / 60));
+		string text = null;
+		num -= 60 * num2;
+		if (num2 < 10)
+		{
+			text = RuntimeServices.op_Addition(RuntimeServices.op_Addition("0", (object)num2), ":");
+		}
+		else
+		{
+			text = RuntimeServices.op_Addition(RuntimeServices.op_Addition(string.Empty, (object)num2), ":");
+		}
+		if (num < 10)
+		{
+			text = RuntimeServices.op_Addition((object)text, RuntimeServices.op_Addition("0", (object)num));
+		}
+		else
+		{
+			text = RuntimeServices.op_Addition((object)text, RuntimeServices.op_Addition(string.Empty, (object)num));
+		}
+		timeLabel.text = text;
+	}
+
+	public virtual void Main()
+	{
+	}
+}

@@ -1,0 +1,137 @@
+using System;
+using System.Collections;
+using Boo.Lang;
+using Boo.Lang.Runtime;
+
+/// <summary>
+/// Store update prompt. A "mandatory" type shows only OK, and that path never closes the dialog,
+/// which blocks play.
+/// </summary>
+[Serializable]
+public class RequesterUpdateAvailable : UnityEngine.MonoBehaviour
+{
+	public UnityEngine.GameObject requesterGO;
+	public UILabel headerText;
+	public UILabel infoText;
+	public UnityEngine.GameObject blackBG;
+	public UnityEngine.GameObject yesNoButtons;
+	public UnityEngine.GameObject okButton;
+	public string updateType;
+	public RequesterUpdateAvailable()
+	{
+		updateType = string.Empty;
+	}
+
+	public virtual void Start()
+	{
+	}
+
+	public virtual void updateAvailable(string type)
+	{
+		requesterGO.SetActive(true);
+		// The type is compared in lowercase, so "Mandatory" also counts.
+		updateType = type.ToLower();
+		string text = I2.Loc.LocalizationManager.GetTermTranslation("UPDATE_NEW");
+		text = text.ToUpper();
+		headerText.text = RuntimeServices.op_Addition(RuntimeServices.op_Addition("! ", text), " !");
+		if (!(updateType == "mandatory"))
+		{
+			object text2 = RuntimeServices.op_Addition(RuntimeServices.op_Addition(I2.Loc.LocalizationManager.GetTermTranslation("UPDATE_AVAILABLE"), "\n\n"), I2.Loc.LocalizationManager.GetTermTranslation("UPDATE_NOW"));
+			infoText.text = (string)((object)text2 is string ? text2 : RuntimeServices.Coerce(text2, typeof(string)));
+			yesNoButtons.SetActive(true);
+			okButton.SetActive(false);
+		}
+		else
+		{
+			infoText.text = I2.Loc.LocalizationManager.GetTermTranslation("UPDATE_MANDATORY");
+			yesNoButtons.SetActive(false);
+			okButton.SetActive(true);
+		}
+		tweenRequester();
+	}
+
+	/// <summary>
+	/// Generic info variant that always uses the single OK button and keeps the current header.
+	/// </summary>
+	public virtual void open(Hashtable @params)
+	{
+		if (@params[(object)"Info"] != null)
+		{
+			infoText.text = (string)((object)@params[(object)"Info"] is string ? @params[(object)"Info"] : RuntimeServices.Coerce(@params[(object)"Info"], typeof(string)));
+		}
+		UnityEngine.GameObject gameObject = UnityEngine.GameObject.Find("RequesterUpdateAvailable/Sprite-BG");
+		if (@params[(object)"Width"] != null)
+		{
+			if (gameObject != null)
+			{
+				((UISprite)gameObject.GetComponent(typeof(UISprite))).width = RuntimeServices.UnboxInt32(@params[(object)"Width"]);
+			}
+		}
+		if (@params[(object)"Height"] != null)
+		{
+			if (gameObject != null)
+			{
+				((UISprite)gameObject.GetComponent(typeof(UISprite))).height = RuntimeServices.UnboxInt32(@params[(object)"Height"]);
+			}
+		}
+		requesterGO.SetActive(true);
+		yesNoButtons.SetActive(false);
+		okButton.SetActive(true);
+		tweenRequester();
+	}
+
+	public virtual void tweenRequester()
+	{
+		// The backdrop is shown with every open and hidden only in endCloseRequester.
+		blackBG.SetActive(true);
+		((UnityEngine.Component)this).gameObject.transform.localScale = new UnityEngine.Vector3(0.1f, 0.1f, 0.1f);
+		Hashtable dictionary = new Hash();
+		dictionary.Add((object)"scale", (object)UnityEngine.Vector3.one);
+		dictionary.Add((object)"time", (object)0.6f);
+		dictionary.Add((object)"islocal", (object)true);
+		dictionary.Add((object)"easetype", (object)"easeOutBack");
+		iTween.ScaleTo(((UnityEngine.Component)this).gameObject, dictionary);
+	}
+
+	public virtual void buttonYesPressed()
+	{
+		// This needs a scene object named "GameFunctions" with that component, or it throws before
+		// the store opens.
+		UnityEngine.GameObject gameObject = UnityEngine.GameObject.Find("GameFunctions");
+		GameFunctions gameFunctions = (GameFunctions)gameObject.GetComponent(typeof(GameFunctions));
+		UnityEngine.Application.OpenURL(RuntimeServices.op_Addition("market://details?id=", gameFunctions.androidID));
+		// For a mandatory update the dialog stays up after the store opens, so the player cannot
+		// carry on without updating.
+		if (updateType != "mandatory")
+		{
+			closeRequester();
+		}
+	}
+
+	public virtual void buttonNoPressed()
+	{
+		closeRequester();
+	}
+
+	public virtual void closeRequester()
+	{
+		Hashtable dictionary = new Hash();
+		dictionary.Add((object)"scale", (object)new UnityEngine.Vector3(0.1f, 0.1f, 0.1f));
+		dictionary.Add((object)"time", (object)0.3f);
+		dictionary.Add((object)"islocal", (object)true);
+		dictionary.Add((object)"easetype", (object)"easeInQuad");
+		dictionary.Add((object)"oncompletetarget", (object)((UnityEngine.Component)this).gameObject);
+		dictionary.Add((object)"oncomplete", (object)"endCloseRequester");
+		iTween.ScaleTo(((UnityEngine.Component)this).gameObject, dictionary);
+	}
+
+	public virtual void endCloseRequester()
+	{
+		blackBG.SetActive(false);
+		requesterGO.SetActive(false);
+	}
+
+	public virtual void Main()
+	{
+	}
+}

@@ -1,0 +1,98 @@
+using UnityEngine;
+using System.Collections;
+using I2.Loc;
+using SIS;
+using SimpleJSON;
+
+/// <summary>
+/// Lobby rewards dialog: pops in with a scale tween, shows progress toward the friend and
+/// online-game rewards, and on close calls back the caller by message name.
+/// </summary>
+[System.Serializable]
+public class Rewards : MonoBehaviour
+{
+  private GameObject returnGO;
+  private string returnFunc;
+  public GameObject requesterGO;
+  public GameObject[] rewardCheckMarks;
+  public UILabel[] rewardLabels;
+  public GameObject rewardCounter2GO;
+  public UILabel rewardCounter2;
+  public Rewards()
+  {
+    returnFunc = string.Empty;
+  }
+
+  /// <summary>
+  /// Expects "Go" and "Func" for the close callback; "Width" and "Height" are optional and must be
+  /// boxed ints or the cast throws.
+  /// </summary>
+  public virtual void open(Hashtable @params)
+  {
+    returnGO = ((GameObject)(@params["Go"] as GameObject));
+    returnFunc = ((string)(@params["Func"] as string));
+    requesterGO.SetActive(true);
+    GameObject gameObject = GameObject.Find("RequesterRewards/Sprite-BG");
+    if (@params["Width"] != null && (UnityEngine.Object)gameObject != (UnityEngine.Object)null)
+      gameObject.GetComponent<UISprite>().width = (int)@params["Width"];
+    if (@params["Height"] != null && (UnityEngine.Object)gameObject != (UnityEngine.Object)null)
+      gameObject.GetComponent<UISprite>().height = (int)@params["Height"];
+    // Starts at a tenth of full size so the easeOutBack tween to one grows the dialog with a
+    // slight overshoot.
+    this.gameObject.transform.localScale = new Vector3(0.1f, 0.1f, 0.1f);
+    Hashtable hashtable1 = new Hashtable();
+    hashtable1.Add((object)"scale", (object)Vector3.one);
+    hashtable1.Add((object)"time", (object)0.6f);
+    hashtable1.Add((object)"islocal", (object)true);
+    hashtable1.Add((object)"easetype", (object)"easeOutBack");
+    iTween.ScaleTo(this.gameObject, hashtable1);
+    int asInt = DBManager.GetPlayerData("friendsRewarded").AsInt;
+    // Two rewarded friends earns the first reward; the label below shows the same threshold of 2.
+    if (asInt >= 2)
+      this.rewardCheckMarks[0].SetActive(true);
+    else
+      this.rewardCheckMarks[0].SetActive(false);
+    int num = DBManager.GetPlayerData("onlineFriendGames").AsInt;
+    // Five online friend games earns the second reward; below that the counter shows progress,
+    // e.g. "3".
+    if (num >= 5)
+    {
+      this.rewardCounter2GO.SetActive(false);
+      this.rewardCheckMarks[1].SetActive(true);
+    }
+    else
+    {
+      this.rewardCounter2.text = string.Empty + num;
+      this.rewardCheckMarks[1].SetActive(false);
+    }
+    this.rewardLabels[0].text = LocalizationManager.GetTermTranslation("LOBBY_REWARDS_WHENADDED") + " 2" + " " + LocalizationManager.GetTermTranslation("FRIENDS");
+  }
+
+  /// <summary>
+  /// Shrinks back to the opening scale, then hides in endCloseRequester once the tween completes.
+  /// </summary>
+  public virtual void closeButton()
+  {
+    Hashtable hashtable1 = new Hashtable();
+    hashtable1.Add((object)"scale", (object)new Vector3(0.1f, 0.1f, 0.1f));
+    hashtable1.Add((object)"time", (object)0.3f);
+    hashtable1.Add((object)"islocal", (object)true);
+    hashtable1.Add((object)"easetype", (object)"easeInQuad");
+    hashtable1.Add((object)"oncompletetarget", (object)this.gameObject);
+    hashtable1.Add((object)"oncomplete", (object)"endCloseRequester");
+    Hashtable hashtable2 = hashtable1;
+    iTween.ScaleTo(this.gameObject, hashtable2);
+  }
+
+  public virtual void endCloseRequester()
+  {
+    requesterGO.SetActive(false);
+    // The callback is skipped when no target or an empty function name was given.
+    if ((UnityEngine.Object)returnGO != (UnityEngine.Object)null && returnFunc != string.Empty)
+      returnGO.SendMessage(returnFunc);
+  }
+
+  public virtual void Main()
+  {
+  }
+}

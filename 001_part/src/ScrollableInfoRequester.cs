@@ -1,0 +1,144 @@
+using System;
+using System.Collections;
+using Boo.Lang;
+using Boo.Lang.Runtime;
+using UnityEngine;
+
+[Serializable]
+public class ScrollableInfoRequester : MonoBehaviour
+{
+	private GameObject returnGO;
+
+	private string returnFunc;
+
+	public GameObject requesterGO;
+
+	public UILabel headerText;
+
+	public UILabel infoText;
+
+	public GameObject blackBG;
+
+	public GameObject InfoPart;
+
+	public UIScrollBar scollBar;
+
+	public ScrollableInfoRequester()
+	{
+		returnFunc = string.Empty;
+	}
+
+	public virtual void open(Hashtable @params)
+	{
+		if (!RuntimeServices.EqualityOperator(@params[(object)"Header"], null))
+		{
+			headerText.text = (string)RuntimeServices.Coerce(@params[(object)"Header"], typeof(string));
+		}
+		if (!RuntimeServices.EqualityOperator(@params[(object)"Info"], null))
+		{
+			infoText.text = (string)RuntimeServices.Coerce(@params[(object)"Info"], typeof(string));
+		}
+		returnGO = (GameObject)RuntimeServices.Coerce(@params[(object)"Go"], typeof(GameObject));
+		returnFunc = (string)RuntimeServices.Coerce(@params[(object)"Func"], typeof(string));
+		requesterGO.SetActive(true);
+		// Any BG value, even false, turns on the dark background.
+		if (!RuntimeServices.EqualityOperator(@params[(object)"BG"], null))
+		{
+			blackBG.SetActive(true);
+		}
+		else
+		{
+			blackBG.SetActive(false);
+		}
+		// Resizes the sprite found under the RequesterInfoOK path, not a path of its own.
+		GameObject gameObject = GameObject.Find("RequesterInfoOK/Sprite-BG");
+		if (!RuntimeServices.EqualityOperator(@params[(object)"Width"], null) && gameObject != (UnityEngine.Object)null)
+		{
+			((UIWidget)(UISprite)(object)gameObject.GetComponent(typeof(UISprite))).width = RuntimeServices.UnboxInt32(@params[(object)"Width"]);
+		}
+		if (!RuntimeServices.EqualityOperator(@params[(object)"Height"], null) && gameObject != (UnityEngine.Object)null)
+		{
+			((UIWidget)(UISprite)(object)gameObject.GetComponent(typeof(UISprite))).height = RuntimeServices.UnboxInt32(@params[(object)"Height"]);
+		}
+		// ScrollHeight is applied only when InfoPart carries a UILabel.
+		if (!RuntimeServices.EqualityOperator(@params[(object)"ScrollHeight"], null) && InfoPart != (UnityEngine.Object)null)
+		{
+			UILabel component = (UILabel)(object)InfoPart.GetComponent(typeof(UILabel));
+			if (component != (UnityEngine.Object)null)
+			{
+				((UIWidget)component).height = RuntimeServices.UnboxInt32(@params[(object)"ScrollHeight"]);
+				Debug.Log(RuntimeServices.op_Addition("Dette var en UILabel, og er satt til ", @params[(object)"ScrollHeight"]));
+			}
+		}
+		((UIProgressBar)scollBar).value = 0.02f;
+		((Component)this).gameObject.transform.localScale = new Vector3(0.1f, 0.1f, 0.1f);
+		iTween.ScaleTo(((Component)this).gameObject, new Hash
+		{
+			{
+				"scale",
+				Vector3.one
+			},
+			{
+				"time",
+				0.6f
+			},
+			{
+				"islocal",
+				true
+			},
+			{
+				"easetype",
+				"easeOutBack"
+			}
+		});
+	}
+
+	/// <summary>
+	/// Reports true to the caller before the close animation starts.
+	/// </summary>
+	public virtual void buttonOKPressed()
+	{
+		if (returnGO != (UnityEngine.Object)null && returnFunc != string.Empty)
+		{
+			returnGO.SendMessage(returnFunc, true);
+		}
+		closeRequester();
+	}
+
+	public virtual void closeRequester()
+	{
+		iTween.ScaleTo(((Component)this).gameObject, new Hash
+		{
+			{
+				"scale",
+				new Vector3(0.1f, 0.1f, 0.1f)
+			},
+			{
+				"time",
+				0.3f
+			},
+			{
+				"islocal",
+				true
+			},
+			{
+				"easetype",
+				"easeInQuad"
+			},
+			{
+				"oncompletetarget",
+				((Component)this).gameObject
+			},
+			{
+				"oncomplete",
+				"endCloseRequester"
+			}
+		});
+	}
+
+	public virtual void endCloseRequester()
+	{
+		blackBG.SetActive(false);
+		requesterGO.SetActive(false);
+	}
+}
