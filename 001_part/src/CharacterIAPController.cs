@@ -53,11 +53,13 @@ public class CharacterIAPController : MonoBehaviour
 	public virtual void OnEnable()
 	{
 		IAPManager.purchaseFailedEvent += purchaseFailed;
+		IAPManager.purchaseSucceededEvent += iapCharacterPurchased;
 	}
 
 	public virtual void OnDisable()
 	{
 		IAPManager.purchaseFailedEvent -= purchaseFailed;
+		IAPManager.purchaseSucceededEvent -= iapCharacterPurchased;
 	}
 
 	/// <summary>

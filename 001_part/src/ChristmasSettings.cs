@@ -118,6 +118,13 @@ public class ChristmasSettings : MonoBehaviour
 		setStates();
 	}
 
+	public virtual void santaHatOnOff()
+	{
+		enableSantaHat = checkBoxSantaHat.value;
+		saveState(enableSantaHat, "christmasSantaHat");
+		ludoGO.SendMessage("updateSantaHats");
+	}
+
 	/// <summary>
 	/// Writes the bool as 1 or 0 and saves immediately, so the value survives a quit.
 	/// </summary>

@@ -151,6 +151,7 @@ public partial class LudoGame : MonoBehaviour
 		// gets stacked.
 		int boardNR = DBManager.GetPlayerData("Board").AsInt;
 		if (boardNR == 0) boardNR = 5;
+		activeBoard = boardNR;
 		if (SceneManager.sceneCount == 1) SceneManager.LoadScene(boardNR, LoadSceneMode.Additive);
 	}
 
@@ -343,6 +344,7 @@ public partial class LudoGame : MonoBehaviour
 			requesterTimer.SendMessage("endCloseRequester");
 		}
 		opponentInPause = false;
+		turnOverOnExitPause = false;
 		turnOffSnowIfInSnowLand();
 	}
 
@@ -368,8 +370,8 @@ public partial class LudoGame : MonoBehaviour
 
 		
 		// A saved local game is used once: loadLocalGame deletes SG_Present, so the next start
-		// begins a fresh game.
-		if (PlayerPrefs.HasKey("SG_Present"))
+		// begins a fresh game. Only a local game resumes it.
+		if (PlayerPrefs.HasKey("SG_Present") && playMode == "Local")
 			loadLocalGame();
 		else
 			initCharacters();
@@ -473,6 +475,26 @@ public partial class LudoGame : MonoBehaviour
 
 			updateSantaHats();
 
+		}
+	}
+
+	public virtual void updateSantaHats()
+	{
+		// Each pawn's character model carries a child "SantaHat", shown only while the Christmas
+		// options are on (the stored choice, before ChristmasSettings has read it).
+		ChristmasSettings christmas = (ChristmasSettings)((guiController)gameObject.GetComponent(typeof(guiController))).inGamePanels.GetComponent(typeof(ChristmasSettings));
+		bool show = christmas.masterEnable && christmas.enableSantaHat;
+		if (christmas.masterEnable && PlayerPrefs.HasKey("christmasSantaHat")) show = PlayerPrefs.GetInt("christmasSantaHat") == 1;
+
+		for (int i = 0; i < allCharacters.Length; i++)
+		{
+			if (allCharacters[i] == null) continue;
+			GameObject model = ((characterController)allCharacters[i].GetComponent(typeof(characterController))).animationGO;
+			if (model == null) continue;
+			for (int j = 0; j < model.transform.childCount; j++)
+			{
+				if (model.transform.GetChild(j).name == "SantaHat") model.transform.GetChild(j).gameObject.SetActive(show);
+			}
 		}
 	}
 
@@ -696,7 +718,7 @@ public partial class LudoGame : MonoBehaviour
 			{
 				j = curPlayer + i;
 				if (j > 3) j -= 4;
-				if (!computerPlayer[j]) k = j;
+				if (!computerPlayer[j] && playerCharacterName[j] != "") k = j;
 			}
 			
 			setCameraToPlayerPos(k);
@@ -733,9 +755,9 @@ public partial class LudoGame : MonoBehaviour
 
 	public virtual void playerTurnOver()
 	{
-		youHaveMoved = false;
 		if (!gamePaused || playMode == "Online") 
 		{
+			youHaveMoved = false;
 			int i = 0;
 			int j = 0;
 			int k = 0;

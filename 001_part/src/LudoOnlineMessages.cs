@@ -67,7 +67,6 @@ public class LudoOnlineMessages : MonoBehaviour
             }
             else
             {
-                playerDataUpdatedTimer -= Time.deltaTime;
                 if (playerDataUpdatedTimer < Time.realtimeSinceStartup)
                 {
                     playerDataUpdated = false;
@@ -236,6 +235,7 @@ public class LudoOnlineMessages : MonoBehaviour
 
     public virtual void prepareOnlineGame(Hashtable players)
     {
+        clearOnlineGame();
         int j = 0;
         for (j = 0; j < 4; j++)
         {

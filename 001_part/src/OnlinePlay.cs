@@ -63,6 +63,8 @@ public class OnlinePlay : MonoBehaviour {
 
 	uint receivedInviteFromPlayerId;
 	bool waitingForCreatingAndJoiningRoom=false;
+	public string serverAddress="203.0.113.10";
+	public int serverPort=30100;
 	
     public virtual void Awake() {
 
@@ -91,7 +93,6 @@ public class OnlinePlay : MonoBehaviour {
 		ServerPlayer.SetHandler_PlayerMessage("ChatMessage", lobbyChatMessage);
 		
 		ServerRoom.SetHandler_UpdateRoomData(updateRoomData);
-		ServerRoom.SetHandler_UpdatePlayerData(updatePlayerData);
 		ServerRoom.SetHandler_PlayerJoin(playerJoin);
 		ServerRoom.SetHandler_PlayerLeave(playerLeave);
 		ServerRoom.SetHandler_RoomMessage("GeneralMessage", roomMessage);
@@ -223,7 +224,7 @@ public class OnlinePlay : MonoBehaviour {
 	}
 	public virtual void loginUser(string user) {
 		tmpuname=user;
-		ServerLogin.Login("203.0.113.10", 30100, user, AccountSource.Guest, string.Empty,
+		ServerLogin.Login(serverAddress, serverPort, user, AccountSource.Guest, string.Empty,
 			delegate(uint playerId, bool isNew) {
 				myPlayerId=playerId;
 		    	if (isNew) Debug.Log("ONLINEPLAY: Login success NEW: "+playerId);
@@ -386,6 +387,7 @@ public class OnlinePlay : MonoBehaviour {
 			myRoomId=(uint)tryJoinRoom;
 			tryJoinRoom=0;
 			isRoomFull((int)myRoomId);
+			if (sendGameInviteTo!=0) sendGameInvite();
 
 		}
 		else {
@@ -395,8 +397,6 @@ public class OnlinePlay : MonoBehaviour {
 			
 			StartCoroutine(waitAndRetry(failReason));
 		}
-		// This runs on failure too, so a pending invite can be sent while myRoomId is still 0.
-		if (sendGameInviteTo!=0) sendGameInvite();
 		
 	}
 	
@@ -412,7 +412,7 @@ public class OnlinePlay : MonoBehaviour {
 				// Retries apply only to invite joins. With numberOfJoinRoomRetries at 2 there is
 				// one retry, at 2 seconds, before giving up. Random joins start matchmaking again
 				// from the beginning instead.
-				if (joinRoomRetry>0) ServerRoom.JoinRoom((uint)receivedInviteToRoomId, joinRoomResult);
+				if (joinRoomRetry>0) ServerRoom.JoinRoom((uint)tryJoinRoom, joinRoomResult);
 				else {
 					waitingForCreatingAndJoiningRoom=false;
 					gameObject.SendMessage("showMessage", "Fail: "+failReason);
@@ -450,8 +450,7 @@ public class OnlinePlay : MonoBehaviour {
 		int i;
 		int foundAt=-1;
 		// The last match wins if an id appears twice. Entries after foundAt shift down one slot
-		// and the final slot becomes -1 or empty. friendsOnlineStatus is not shifted along with
-		// the others.
+		// and the final slot becomes -1, empty or offline.
 		for (i=0; i<friendsIds.Length; i++) if (friendsIds[i]==playerId) foundAt=i;
 		if (foundAt>-1) {
 			numFriends--;
@@ -465,10 +464,12 @@ public class OnlinePlay : MonoBehaviour {
 				if (i<friendsIds.Length-1 ) {
 					friendsIds[i]=friendsIds[i+1];
 					friendsNames[i]=friendsNames[i+1];
+					friendsOnlineStatus[i]=friendsOnlineStatus[i+1];
 				}
 				else {
 					friendsIds[i]=-1;
 					friendsNames[i]=string.Empty;
+					friendsOnlineStatus[i]=false;
 				}
 			}
 		}

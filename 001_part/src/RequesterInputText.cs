@@ -141,13 +141,13 @@ public class RequesterInputText : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Exit also sends the typed text back, same as submit; only the sound differs.
+	/// Exit hands back the empty string, which the receivers ignore.
 	/// </summary>
 	public virtual void buttonExitPressed()
 	{
 		if (returnGO != (UnityEngine.Object)null && returnFunc != string.Empty && returnGO.activeInHierarchy)
 		{
-			returnGO.SendMessage(returnFunc, inputField.text);
+			returnGO.SendMessage(returnFunc, string.Empty);
 		}
 		((Component)((Component)this).transform.parent).gameObject.SendMessage("playExitButtonSound");
 		closeRequester();

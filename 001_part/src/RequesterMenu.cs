@@ -45,7 +45,8 @@ public class RequesterMenu : UnityEngine.MonoBehaviour
 		string text = (string)((object)@params[(object)"Menu"] is string ? @params[(object)"Menu"] : RuntimeServices.Coerce(@params[(object)"Menu"], typeof(string)));
 		int num = 0;
 		string[] array = text.Split(new char[1] { ',' });
-		// CloseType persists across opens when a later call omits it.
+		// An open that omits CloseType gets the empty default.
+		closeType = string.Empty;
 		if (@params[(object)"CloseType"] != null)
 		{
 			closeType = (string)((object)@params[(object)"CloseType"] is string ? @params[(object)"CloseType"] : RuntimeServices.Coerce(@params[(object)"CloseType"], typeof(string)));

@@ -87,11 +87,9 @@ public class SaveGameDataOnline : MonoBehaviour
           }
           // Cleared on every reply so local edits start syncing again.
           loadingFromServer = false;
+          if (shouldSave)
+            saveData();
         });
-      // Checked as soon as GetValue returns; if the reply arrives later, shouldSave is set only
-      // after this point.
-      if (shouldSave)
-        saveData();
     }
   }
 

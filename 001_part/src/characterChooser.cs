@@ -262,6 +262,33 @@ public partial class characterChooser : MonoBehaviour {
 		}		
 	}
 
+	public virtual void updateSantaHats (){
+		// Each chooser entry holds its model under "SelectCharacter"; the model's child "SantaHat"
+		// is shown only while the Christmas options are on (the stored choice, before
+		// ChristmasSettings has read it).
+		ChristmasSettings christmas = (ChristmasSettings)((guiController)GameObject.Find("LudoGame").GetComponent(typeof(guiController))).inGamePanels.GetComponent(typeof(ChristmasSettings));
+		bool show = christmas.masterEnable && christmas.enableSantaHat;
+		if (christmas.masterEnable && PlayerPrefs.HasKey("christmasSantaHat")){
+			show = PlayerPrefs.GetInt("christmasSantaHat") == 1;
+		}
+		for (int i = 0; i < characters.Length; i++) {
+			Transform entry = characters[i].transform;
+			for (int j = 0; j < entry.childCount; j++) {
+				if (entry.GetChild(j).name != "SelectCharacter"){
+					continue;
+				}
+				for (int m = 0; m < entry.GetChild(j).childCount; m++) {
+					Transform model = entry.GetChild(j).GetChild(m);
+					for (int k = 0; k < model.childCount; k++) {
+						if (model.GetChild(k).name == "SantaHat"){
+							model.GetChild(k).gameObject.SetActive(show);
+						}
+					}
+				}
+			}
+		}
+	}
+
 	public virtual void chooseCharacterButtonPressed (GameObject obj){		
 		string tut5Char = ((Tutorial)GameObject.Find("Tutorial").GetComponent(typeof(Tutorial))).tutorialChooseCharacters[0];
 		string tut9Char = ((Tutorial)GameObject.Find("Tutorial").GetComponent(typeof(Tutorial))).tutorialChooseCharacters[1];
@@ -293,10 +320,8 @@ public partial class characterChooser : MonoBehaviour {
 				int charID = characterNameToId(characterChosenName);
 				Hashtable varHash = null;
 				if (!characterList.secretLocked[charID]){
-					// Any positive coin balance passes this check, yet 100 coins are always spent,
-					// and the price from getVirtualItemData is not used here.
-					// purchaseCharacterRequester instead requires at least 100.
-					if (SIS.DBManager.GetFunds("Coins") > 0){
+					// A trial costs 100 coins; the price from getVirtualItemData is not used here.
+					if (SIS.DBManager.GetFunds("Coins") >= 100){
 						GameObject.Find("CoinHandler").SendMessage("useCoins",100);
 						int yposition = 0;
 						chooserPanel.transform.localPosition = new Vector3(chooserPanel.transform.localPosition.x,yposition,chooserPanel.transform.localPosition.z);
@@ -446,6 +471,7 @@ public partial class characterChooser : MonoBehaviour {
 			((guiController)GameObject.Find("LudoGame").GetComponent(typeof(guiController))).onlineSettingsSetCharacter(characterChosenName);
 		}
 		else{
+			((LudoGame)GameObject.Find("LudoGame").GetComponent(typeof(LudoGame))).tryCharPaid[((guiController)GameObject.Find("LudoGame").GetComponent(typeof(guiController))).pSettingsSelectedPlayer] = true;
 			((guiController)GameObject.Find("LudoGame").GetComponent(typeof(guiController))).setCharacter(characterChosenName,true);
 		}	
 	}

@@ -66,8 +66,8 @@ public class coinHandler : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Order matters: the label is filled before the reward is credited, so it shows the old
-	/// balance, and addCoins later credits the same amount again.
+	/// The label is filled with the old balance; resultAddCoins2 credits the reward once through
+	/// addCoins.
 	/// </summary>
 	public virtual void resultAddCoins(int amount)
 	{
@@ -78,8 +78,6 @@ public class coinHandler : MonoBehaviour
 		panelAddCoins.transform.localPosition = _pos;
 		((UILabel)(((UILabel)(coinLabel.GetComponent(typeof(UILabel)))))).text = ((string)(((string)(string.Empty)) + SIS.DBManager.GetFunds("Coins")));
 		youWon.text = ((string)(((string)(((string)(((string)(((string)(I2.Loc.LocalizationManager.GetTermTranslation("YOUWON"))) + " ")) + amount)) + " ")) + I2.Loc.LocalizationManager.GetTermTranslation("COINS")));
-		// This credit is not followed by Save, unlike addCoins and useCoins.
-		SIS.DBManager.IncreaseFunds("Coins", amount);
 		// The panel slides from y -32 up to 60 in 0.3 s and then hands amount to resultAddCoins2
 		// on this object.
 		iTween.MoveTo(panelAddCoins, (new Boo.Lang.Hash { { "y", (60) }, { "time", (0.3f) }, { "islocal", (true) }, { "easetype", ("easeOutCubic") }, { "oncomplete", ("resultAddCoins2") }, { "oncompletetarget", (gameObject) }, { "oncompleteparams", (amount) } }));

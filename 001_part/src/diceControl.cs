@@ -202,6 +202,31 @@ public class diceControl : MonoBehaviour
 			}
 			yield return (new UnityEngine.WaitForSeconds((float)(0.3f)));
 		}
+		// The face on top is the local axis that points up: the inverse of setDiceNumber.
+		if ((Mathf.Abs(transform.up.y) > 0.5f))
+		{
+			diceNum = ((transform.up.y > 0) ? 5 : 2);
+		}
+		else
+		{
+			if ((Mathf.Abs(transform.forward.y) > 0.5f))
+			{
+				diceNum = ((transform.forward.y > 0) ? 1 : 6);
+			}
+			else
+			{
+				diceNum = ((transform.right.y > 0) ? 4 : 3);
+			}
+		}
+		if ((enableTossAgain && (diceNum != 6)) && (enableTossAgainCounter < 3))
+		{
+			throwDice1();
+		}
+		else
+		{
+			lockDice = false;
+			game.SendMessage("setDiceNum", diceNum);
+		}
 	}
 
 	/// <summary>

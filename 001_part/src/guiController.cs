@@ -345,6 +345,11 @@ public partial class guiController : MonoBehaviour
 		if(Tutorial.tutor == 9) tutorial.SendMessage("doTutorial");
 	}
 
+	public void stopUsernameTween(){
+		GameObject go = GameObject.Find("Panel-OnlineSettings/Offset/PlayerName");
+		if(go != null) iTween.Stop(go);
+	}
+
 
 
 
@@ -489,6 +494,37 @@ public partial class guiController : MonoBehaviour
 		AudioController.Play("Button");
 		
 		selectPlayerType(type);
+	}
+	
+	public void selectPlayerType(string type){
+		int seat = pSettingsSelectedPlayer;
+		// Outside free mode (99) only the tutorial steps that point at this seat may set its type.
+		if(Tutorial.tutor == 99 || (seat == 0 && Tutorial.tutor == 2) || (seat == 2 && Tutorial.tutor == 6)){
+			if(type == "None"){
+				((LudoGame)GetComponent(typeof(LudoGame))).playerCharacterName[seat] = string.Empty;
+				((LudoGame)GetComponent(typeof(LudoGame))).computerPlayer[seat] = false;
+				playerNames[seat] = string.Empty;
+				playerCharacterVisual[seat].SetActive(false);
+				((UILabel)GameObject.Find("Player"+ seat +"/Offset/PlayerName").GetComponent(typeof(UILabel))).text = LocalizationManager.GetTermTranslation("NONE");
+			}else{
+				((LudoGame)GetComponent(typeof(LudoGame))).computerPlayer[seat] = (type == "Computer");
+				// An empty seat gets a default owned character: the one the tutorial would pick for
+				// seat 0 at step 2, otherwise the general default.
+				if(((LudoGame)GetComponent(typeof(LudoGame))).playerCharacterName[seat] == string.Empty){
+					if(Tutorial.tutor == 2) ((LudoGame)GetComponent(typeof(LudoGame))).playerCharacterName[seat] = ((Tutorial)GameObject.Find("Tutorial").GetComponent(typeof(Tutorial))).tutorialChooseCharacters[0];
+					else ((LudoGame)GetComponent(typeof(LudoGame))).playerCharacterName[seat] = ((Tutorial)GameObject.Find("Tutorial").GetComponent(typeof(Tutorial))).tutorialChooseCharacters[1];
+				}
+				string charName = ((LudoGame)GetComponent(typeof(LudoGame))).playerCharacterName[seat];
+				if(playerNames[seat] != string.Empty) ((UIInput)GameObject.Find("Player"+ seat +"/Offset/PlayerName").GetComponent(typeof(UIInput))).value = playerNames[seat];
+				else ((UIInput)GameObject.Find("Player"+ seat +"/Offset/PlayerName").GetComponent(typeof(UIInput))).value = getCharLangName(charName);
+				playerCharacterVisual[seat].SetActive(true);
+				setPlayerSettingsCharacter(charName);
+			}
+			// The panel is only tweened shut when it is open; showPlayerSettings sets seats with it closed.
+			if(setPlayerTypePanel.activeSelf) tweenPlayerTypePanel(false);
+			tweenPlayerBoxes(true);
+		}
+		if((seat == 0 && Tutorial.tutor == 2) || (seat == 2 && Tutorial.tutor == 6)) tutorial.SendMessage("doTutorial");
 	}
 	
 	public void playerSettingsStartButton(){
@@ -665,6 +701,32 @@ public partial class guiController : MonoBehaviour
 
 	}
 	
+	public void updateSantaHats(){
+		// Each character model carries an inactive child "SantaHat"; it is shown only while the
+		// Christmas options are on (the stored choice, before ChristmasSettings has read it).
+		ChristmasSettings christmas = (ChristmasSettings)inGamePanels.GetComponent(typeof(ChristmasSettings));
+		bool show = christmas.masterEnable && christmas.enableSantaHat;
+		if(christmas.masterEnable && PlayerPrefs.HasKey("christmasSantaHat")) show = PlayerPrefs.GetInt("christmasSantaHat") == 1;
+		
+		Transform[] holders = new Transform[5];
+		for(int i = 0; i < 4 && playerCharacterVisual != null; i++){
+			if(playerCharacterVisual[i] == null) continue;
+			for(int j = 0; j < playerCharacterVisual[i].transform.childCount; j++)
+				if(playerCharacterVisual[i].transform.GetChild(j).name == "SelectCharacter") holders[i] = playerCharacterVisual[i].transform.GetChild(j);
+		}
+		GameObject online = GameObject.Find("Panel-OnlineSettings/Offset/CharacterWidget/SelectCharacter");
+		if(online != null) holders[4] = online.transform;
+		
+		for(int i = 0; i < 5; i++){
+			if(holders[i] == null) continue;
+			for(int j = 0; j < holders[i].childCount; j++){
+				Transform model = holders[i].GetChild(j);
+				for(int k = 0; k < model.childCount; k++)
+					if(model.GetChild(k).name == "SantaHat") model.GetChild(k).gameObject.SetActive(show);
+			}
+		}
+	}
+	
 	public int characterNameToId(string findName){
 		int i;
 		int id = 0;
@@ -739,6 +801,11 @@ public partial class guiController : MonoBehaviour
 		
 		if(OnlinePlay.username == string.Empty){
 			string txt = LocalizationManager.GetTermTranslation("GOOGLESERVICES_LOGIN");
+			GameObject.Find("Panel-RequesterYesNo").SendMessage("open", new Hash {
+				{"Info", txt},
+				{"Go", gameObject},
+				{"Func", "exitUsernameAndUseGameServices"}
+			});
 		}else{
 			((UILabel)GameObject.Find("Panel-OnlineSettings/Offset/PlayerName").GetComponent(typeof(UILabel))).text = stripUsernameCode(OnlinePlay.username);
 			disableUsernameEdit();
@@ -900,6 +967,8 @@ public partial class guiController : MonoBehaviour
 			userInfoLabel.text = stripUsernameCode(OnlinePlay.username) + "\nId: " + OnlinePlay.myPlayerId;
 		}else{
 			Debug.Log("ONLINE: gotoLobbyAfterLogin, du ble ikke logget inn");
+			onlineSettingsOKButton.SetActive(true);
+			afterLogin();
 		}
 		
 	}
@@ -968,6 +1037,28 @@ public partial class guiController : MonoBehaviour
 			onlineSettingButtons.SetActive(true);
 			
 			ypos = 0;
+			
+			tmp = GameObject.Find("Panel-OnlineSettings/Offset/CharacterWidget/SelectCharacter").transform.localPosition;
+			tmp.y = ypos;
+			GameObject.Find("Panel-OnlineSettings/Offset/CharacterWidget/SelectCharacter").transform.localPosition = tmp;
+		}
+	}
+
+	public void displayUsernameError(){
+		Vector3 tmp;
+		int ypos = 0;
+		
+		//the callers put the message (afterLogin: the translated OnlinePlay.loginError) into the label first
+		tmp = GameObject.Find("Panel-usernameError").transform.localPosition;
+		tmp.y = ypos;
+		GameObject.Find("Panel-usernameError").transform.localPosition = tmp;
+		
+		//the reverse of usenameErrorMessageOKButton: dim the online settings and move the 3D character out of view
+		if(onlineSettings.activeSelf){
+			((UIPanel)onlineSettings.GetComponent(typeof(UIPanel))).alpha = 0.3f;
+			onlineSettingButtons.SetActive(false);
+			
+			ypos = -5000;
 			
 			tmp = GameObject.Find("Panel-OnlineSettings/Offset/CharacterWidget/SelectCharacter").transform.localPosition;
 			tmp.y = ypos;
@@ -1583,6 +1674,8 @@ public partial class guiController : MonoBehaviour
 		if(yes){
 			cameraSettingsAction(((LudoGame)GetComponent(typeof(LudoGame))).orbitCamMode);
 			((LudoGame)GetComponent(typeof(LudoGame))).playMode = "Local";
+			((LudoGame)GetComponent(typeof(LudoGame))).myID = -1;
+			setMusic("Island_GamePlay");
 			gameObject.SendMessage("startLudoGame");
 		}else{
 			PlayerPrefs.DeleteKey("SG_Present");
@@ -1921,10 +2014,10 @@ public partial class guiController : MonoBehaviour
 				}
 				SIS.DBManager.SetPlayerData("playedWithFriends", new SimpleJSON.JSONData( str ));
 				SIS.DBManager.SetPlayerData("onlineFriendGames", new SimpleJSON.JSONData( numFriends ));
-				SIS.DBManager.Save();
 				// Once five distinct online opponents have been played, the premium boards are
 				// unlocked.
 				if(numFriends >= 5) SIS.DBManager.SetToPurchased("com.dormeza.ludo3d.unlockpremiumboards");
+				SIS.DBManager.Save();
 				Debug.Log("playedWithFriends: " + str + " - onlineFriendGames: " + numFriends);
 			}
         }
@@ -2044,7 +2137,7 @@ public partial class guiController : MonoBehaviour
 			yield return new WaitForSeconds(0.2f);
 		}
 		
-		StartCoroutine(showResults3());
+		GameObject.Find("CoinHandler").SendMessage("resultAddCoins", giveCoins);
 	}
 	
 	

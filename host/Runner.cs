@@ -1,0 +1,113 @@
+// The frame loop at 30 simulated frames a second and the input commands of the start program
+// (wait, send, click, tap, swipe, key, show, quit). Tests drive the game through it as well.
+using System;
+using System.Globalization;
+using System.IO;
+using System.Text;
+using UnityEngine;
+
+namespace Host
+{
+	public static class Runner
+	{
+		public const float Frame = 1f / 30f;
+		public static TextWriter Out = Console.Out;
+
+		/// <summary>Runs every line of input until it ends, "quit" or Application.Quit.</summary>
+		public static void Run(TextReader input)
+		{
+			Engine.Step(Frame);
+			string line;
+			while (!Application.quitRequested && (line = input.ReadLine()) != null)
+				if (!Execute(line)) break;
+		}
+
+		/// <summary>One command, followed by a frame so replies arrive; false on "quit".</summary>
+		public static bool Execute(string line)
+		{
+			line = line.Trim();
+			if (line.Length == 0 || line.StartsWith("#")) return true;
+			string[] w = line.Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
+			string rest = w.Length > 1 ? line.Substring(w[0].Length).Trim() : "";
+			switch (w[0])
+			{
+				case "quit": return false;
+				case "wait": Wait(Number(w[1])); return true;
+				case "send":
+					{
+						GameObject go = Find(w[1]);
+						if (go == null) break;
+						if (w.Length > 3) go.SendMessage(w[2], Arg(line.Substring(line.IndexOf(w[2], line.IndexOf(w[1]) + w[1].Length) + w[2].Length).Trim()));
+						else go.SendMessage(w[2]);
+						break;
+					}
+				case "click": { GameObject go = Find(rest); if (go != null) go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver); break; }
+				case "tap":
+					{
+						GameObject go = Find(rest);
+						if (go != null) EasyTouch.RaiseTouchStart(new Gesture { pickObject = go });
+						break;
+					}
+				case "swipe": EasyTouch.RaiseSwipe(new Gesture { deltaPosition = new Vector2(Number(w[1]), Number(w[2])), deltaTime = Frame }); break;
+				case "key": Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), rest, true)); break;
+				case "show": Out.WriteLine(Show(rest)); break;
+				default: Out.WriteLine("? unknown command: " + line); return true;
+			}
+			Engine.Step(Frame);
+			return true;
+		}
+
+		/// <summary>Lets S seconds of simulated time pass, frame by frame.</summary>
+		public static void Wait(float seconds)
+		{
+			int frames = Math.Max(1, (int)Math.Round(seconds / Frame));
+			for (int i = 0; i < frames && !Application.quitRequested; i++) Engine.Step(Frame);
+		}
+
+		/// <summary>Active state, position and label/input text of an object and its direct children.</summary>
+		public static string Show(string name)
+		{
+			GameObject go = Find(name);
+			if (go == null) return "show " + name + ": not found (or inactive)";
+			StringBuilder sb = new StringBuilder();
+			sb.Append(name).Append(": active=").Append(go.activeInHierarchy).Append(" pos=").Append(go.transform.position).Append(Text(go));
+			for (int i = 0; i < go.transform.childCount; i++)
+			{
+				GameObject c = go.transform.GetChild(i).gameObject;
+				sb.Append("\n  ").Append(c.name).Append(": active=").Append(c.activeSelf).Append(Text(c));
+			}
+			return sb.ToString();
+		}
+
+		static string Text(GameObject go)
+		{
+			UIInput input = go.GetComponent<UIInput>();
+			if (input != null) return " input=\"" + input.value + "\"";
+			UILabel label = go.GetComponent<UILabel>();
+			return label != null ? " text=\"" + label.text + "\"" : "";
+		}
+
+		static GameObject Find(string name)
+		{
+			GameObject go = GameObject.Find(name);
+			if (go == null) Out.WriteLine("? no active object " + name);
+			return go;
+		}
+
+		static float Number(string s)
+		{
+			return float.Parse(s, CultureInfo.InvariantCulture);
+		}
+
+		// A number (int if integral, else float), true/false, or text.
+		static object Arg(string s)
+		{
+			int i;
+			float f;
+			if (int.TryParse(s, NumberStyles.Integer, CultureInfo.InvariantCulture, out i)) return i;
+			if (float.TryParse(s, NumberStyles.Float, CultureInfo.InvariantCulture, out f)) return f;
+			if (s == "true" || s == "false") return s == "true";
+			return s;
+		}
+	}
+}

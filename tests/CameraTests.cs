@@ -1,0 +1,90 @@
+// J7 camera: LudoGame.setCameraToPlayerPos turns the OrbitCam on its mainCamera to the seat's angle,
+// and OrbitCam places "Main Camera" on that orbit around the board's centre, looking at it.
+using System;
+using UnityEngine;
+using Xunit;
+
+[Collection("Engine")]
+public class CameraTests
+{
+	static LudoGame Scene(out OrbitCam cam)
+	{
+		Engine.Reset();
+		GameObject camGo = new GameObject("Main Camera");
+		cam = camGo.AddComponent<OrbitCam>();
+		cam.center = new Vector3(1, 0, 2);
+		// Kept inactive so that only the camera code of LudoGame runs, not its Start.
+		GameObject ludo = new GameObject("LudoGame");
+		ludo.SetActive(false);
+		LudoGame lg = ludo.AddComponent<LudoGame>();
+		lg.mainCamera = camGo;
+		return lg;
+	}
+
+	static void AssertOnOrbit(OrbitCam cam, float yaw, float tilt, float distance)
+	{
+		double r = yaw * Math.PI / 180, t = tilt * Math.PI / 180;
+		Vector3 off = cam.transform.position - cam.center;
+		Assert.Equal(-Math.Sin(r) * Math.Cos(t) * distance, off.x, 3);
+		Assert.Equal(Math.Sin(t) * distance, off.y, 3);
+		Assert.Equal(-Math.Cos(r) * Math.Cos(t) * distance, off.z, 3);
+		// It looks along the line from itself to the centre.
+		Vector3 f = cam.transform.forward;
+		Assert.Equal(-off.x / distance, f.x, 3);
+		Assert.Equal(-off.y / distance, f.y, 3);
+		Assert.Equal(-off.z / distance, f.z, 3);
+	}
+
+	[Theory]
+	[InlineData("Side", 0, -90f)]
+	[InlineData("Side", 1, 0f)]
+	[InlineData("Side", 2, 90f)]
+	[InlineData("Side", 3, 180f)]
+	[InlineData("Corner", 0, -135f)]
+	[InlineData("Corner", 1, -45f)]
+	[InlineData("Corner", 2, 45f)]
+	[InlineData("Corner", 3, 135f)]
+	public void SeatTurnsTheCameraOntoItsOrbit(string mode, int seat, float angle)
+	{
+		OrbitCam cam;
+		LudoGame lg = Scene(out cam);
+		cam.Tilt = 30;
+		cam.Distance = 20;
+		lg.orbitCamMode = mode;
+		lg.setCameraToPlayerPos(seat);
+		Assert.Equal(angle, cam.Rotation);
+		Engine.Step();
+		AssertOnOrbit(cam, angle, 30, 20);
+	}
+
+	[Fact]
+	public void TopModeKeepsTheAngleAndLooksStraightDown()
+	{
+		OrbitCam cam;
+		LudoGame lg = Scene(out cam);
+		cam.Rotation = 90;
+		cam.Tilt = 90;
+		cam.Distance = 26;
+		lg.orbitCamMode = "Top";
+		lg.setCameraToPlayerPos(0);
+		Engine.Step();
+		Assert.Equal(90f, cam.Rotation);
+		AssertOnOrbit(cam, 90, 90, 26);
+	}
+
+	[Fact]
+	public void DisabledCameraStaysWhereTheMenuPutIt()
+	{
+		OrbitCam cam;
+		LudoGame lg = Scene(out cam);
+		cam.enabled = false;
+		cam.transform.position = new Vector3(0, 50, -80);
+		lg.orbitCamMode = "Side";
+		lg.setCameraToPlayerPos(2);
+		Engine.Step();
+		Assert.Equal(new Vector3(0, 50, -80), cam.transform.position);
+		// Swiping the free camera cannot tip it under the board.
+		cam.Tilt = -40;
+		Assert.Equal(10f, cam.Tilt);
+	}
+}
