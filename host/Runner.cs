@@ -84,7 +84,27 @@ namespace Host
 			UIInput input = go.GetComponent<UIInput>();
 			if (input != null) return " input=\"" + input.value + "\"";
 			UILabel label = go.GetComponent<UILabel>();
-			return label != null ? " text=\"" + label.text + "\"" : "";
+			return (label != null ? " text=\"" + label.text + "\"" : "") + Look(go);
+		}
+
+		// What the screen effects drive: a uGUI text, a Renderer's colour and texture offset, Animator values, particles.
+		static string Look(GameObject go)
+		{
+			StringBuilder sb = new StringBuilder();
+			UnityEngine.UI.Text t = go.GetComponent<UnityEngine.UI.Text>();
+			if (t != null) sb.Append(" text=\"").Append(t.text).Append('"');
+			Renderer r = go.GetComponent<Renderer>();
+			Material m = r == null ? null : r.sharedMaterial;
+			if (m != null) sb.Append(" colour=").Append(m.color).Append(r.enabled ? "" : " (hidden)");
+			if (m != null && m.mainTextureOffset != Vector2.zero) sb.Append(" offset=").Append(m.mainTextureOffset);
+			if (m != null && m.GetFloat("_AllPower") != 0f) sb.Append(" _AllPower=").Append(m.GetFloat("_AllPower").ToString("F2", CultureInfo.InvariantCulture));
+			Animator a = go.GetComponent<Animator>();
+			if (a != null) foreach (var kv in new System.Collections.Generic.SortedDictionary<string, object>(a.parameters)) sb.Append(' ').Append(kv.Key).Append('=').Append(kv.Value);
+			ParticleSystem ps = go.GetComponent<ParticleSystem>();
+			if (ps != null) sb.Append(" emitted=").Append(ps.emitted);
+			ParticleEmitter pe = go.GetComponent<ParticleEmitter>();
+			if (pe != null) sb.Append(" emit=").Append(pe.emit);
+			return sb.ToString();
 		}
 
 		static GameObject Find(string name)

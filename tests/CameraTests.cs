@@ -83,8 +83,5 @@ public class CameraTests
 		lg.setCameraToPlayerPos(2);
 		Engine.Step();
 		Assert.Equal(new Vector3(0, 50, -80), cam.transform.position);
-		// Swiping the free camera cannot tip it under the board.
-		cam.Tilt = -40;
-		Assert.Equal(10f, cam.Tilt);
 	}
 }

@@ -16,6 +16,8 @@ public class ServerTests : IDisposable {
 
 	public ServerTests() {
 		Engine.Reset();
+		Singleton<RoomListener>.Instance = new RoomListener();
+		Singleton<PlayerListener>.Instance = new PlayerListener();
 		server.Start(30100);
 	}
 
@@ -84,6 +86,7 @@ public class ServerTests : IDisposable {
 	public void LoginFailsWhereNothingListensAndOnlyALostConnectionCallsTheDisconnectHandler() {
 		var go = new GameObject("LudoGame");
 		var online = go.AddComponent<OnlinePlay>();
+		online.serverAddress = "127.0.0.1";
 		online.serverPort = 30101;
 		OnlinePlay.loginError = string.Empty;
 		online.loginUser("l@_nobody");

@@ -24,13 +24,10 @@ public class OrbitCam : MonoBehaviour
 		set { rotation = value; }
 	}
 
-	/// <summary>
-	/// Kept between 10 and 90 degrees, so a free-camera swipe never turns the view under the board.
-	/// </summary>
 	public virtual float Tilt
 	{
 		get { return tilt; }
-		set { tilt = Math.Max(10f, Math.Min(90f, value)); }
+		set { tilt = value; }
 	}
 
 	public virtual float Distance

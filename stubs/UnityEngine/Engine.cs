@@ -1,5 +1,5 @@
 // The frame driver that plays Unity's player loop for the host and the tests (not a Unity type):
-// object registry, Start/Update/FixedUpdate/LateUpdate, coroutines, Invoke, triggers, deferred
+// object registry, Start/Update/FixedUpdate/OnAnimatorMove/LateUpdate, coroutines, Invoke, triggers, deferred
 // Destroy, Instantiate's deep clone, SendMessage dispatch and the log.
 using System;
 using System.Collections;
@@ -63,6 +63,7 @@ namespace UnityEngine
 			Time.deltaTime = Time.fixedDeltaTime;
 			for (fixedAccum += dt; fixedAccum >= Time.fixedDeltaTime - 1e-6; fixedAccum -= Time.fixedDeltaTime) RunAll("FixedUpdate");
 			Time.deltaTime = dt;
+			RunAll("OnAnimatorMove");
 			RunAll("LateUpdate");
 			CheckTriggers();
 			foreach (KeyValuePair<Object, double> d in destroyQueue.ToList())
@@ -177,7 +178,7 @@ namespace UnityEngine
 		{
 			List<MonoBehaviour> due = new List<MonoBehaviour>();
 			foreach (GameObject g in objects)
-				if (g.activeInHierarchy)
+				if (g.activeInHierarchy && (method != "OnAnimatorMove" || g.GetComponent<Animator>() != null))
 					foreach (Component c in g.components)
 						if (c is MonoBehaviour && ((MonoBehaviour)c).started && Methods(c.GetType(), method).Length > 0) due.Add((MonoBehaviour)c);
 			foreach (MonoBehaviour mb in due)
