@@ -21,6 +21,7 @@ namespace Host
 		public static readonly string[] Boards = { "Original", "CandyLand", "Ruins", "SnowLand", "PumpkinFarm" };
 		public static readonly string[] Colours = { "Red", "Blue", "Yellow", "Green" };
 		static readonly fieldColorEnum[] FieldColours = { fieldColorEnum.Red, fieldColorEnum.Blue, fieldColorEnum.Yellow, fieldColorEnum.Green };
+		static readonly Color[] Paints = { new Color(1f, 0f, 0f), new Color(0f, 0f, 1f), new Color(1f, 1f, 0f), new Color(0f, 1f, 0f) };
 		const float Radius = 10f, Step = 1.2f;
 
 		static Dictionary<string, GameObject> paths;
@@ -44,6 +45,7 @@ namespace Host
 			BuildWorld();
 			BuildGui();
 			BuildGame(serverAddress, serverPort);
+			BuildEffects();
 			RegisterBoards();
 
 			foreach (MonoBehaviour mb in scripts) Fill(mb);
@@ -56,6 +58,7 @@ namespace Host
 		static void BuildBoard()
 		{
 			Material[] decals = Materials(4);
+			for (int s = 0; s < 4; s++) decals[s].color = Paints[s];
 			for (int r = 0; r < 52; r++)
 			{
 				bool start = r % 13 == 0;
@@ -125,6 +128,7 @@ namespace Host
 			O("Prefabs/SelectCharacter/SelectCharacter");
 			O("Prefabs/SelectCharacter/Price/Label-Price", typeof(UILabel));
 			O("Prefabs/SelectCharacter/Unlock", typeof(ccBuyButton), typeof(BoxCollider));
+			Set(C<UIButtonMessage>("Prefabs/SelectCharacter/Unlock"), "functionName", "buyButton"); // the store button: ccBuyButton.buyButton
 			O("Prefabs/SelectCharacter/Lock");
 			O("Prefabs/SelectCharacter/Outfit");
 			Set(entry.GetComponent<TutorialSelectCharacter>(), "arrows", Off("Prefabs/SelectCharacter/TutorialArrow"));
@@ -132,6 +136,7 @@ namespace Host
 			// A row of the friend list: onlineFriendData, username, OnlineStatus/Label-OnlineStatus.
 			O("Prefabs/FriendRow", typeof(onlineFriendData), typeof(onlineUserEdit), typeof(UIButtonMessage), typeof(BoxCollider));
 			O("Prefabs/FriendRow/username", typeof(UILabel));
+			O("Prefabs/FriendRow/OnlineStatus", typeof(UISprite), typeof(UIButtonColor));
 			O("Prefabs/FriendRow/OnlineStatus/Label-OnlineStatus", typeof(UILabel));
 		}
 
@@ -196,6 +201,8 @@ namespace Host
 			// online settings, lobby, chat, in-game online info
 			string os = "UI Root/Panel-OnlineSettings/Offset/";
 			foreach (string n in new[] { "BG", "BG-Character", "BG-ChangeColor" }) O(os + n, typeof(UISprite));
+			foreach (string n in new[] { "BG-Character", "BG-ChangeColor" }) O(os + n, typeof(UIButtonColor), typeof(BoxCollider));
+			O("UI Root/Panel-OnlineSettings", typeof(UIPanel));
 			O(os + "PlayerName", typeof(UILabel), typeof(UIInput), typeof(BoxCollider));
 			O(os + "CharacterWidget/SelectCharacter");
 			O(os + "UserInfo", typeof(UILabel));
@@ -289,7 +296,12 @@ namespace Host
 
 			// coin shop
 			O("UI Root/Panel-IAP/IAP-Full/Offset", typeof(UIPanel));
-			for (int i = 0; i < 3; i++) O("UI Root/Panel-IAP/IAP-Full/Offset/IAPItem 00" + i + "/Title", typeof(UILabel));
+			for (int i = 0; i < 3; i++)
+			{
+				string item = "UI Root/Panel-IAP/IAP-Full/Offset/IAPItem 00" + i;
+				O(item + "/Title", typeof(UILabel));
+				Set(C<buyButtonFunc>(item), "buyButton", O(item + "/BuyButton", typeof(BoxCollider))); // a pack's buy button closes the shop
+			}
 			O("UI Root/Panel-IAP/FreeOffersOnly");
 			O("UI Root/Panel-IAP/ScrollBar", typeof(UIScrollBar));
 			Set(C<IAP>("UI Root/Panel-IAP"), "offset", paths["UI Root/Panel-IAP/IAP-Full/Offset"], "scrollBar", C<UIScrollBar>("UI Root/Panel-IAP/ScrollBar"),
@@ -386,6 +398,7 @@ namespace Host
 			O("GameFunctions", typeof(GameFunctions));
 			Set(C<GameFunctions>("GameFunctions"), "bundleIdentifier", Prefix, "gameName", "Ludo 3D", "versionCheckOnline", false);
 			O("Store", typeof(SIS.DBManager), typeof(SIS.IAPManager));
+			O("ExportGooglePlayIAP", typeof(ExportGooglePlayIAP)); // the store-list export tool, idle until startExport is ticked
 			O("GameServices", typeof(GameSevicesController), typeof(SaveGameDataOnline), typeof(AchievementsService));
 			Set(C<SaveGameDataOnline>("GameServices"), "dbManager", paths["Store"]);
 			O("CharacterIAPController", typeof(CharacterIAPController));
@@ -443,6 +456,22 @@ namespace Host
 			(b.GetComponent<UIButton>() ?? b.AddComponent<UIButton>()).onClick.Add(d);
 		}
 
+		// ---- the effects not reached through the fields above: frame-rate labels, gestures, platform objects, outfits ----
+		static void BuildEffects()
+		{
+			Set(C<FPS>("UI Root/Label-FPS"), "myLabel", C<UILabel>("UI Root/Label-FPS"));
+			Set(C<FpsDisplay>("UI Root/Canvas/Text-FPS"), "fpsText", C<Text>("UI Root/Canvas/Text-FPS"));
+			O("LudoGame", typeof(gestureController));
+			Set(C<PlatformEnebleObjects>("UI Root"), "Android", true, "GO", new[] { Off("UI Root/Panel-MainMenu/AndroidOnly") });
+			O("GameNews-Persistent", typeof(DontDestroy));
+			foreach (string name in Characters)
+			{
+				Material[] skin = Materials(1);
+				C<MeshRenderer>("Prefabs/" + name + "/Body").sharedMaterials = skin;
+				Set(C<outfitController>("Prefabs/" + name), "characterMaterials", skin);
+			}
+		}
+
 		// ---- board scenes 1..5: each holds the four start squares ----
 		static void RegisterBoards()
 		{
@@ -453,9 +482,12 @@ namespace Host
 					{
 						GameObject sq = new GameObject("start_square_" + Colours[s].ToLower());
 						sq.transform.position = Polar(Radius, 13 * s) + new Vector3(0f, -0.01f, 0f);
-						sq.AddComponent<MeshRenderer>();
+						sq.AddComponent<MeshRenderer>().material.color = Paints[s];
 						sq.AddComponent<homeFlash>();
 					}
+					// the board's animated surfaces: scrolling water, a scrolling band, a fading rim glow
+					foreach (Type t in new[] { typeof(AnimateUV2), typeof(SM_UVScroller), typeof(SM_TransRimShaderFader) })
+						new GameObject(t.Name, typeof(MeshRenderer), t);
 				});
 		}
 

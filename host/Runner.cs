@@ -95,7 +95,8 @@ namespace Host
 			if (t != null) sb.Append(" text=\"").Append(t.text).Append('"');
 			Renderer r = go.GetComponent<Renderer>();
 			Material m = r == null ? null : r.sharedMaterial;
-			if (m != null) sb.Append(" colour=").Append(m.color).Append(r.enabled ? "" : " (hidden)");
+			if (m != null) sb.Append(" colour=").Append(m.color);
+			if (r != null && !r.enabled) sb.Append(" (hidden)");
 			if (m != null && m.mainTextureOffset != Vector2.zero) sb.Append(" offset=").Append(m.mainTextureOffset);
 			if (m != null && m.GetFloat("_AllPower") != 0f) sb.Append(" _AllPower=").Append(m.GetFloat("_AllPower").ToString("F2", CultureInfo.InvariantCulture));
 			Animator a = go.GetComponent<Animator>();

@@ -88,6 +88,7 @@ public class LudoOnlineMessages : MonoBehaviour
             // -1 marks an empty slot. getPlayerColorId and the remote-slot loops rely on this.
             onlineIds[i] = -1;
             onlineCharacterName[i] = String.Empty;
+            onlineUsernames[i] = String.Empty;
         }
     }
 
@@ -98,6 +99,8 @@ public class LudoOnlineMessages : MonoBehaviour
             // The payload is the id of the player who moves first, passed on unchanged to
             // startOnlineGame.
             int playFirstId = UnityBuiltins.parseInt(messageData);
+            // A character name that arrived in the same frame is applied before the pawns spawn.
+            if (playerDataUpdated && getPlayerColorId(playerIdUpdated) > -1) { changePlayerCharacterName(getPlayerColorId(playerIdUpdated), playerCharNameUpdated); playerDataUpdated = false; }
             GameObject.Find("LudoGame").SendMessage("startOnlineGame", playFirstId);
         }
     }
@@ -278,6 +281,8 @@ public class LudoOnlineMessages : MonoBehaviour
             {
                 onlineIds[onlinePlayerColorId] = RuntimeServices.UnboxInt32(item.Key);
                 onlineUsernames[onlinePlayerColorId] = playerIdToUsername(RuntimeServices.UnboxInt32(item.Key));
+                // An opponent who is not a friend gets the name from the server.
+                if (onlineUsernames[onlinePlayerColorId] == String.Empty) { int seat = onlinePlayerColorId, id = onlineIds[seat]; ServerPlayer.GetAccount((uint)id, delegate(Protocol.Account acc) { if (acc != null && onlineIds[seat] == id) onlineUsernames[seat] = acc.Id; }); }
                 onlinePlayers++;
                 // Each value is the player's own key/value table. Only "charname" is used from it.
                 foreach (DictionaryEntry kvp in (IEnumerable)item.Value)
@@ -399,6 +404,8 @@ public class LudoOnlineMessages : MonoBehaviour
                 usernameFound = ((OnlinePlay)ludoGameGO.GetComponent(typeof(OnlinePlay))).friendsNames[j];
             }
         }
+        // Not a friend: the name of the seat the player sits in.
+        if (usernameFound == String.Empty && getPlayerColorId(playerId) > -1) usernameFound = onlineUsernames[getPlayerColorId(playerId)];
         return usernameFound;
     }
 

@@ -26,7 +26,7 @@ public class coinHandler : MonoBehaviour
 		var coinsBefore = SIS.DBManager.GetFunds("Coins");
 		SIS.DBManager.IncreaseFunds("Coins", amount);
 		SIS.DBManager.Save();
-		UnityEngine.GameObject.Find("EffectController").SendMessage("playEffect", 0);
+		UnityEngine.GameObject.Find("EffectController").SendMessage("playEffect", (object)0);
 		{
 			int i = default(int);
 			for (i = 0; (i < ((Array)(coinLabels)).Length); i++)
@@ -89,7 +89,7 @@ public class coinHandler : MonoBehaviour
 	/// </summary>
 	public virtual IEnumerator resultAddCoins2(int amount)
 	{
-		UnityEngine.GameObject.Find("EffectController").SendMessage("playEffect", 0);
+		UnityEngine.GameObject.Find("EffectController").SendMessage("playEffect", (object)0);
 		addCoins((int)(amount));
 		yield return (new UnityEngine.WaitForSeconds((float)(2f)));
 		//wait 2sec

@@ -140,7 +140,7 @@ namespace KonquestServer {
 				return;
 			}
 			uint room = (uint?)m["room"] ?? 0, player = (uint?)m["player"] ?? 0;
-			string name = (string)m["name"], data = (string)m["data"];
+			string name = (string)m["name"], data = m["data"] is JsonValue v ? (string)v : null;
 			switch ((string)m["push"]) {
 			case "FriendOnlineStatus": Players.handler_FriendOnlineStatus?.Invoke(player, (bool)m["online"]); break;
 			case "PlayerMessage": if (Players.handlers_PlayerMessage.TryGetValue(name, out var pm)) pm(player, data); break;

@@ -338,23 +338,27 @@ namespace UnityEngine
 		{
 			List<Collider> all = new List<Collider>();
 			foreach (GameObject g in objects) if (g.activeInHierarchy) foreach (Component c in g.components) if (c is Collider && ((Collider)c).enabled && !c.destroyed) all.Add((Collider)c);
+			// Collider positions are taken once a frame (world positions are costly; a whole game must run in seconds).
+			Vector3[] at = all.Select(c => c.transform.position).ToArray();
+			HashSet<Collider> alive = new HashSet<Collider>(all);
 			foreach (GameObject g in objects.ToList())
 			{
 				if (!g.activeInHierarchy || !g.components.Any(mb => mb is MonoBehaviour && Methods(mb.GetType(), "OnTriggerEnter").Length > 0)) continue;
-				List<GameObject> sub = Subtree(g);
+				HashSet<GameObject> sub = new HashSet<GameObject>(Subtree(g));
 				if (!all.Any(c => sub.Contains(c.go))) continue;
 				HashSet<Collider> inside;
 				if (!contacts.TryGetValue(g, out inside)) contacts[g] = inside = new HashSet<Collider>();
 				Vector3 p = g.transform.position;
-				foreach (Collider c in all)
+				for (int i = 0; i < all.Count; i++)
 				{
+					Collider c = all[i];
 					if (sub.Contains(c.go)) continue;
-					Vector3 q = c.transform.position;
+					Vector3 q = at[i];
 					bool now = new Vector2(p.x - q.x, p.z - q.z).magnitude <= TriggerRadius && Math.Abs(p.y - q.y) < TriggerHeight;
 					if (now && inside.Add(c)) Send(g, "OnTriggerEnter", c, true, SendMessageOptions.DontRequireReceiver);
 					else if (!now && inside.Remove(c)) Send(g, "OnTriggerExit", c, true, SendMessageOptions.DontRequireReceiver);
 				}
-				inside.RemoveWhere(c => !all.Contains(c));
+				inside.RemoveWhere(c => !alive.Contains(c));
 			}
 		}
 
