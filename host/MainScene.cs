@@ -127,8 +127,9 @@ namespace Host
 			Set(entry.GetComponent<UIButtonMessage>(), "functionName", "chooseCharacterButtonPressed");
 			O("Prefabs/SelectCharacter/SelectCharacter");
 			O("Prefabs/SelectCharacter/Price/Label-Price", typeof(UILabel));
-			O("Prefabs/SelectCharacter/Unlock", typeof(ccBuyButton), typeof(BoxCollider));
-			Set(C<UIButtonMessage>("Prefabs/SelectCharacter/Unlock"), "functionName", "buyButton"); // the store button: ccBuyButton.buyButton
+			// the store button sits under Unlock: ccBuyButton names the entry two levels up
+			Set(C<UIButtonMessage>("Prefabs/SelectCharacter/Unlock/BuyButton"), "functionName", "buyButton");
+			O("Prefabs/SelectCharacter/Unlock/BuyButton", typeof(ccBuyButton), typeof(BoxCollider));
 			O("Prefabs/SelectCharacter/Lock");
 			O("Prefabs/SelectCharacter/Outfit");
 			Set(entry.GetComponent<TutorialSelectCharacter>(), "arrows", Off("Prefabs/SelectCharacter/TutorialArrow"));
@@ -293,6 +294,11 @@ namespace Host
 				"rewardCheckMarks", new[] { O("UI Root/Panel-OnlineRewards/RequesterRewards/Check0"), O("UI Root/Panel-OnlineRewards/RequesterRewards/Check1") });
 			Set(C<RequesterUpdateAvailable>("UI Root/Panel-UpdateAvailable"), "yesNoButtons", O("UI Root/Panel-UpdateAvailable/RequesterUpdateAvailable/YesNo"),
 				"okButton", O("UI Root/Panel-UpdateAvailable/RequesterUpdateAvailable/OK"));
+			// the coming-soon pages fade through their panels; the how-to-play page carries its own text (the game's terms)
+			string cs = "UI Root/Panel-RequesterComingSoon/RequesterComingSoon/", hp = "UI Root/Panel-RequesterInstructions-Scroll/RequesterInstructions-Scroll/";
+			Set(C<RequesterComingSoon>("UI Root/Panel-RequesterComingSoon"), "page1", O(cs + "Page1", typeof(UIPanel)), "page2", O(cs + "Page2", typeof(UIPanel)));
+			C<UILabel>(hp + "Header").text = I2.Loc.LocalizationManager.GetTermTranslation("INSTRUCTIONS_HOWTOPLAY");
+			C<UILabel>(hp + "Info").text = string.Join("\n\n", Array.ConvertAll(new[] { "CLICK_DIE", "TUTORIAL_11", "TUTORIAL_13" }, I2.Loc.LocalizationManager.GetTermTranslation));
 
 			// coin shop
 			O("UI Root/Panel-IAP/IAP-Full/Offset", typeof(UIPanel));
@@ -439,6 +445,22 @@ namespace Host
 			Button(ui + "InGame/Panel-Pause/Sfx", gc, "setSfxButton");
 			Button(ui + "Panel-Results/Panel-ResultButtons/Restart", gc, "resultButtonPressed", "Restart");
 			Button(ui + "Panel-Results/Panel-ResultButtons/MainMenu", gc, "gotoMainMenuFromResultScreen");
+			// menus: camera panel, boards, Christmas settings, tutorial skip, language flags
+			Button(ui + "InGame/InGameMenu/Camera-Button", gc, "showCameraSettings");
+			foreach (string c in new[] { "Top", "Side", "Corner", "Exit" }) Button(ui + "InGame/Panel-CameraSettings/" + c, gc, "cameraSettingsAction", c);
+			LudoGame game = lg.GetComponent<LudoGame>();
+			for (int i = 0; i < Boards.Length; i++) Button(ui + "InGame/Panel-Pause/Boards/" + Boards[i], game, (i == 4 ? "changeBoardTo" : "chageBoardTo") + Boards[i]);
+			ChristmasSettings xmas = C<ChristmasSettings>(ui + "InGame");
+			xmas.masterEnable = true;
+			Button(ui + "InGame/InGameMenu/SantaHatButton", xmas, "showSettings");
+			Button(ui + "InGame/ChristmasSettings/Close", xmas, "hideSettings");
+			xmas.checkBoxSnow.onChange.Add(new EventDelegate(xmas, "snowOnOff"));
+			xmas.checkBoxSnowGround.onChange.Add(new EventDelegate(xmas, "snowGroundOnOff"));
+			xmas.checkBoxSantaHat.onChange.Add(new EventDelegate(xmas, "santaHatOnOff"));
+			Button(ui + "TutorialArrows/SkipTutorial", C<Tutorial>("Tutorial"), "skipTutorial");
+			tsLanguage lang = lg.GetComponent<tsLanguage>();
+			Button(ui + "Panel-MainMenu/Language/FlagButton", lang, "showLanguageSelectorButton");
+			foreach (string code in new[] { "EN", "DE", "FR", "ES", "IT", "NO", "SE", "DK", "FI" }) Button(ui + "Panel-SelectLanguage/" + code, lang, "changeLanguageButton", code);
 		}
 
 		static void Button(string path, MonoBehaviour target, string method, object arg = null)

@@ -323,6 +323,7 @@ public partial class characterChooser : MonoBehaviour {
 					// A trial costs 100 coins; the price from getVirtualItemData is not used here.
 					if (SIS.DBManager.GetFunds("Coins") >= 100){
 						GameObject.Find("CoinHandler").SendMessage("useCoins",100);
+						((LudoGame)GameObject.Find("LudoGame").GetComponent(typeof(LudoGame))).tryCharPaid[curPlayer] = true;
 						int yposition = 0;
 						chooserPanel.transform.localPosition = new Vector3(chooserPanel.transform.localPosition.x,yposition,chooserPanel.transform.localPosition.z);
 						haveCoinsPanel.SetActive(false);

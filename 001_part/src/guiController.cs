@@ -282,6 +282,7 @@ public partial class guiController : MonoBehaviour
 
 		PlayerPrefs.SetString("Type", type);
 		PlayerPrefs.Save();
+		SIS.DBManager.Save();
 	}
 	
 	

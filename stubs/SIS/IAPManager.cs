@@ -99,7 +99,7 @@ namespace SIS
 			answer = () =>
 			{
 				Engine.Frame -= answer;
-				if (purchaseFailedEvent != null) purchaseFailedEvent("PurchasingUnavailable");
+				Raise(purchaseFailedEvent, "PurchasingUnavailable");
 			};
 			Engine.Frame += answer;
 		}
@@ -112,7 +112,15 @@ namespace SIS
 			if (o != null && o.coinsGranted != 0) DBManager.IncreaseFunds("Coins", o.coinsGranted);
 			DBManager.Save();
 			Debug.Log("IAPManager: purchase of " + id + " completed");
-			if (purchaseSucceededEvent != null) purchaseSucceededEvent(id);
+			Raise(purchaseSucceededEvent, id);
+		}
+
+		/// <summary>Tells every listener that still lives (a destroyed script's handler is skipped).</summary>
+		static void Raise(Action<string> e, string arg)
+		{
+			if (e == null) return;
+			foreach (Action<string> a in e.GetInvocationList())
+				if (!(a.Target is UnityEngine.Object) || (UnityEngine.Object)a.Target) a(arg);
 		}
 
 		public class StoreController

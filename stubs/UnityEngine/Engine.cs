@@ -80,6 +80,8 @@ namespace UnityEngine
 
 		public static void Reset()
 		{
+			// The old scene's objects are gone: handlers they left in static events (billing, store) see them as destroyed.
+			foreach (GameObject g in objects) { g.destroyed = true; foreach (Component c in g.components) c.destroyed = true; }
 			objects.Clear(); routines.Clear(); invokes.Clear(); startQueue.Clear(); destroyQueue.Clear(); contacts.Clear();
 			Frame = null;
 			clock = 0; fixedAccum = 0; frameCount = 0;
@@ -364,7 +366,7 @@ namespace UnityEngine
 
 		internal static void QueueDestroy(Object o, float t) { destroyQueue.Add(new KeyValuePair<Object, double>(o, clock + t)); }
 
-		static void DestroyNow(Object o)
+		internal static void DestroyNow(Object o)
 		{
 			if (o.destroyed) return;
 			GameObject g = o as GameObject;

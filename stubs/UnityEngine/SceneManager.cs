@@ -76,6 +76,10 @@ namespace UnityEngine.SceneManagement
 
 		internal static void LoadPending()
 		{
+			// An unload asked for before the load completes first: its objects are gone when the new scene is found.
+			if (pending.Count > 0)
+				foreach (Scene u in unloading)
+					foreach (GameObject g in Engine.objects.ToArray()) if (g.transform.parent == null && g.sceneHandle == u.handle) Engine.DestroyNow(g);
 			foreach (Scene s in pending.ToArray())
 			{
 				pending.Remove(s);
