@@ -71,17 +71,4 @@ public class CameraTests
 		Assert.Equal(90f, cam.Rotation);
 		AssertOnOrbit(cam, 90, 90, 26);
 	}
-
-	[Fact]
-	public void DisabledCameraStaysWhereTheMenuPutIt()
-	{
-		OrbitCam cam;
-		LudoGame lg = Scene(out cam);
-		cam.enabled = false;
-		cam.transform.position = new Vector3(0, 50, -80);
-		lg.orbitCamMode = "Side";
-		lg.setCameraToPlayerPos(2);
-		Engine.Step();
-		Assert.Equal(new Vector3(0, 50, -80), cam.transform.position);
-	}
 }

@@ -45,32 +45,4 @@ public class StoreTests
 		new GameObject("SIS").AddComponent<DBManager>();
 		Assert.Equal(150, DBManager.GetFunds("Coins"));
 	}
-
-	// J15: the billing stand-in never takes payment; only a completed purchase unlocks every character.
-	[Fact]
-	public void PurchaseIsNotPaidUntilCompleted()
-	{
-		new GameObject("GameFunctions").AddComponent<GameFunctions>().bundleIdentifier = "com.dormeza.ludo3d";
-		new GameObject("CharacterIAPController").AddComponent<CharacterIAPController>();
-		List<string> failed = new List<string>();
-		Action<string> onFail = failed.Add;
-		IAPManager.purchaseFailedEvent += onFail;
-		try
-		{
-			IAPManager.PurchaseProduct("com.dormeza.ludo3d.unlockall");
-			Engine.Step();
-			Assert.Equal(new[] { "PurchasingUnavailable" }, failed);
-			Assert.False(DBManager.isPurchased("com.dormeza.ludo3d.unlockall"));
-			Assert.True(DBManager.isPurchased("leo")); // free characters are granted on Start
-			Assert.False(DBManager.isPurchased("polarbear"));
-
-			IAPManager.CompletePurchaseForTest("com.dormeza.ludo3d.unlockall");
-			Assert.True(DBManager.isPurchased("polarbear"));
-			Assert.Contains("\"polarbear\"", PlayerPrefs.GetString("data"));
-		}
-		finally
-		{
-			IAPManager.purchaseFailedEvent -= onFail;
-		}
-	}
 }

@@ -100,7 +100,11 @@ public class LudoOnlineMessages : MonoBehaviour
             // startOnlineGame.
             int playFirstId = UnityBuiltins.parseInt(messageData);
             // A character name that arrived in the same frame is applied before the pawns spawn.
-            if (playerDataUpdated && getPlayerColorId(playerIdUpdated) > -1) { changePlayerCharacterName(getPlayerColorId(playerIdUpdated), playerCharNameUpdated); playerDataUpdated = false; }
+            if (playerDataUpdated && getPlayerColorId(playerIdUpdated) > -1)
+            {
+                changePlayerCharacterName(getPlayerColorId(playerIdUpdated), playerCharNameUpdated);
+                playerDataUpdated = false;
+            }
             GameObject.Find("LudoGame").SendMessage("startOnlineGame", playFirstId);
         }
     }
@@ -282,7 +286,16 @@ public class LudoOnlineMessages : MonoBehaviour
                 onlineIds[onlinePlayerColorId] = RuntimeServices.UnboxInt32(item.Key);
                 onlineUsernames[onlinePlayerColorId] = playerIdToUsername(RuntimeServices.UnboxInt32(item.Key));
                 // An opponent who is not a friend gets the name from the server.
-                if (onlineUsernames[onlinePlayerColorId] == String.Empty) { int seat = onlinePlayerColorId, id = onlineIds[seat]; ServerPlayer.GetAccount((uint)id, delegate(Protocol.Account acc) { if (acc != null && onlineIds[seat] == id) onlineUsernames[seat] = acc.Id; }); }
+                if (onlineUsernames[onlinePlayerColorId] == String.Empty)
+                {
+                    int seat = onlinePlayerColorId;
+                    int id = onlineIds[seat];
+                    ServerPlayer.GetAccount((uint)id, delegate(Protocol.Account acc)
+                    {
+                        if (acc != null && onlineIds[seat] == id)
+                            onlineUsernames[seat] = acc.Id;
+                    });
+                }
                 onlinePlayers++;
                 // Each value is the player's own key/value table. Only "charname" is used from it.
                 foreach (DictionaryEntry kvp in (IEnumerable)item.Value)
@@ -405,7 +418,8 @@ public class LudoOnlineMessages : MonoBehaviour
             }
         }
         // Not a friend: the name of the seat the player sits in.
-        if (usernameFound == String.Empty && getPlayerColorId(playerId) > -1) usernameFound = onlineUsernames[getPlayerColorId(playerId)];
+        if (usernameFound == String.Empty && getPlayerColorId(playerId) > -1)
+            usernameFound = onlineUsernames[getPlayerColorId(playerId)];
         return usernameFound;
     }
 
