@@ -11,7 +11,6 @@ namespace SimpleJSON
 	public class JSONNode
 	{
 		public virtual JSONNode this[string key] { get { return null; } set { } }
-		public virtual JSONNode this[int index] { get { return null; } set { } }
 		public virtual string Value { get { return string.Empty; } set { } }
 		public virtual void Add(string key, JSONNode item) { }
 		public void Add(JSONNode item) { Add(null, item); }
@@ -181,12 +180,6 @@ namespace SimpleJSON
 	public class JSONArray : JSONNode
 	{
 		readonly List<JSONNode> list = new List<JSONNode>();
-
-		public override JSONNode this[int index]
-		{
-			get { return index >= 0 && index < list.Count ? list[index] : new JSONLazyCreator(this, null); }
-			set { if (index >= 0 && index < list.Count) list[index] = value; else list.Add(value); }
-		}
 
 		public override void Add(string key, JSONNode item) { list.Add(item); }
 

@@ -1,5 +1,5 @@
 // The frame driver that plays Unity's player loop for the host and the tests (not a Unity type):
-// object registry, Start/Update/FixedUpdate/OnAnimatorMove/LateUpdate, coroutines, Invoke, triggers, deferred
+// object registry, Start/Update/FixedUpdate/OnAnimatorMove/LateUpdate, coroutines, triggers, deferred
 // Destroy, Instantiate's deep clone, SendMessage dispatch and the log.
 using System;
 using System.Collections;
@@ -19,7 +19,6 @@ namespace UnityEngine
 
 		internal static List<GameObject> objects = new List<GameObject>();
 		internal static List<Coroutine> routines = new List<Coroutine>();
-		internal static List<InvokeEntry> invokes = new List<InvokeEntry>();
 		static List<MonoBehaviour> startQueue = new List<MonoBehaviour>();
 		static List<KeyValuePair<Object, double>> destroyQueue = new List<KeyValuePair<Object, double>>();
 		static Dictionary<GameObject, HashSet<Collider>> contacts = new Dictionary<GameObject, HashSet<Collider>>();
@@ -27,7 +26,6 @@ namespace UnityEngine
 		internal static double clock, fixedAccum;
 		internal static int frameCount;
 
-		internal class InvokeEntry { public MonoBehaviour owner; public string method; public double at; public float rate; public int frame; }
 
 		public static void Step(float dt = 1f / 30f)
 		{
@@ -46,13 +44,6 @@ namespace UnityEngine
 				Call(mb, "Start");
 			}
 			RunAll("Update");
-			foreach (InvokeEntry i in invokes.ToList())
-			{
-				if (!invokes.Contains(i) || i.frame >= frameCount || clock + 1e-6 < i.at) continue;
-				if (i.owner.destroyed || i.rate < 0) invokes.Remove(i);
-				else i.at += Math.Max(i.rate, 1e-4f);
-				if (!i.owner.destroyed) CallByName(i.owner, i.method, null, false);
-			}
 			foreach (Coroutine c in routines.ToList())
 			{
 				if (c.done || c.yieldFrame >= frameCount || clock + 1e-6 < c.resumeAt) continue;
@@ -82,7 +73,7 @@ namespace UnityEngine
 		{
 			// The old scene's objects are gone: handlers they left in static events (billing, store) see them as destroyed.
 			foreach (GameObject g in objects) { g.destroyed = true; foreach (Component c in g.components) c.destroyed = true; }
-			objects.Clear(); routines.Clear(); invokes.Clear(); startQueue.Clear(); destroyQueue.Clear(); contacts.Clear();
+			objects.Clear(); routines.Clear(); startQueue.Clear(); destroyQueue.Clear(); contacts.Clear();
 			Frame = null;
 			clock = 0; fixedAccum = 0; frameCount = 0;
 			Time.deltaTime = 0;
@@ -206,13 +197,6 @@ namespace UnityEngine
 			return m == null ? null : Invoke(mb, m, new object[0]);
 		}
 
-		internal static object CallByName(MonoBehaviour mb, string name, object value, bool hasArg)
-		{
-			MethodInfo m = Pick(mb, name, value, hasArg);
-			if (m == null) { Debug.LogError("Trying to call method " + mb.GetType().Name + "." + name + " which does not exist or has other parameters."); return null; }
-			return Invoke(mb, m, m.GetParameters().Length == 0 ? new object[0] : new[] { value }, false);
-		}
-
 		static MethodInfo Pick(MonoBehaviour mb, string name, object value, bool hasArg)
 		{
 			MethodInfo[] ms = Methods(mb.GetType(), name);
@@ -227,7 +211,7 @@ namespace UnityEngine
 		static bool Numeric(Type t) { return t.IsPrimitive && t != typeof(bool) && t != typeof(char); }
 
 		// A method returning IEnumerator is started as a coroutine unless the caller starts it.
-		static object Invoke(MonoBehaviour mb, MethodInfo m, object[] args, bool start = true)
+		static object Invoke(MonoBehaviour mb, MethodInfo m, object[] args)
 		{
 			object r = null;
 			ParameterInfo[] ps = m.GetParameters();
@@ -235,7 +219,7 @@ namespace UnityEngine
 				args = new[] { Convert.ChangeType(args[0], ps[0].ParameterType) }; // a number given to a parameter of another number type
 			Guard(() => r = m.Invoke(mb, args), mb);
 			IEnumerator e = r as IEnumerator;
-			if (start && e != null && m.ReturnType == typeof(IEnumerator)) { StartRoutine(mb, e, m.Name); return null; }
+			if (e != null && m.ReturnType == typeof(IEnumerator)) { StartRoutine(mb, e); return null; }
 			return r;
 		}
 
@@ -282,7 +266,7 @@ namespace UnityEngine
 			return found;
 		}
 
-		internal static Coroutine StartRoutine(MonoBehaviour mb, IEnumerator e, string methodName)
+		internal static Coroutine StartRoutine(MonoBehaviour mb, IEnumerator e)
 		{
 			if (e == null) return null;
 			if (mb.destroyed || !mb.gameObject.activeInHierarchy)
@@ -290,7 +274,7 @@ namespace UnityEngine
 				Debug.LogError("Coroutine couldn't be started because the the game object '" + mb.name + "' is inactive!");
 				return null;
 			}
-			Coroutine c = new Coroutine { owner = mb, root = e, methodName = methodName };
+			Coroutine c = new Coroutine { owner = mb, root = e };
 			c.stack.Push(e);
 			routines.Add(c);
 			Advance(c);
@@ -327,11 +311,6 @@ namespace UnityEngine
 		internal static void StopRoutines(MonoBehaviour mb, Func<Coroutine, bool> which)
 		{
 			foreach (Coroutine c in routines.ToList()) if (c.owner == (object)mb && which(c)) Finish(c);
-		}
-
-		internal static void AddInvoke(MonoBehaviour mb, string method, float time, float rate)
-		{
-			invokes.Add(new InvokeEntry { owner = mb, method = method, at = clock + time, rate = rate, frame = frameCount });
 		}
 
 		// Triggers: an active object with a Collider in its hierarchy and a script with OnTriggerEnter
@@ -397,7 +376,7 @@ namespace UnityEngine
 			GameObject g = o as GameObject;
 			if (g != null) { g.destroyed = true; objects.Remove(g); contacts.Remove(g); }
 			MonoBehaviour mb = o as MonoBehaviour;
-			if (mb != null) { mb.destroyed = true; StopRoutines(mb, c => true); invokes.RemoveAll(i => i.owner == (object)mb); }
+			if (mb != null) { mb.destroyed = true; StopRoutines(mb, c => true); }
 		}
 
 		// Instantiate: copies the hierarchy, its transforms and components; fields are copied and any

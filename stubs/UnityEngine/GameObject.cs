@@ -28,7 +28,6 @@ namespace UnityEngine
 		}
 
 		public Transform transform { get { return _transform; } }
-		public GameObject gameObject { get { return this; } }
 		public bool activeSelf { get { return activeSelfField; } }
 		public bool activeInHierarchy
 		{
@@ -40,7 +39,6 @@ namespace UnityEngine
 				return true;
 			}
 		}
-		public SceneManagement.Scene scene { get { return SceneManagement.SceneManager.ByHandle(_transform.root.go.sceneHandle); } }
 
 		public void SetActive(bool value)
 		{
@@ -69,11 +67,6 @@ namespace UnityEngine
 			return null;
 		}
 		public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
-		public Component GetComponent(string type)
-		{
-			foreach (Component c in components) if (!c.destroyed && c.GetType().Name == type) return c;
-			return null;
-		}
 		public T[] GetComponents<T>()
 		{
 			List<T> r = new List<T>();
@@ -87,19 +80,6 @@ namespace UnityEngine
 			return null;
 		}
 		public T GetComponentInChildren<T>() { return (T)(object)GetComponentInChildren(typeof(T)); }
-		public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
-		public T[] GetComponentsInChildren<T>(bool includeInactive)
-		{
-			List<T> r = new List<T>();
-			foreach (GameObject g in Engine.Subtree(this))
-				if (includeInactive || g.activeInHierarchy) r.AddRange(g.GetComponents<T>());
-			return r.ToArray();
-		}
-		public T GetComponentInParent<T>()
-		{
-			for (Transform t = _transform; t != null; t = t.parent) { T c = t.go.GetComponent<T>(); if (c != null) return c; }
-			return default(T);
-		}
 
 		public void SendMessage(string methodName) { Engine.Send(this, methodName, null, false, SendMessageOptions.RequireReceiver); }
 		public void SendMessage(string methodName, object value) { Engine.Send(this, methodName, value, true, SendMessageOptions.RequireReceiver); }

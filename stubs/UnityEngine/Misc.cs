@@ -10,7 +10,6 @@ namespace UnityEngine
 		public static float deltaTime { get; internal set; }
 		public static float realtimeSinceStartup { get { return (float)Engine.clock; } }
 		public static float fixedDeltaTime = 0.02f;
-		public static int frameCount { get { return Engine.frameCount; } }
 	}
 
 	public static class Debug
@@ -55,12 +54,11 @@ namespace UnityEngine
 	public static class Input
 	{
 		static readonly System.Collections.Generic.HashSet<KeyCode> down = new System.Collections.Generic.HashSet<KeyCode>();
-		// Host: the key counts as pressed (GetKeyDown and GetKey) during the next frame.
+		// Host: the key counts as pressed (GetKeyDown) during the next frame.
 		public static void PressKey(KeyCode key) { down.Add(key); }
 		internal static void EndFrame() { down.Clear(); }
 		internal static void Reset() { down.Clear(); }
 		public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
-		public static bool GetKey(KeyCode key) { return down.Contains(key); }
 	}
 
 	public static class LayerMask

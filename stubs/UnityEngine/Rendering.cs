@@ -12,7 +12,6 @@ namespace UnityEngine
 		public Material() { }
 		public Material(Material source) { name = source.name; foreach (var kv in source.props) props[kv.Key] = kv.Value; }
 		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
-		public Texture mainTexture { get { return (Texture)Get("_MainTex"); } set { props["_MainTex"] = value; } }
 		public Vector2 mainTextureOffset { get { return GetTextureOffset("_MainTex"); } set { SetTextureOffset("_MainTex", value); } }
 		object Get(string key) { object v; return props.TryGetValue(key, out v) ? v : null; }
 		public void SetColor(string name, Color value) { props[name] = value; }
@@ -68,7 +67,6 @@ namespace UnityEngine
 	public class Texture2D : Texture
 	{
 		Color[] pixels;
-		public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, false) { }
 		public Texture2D(int width, int height, TextureFormat format, bool mipChain)
 		{
 			this.width = width; this.height = height;
@@ -115,23 +113,15 @@ namespace UnityEngine
 		public RuntimeAnimatorController runtimeAnimatorController;
 		[NonSerialized] public readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
 		public void SetTrigger(string name) { parameters[name] = true; }
-		public void SetBool(string name, bool value) { parameters[name] = value; }
 		public void SetFloat(string name, float value) { parameters[name] = value; }
 		public void SetInteger(string name, int value) { parameters[name] = value; }
-		public bool GetBool(string name) { object v; return parameters.TryGetValue(name, out v) && v is bool && (bool)v; }
 		public float GetFloat(string name) { object v; return parameters.TryGetValue(name, out v) && v is float ? (float)v : 0f; }
-		public int GetInteger(string name) { object v; return parameters.TryGetValue(name, out v) && v is int ? (int)v : 0; }
 	}
 
 	public class AudioClip : Object { }
 
 	public class AudioSource : Behaviour
 	{
-		public AudioClip clip;
-		public float volume = 1f;
-		public bool isPlaying { get; private set; }
-		public void Play() { isPlaying = true; }
-		public void Stop() { isPlaying = false; }
 		public void PlayOneShot(AudioClip clip) { Debug.Log("PlayOneShot " + (clip == null ? "null" : clip.name)); }
 	}
 

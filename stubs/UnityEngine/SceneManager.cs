@@ -48,12 +48,6 @@ namespace UnityEngine.SceneManagement
 		}
 
 		internal static int CurrentHandle() { return building; }
-		internal static Scene ByHandle(int h)
-		{
-			foreach (Scene s in scenes) if (s.handle == h) return s;
-			foreach (Scene s in unloading) if (s.handle == h) return s;
-			return scenes[0];
-		}
 
 		public static int sceneCount { get { return scenes.Count; } }
 		public static Scene GetSceneAt(int index) { return scenes[index]; }
