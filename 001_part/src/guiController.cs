@@ -521,8 +521,7 @@ public partial class guiController : MonoBehaviour
 				playerCharacterVisual[seat].SetActive(true);
 				setPlayerSettingsCharacter(charName);
 			}
-			// The panel is only tweened shut when it is open; showPlayerSettings sets seats with it closed.
-			if(setPlayerTypePanel.activeSelf) tweenPlayerTypePanel(false);
+			tweenPlayerTypePanel(false);
 			tweenPlayerBoxes(true);
 		}
 		if((seat == 0 && Tutorial.tutor == 2) || (seat == 2 && Tutorial.tutor == 6)) tutorial.SendMessage("doTutorial");
