@@ -1,6 +1,8 @@
 // J7 camera: LudoGame.setCameraToPlayerPos turns the OrbitCam on its mainCamera to the seat's angle,
 // and OrbitCam places "Main Camera" on that orbit around the board's centre, looking at it.
 using System;
+using System.IO;
+using Host;
 using UnityEngine;
 using Xunit;
 
@@ -9,15 +11,11 @@ public class CameraTests
 {
 	static LudoGame Scene(out OrbitCam cam)
 	{
-		Engine.Reset();
-		GameObject camGo = new GameObject("Main Camera");
-		cam = camGo.AddComponent<OrbitCam>();
-		cam.center = new Vector3(1, 0, 2);
-		// Kept inactive so that only the camera code of LudoGame runs, not its Start.
-		GameObject ludo = new GameObject("LudoGame");
-		ludo.SetActive(false);
-		LudoGame lg = ludo.AddComponent<LudoGame>();
-		lg.mainCamera = camGo;
+		GameObject ludo = MainScene.Build(Path.Combine(Path.GetTempPath(), "camera-" + Guid.NewGuid().ToString("N")));
+		Runner.Wait(0.5f);
+		LudoGame lg = ludo.GetComponent<LudoGame>();
+		cam = lg.mainCamera.GetComponent<OrbitCam>();
+		cam.enabled = true;
 		return lg;
 	}
 

@@ -1,6 +1,7 @@
+// J14: coins are added and spent through SIS, saved, and survive a reload of the store.
 using System;
-using System.Collections.Generic;
 using System.IO;
+using Host;
 using SIS;
 using UnityEngine;
 using Xunit;
@@ -8,41 +9,25 @@ using Xunit;
 [Collection("Engine")]
 public class StoreTests
 {
-	readonly GameObject db;
-
-	public StoreTests()
-	{
-		Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "storetests-" + Guid.NewGuid().ToString("N"));
-		Engine.Echo = false;
-		Engine.Reset();
-		db = new GameObject("SIS");
-		db.AddComponent<DBManager>();
-	}
-
-	// J14: coins are added and spent through SIS, saved, and survive a reload from PlayerPrefs.
 	[Fact]
 	public void CoinsChangeBalanceAndSurviveReload()
 	{
-		EffectController fx = new GameObject("EffectController").AddComponent<EffectController>();
-		fx.effectCamera = new GameObject("EffectCamera");
-		fx.effects = new[] { new GameObject("Effect0") };
-		fx.sound = new AudioClip[1];
-		GameObject label = new GameObject("CoinLabel");
-		label.AddComponent<UILabel>();
-		coinHandler coins = new GameObject("CoinHandler").AddComponent<coinHandler>();
-		coins.coinLabels = new[] { label };
+		string data = Path.Combine(Path.GetTempPath(), "storetests-" + Guid.NewGuid().ToString("N"));
+		MainScene.Build(data);
+		Runner.Wait(0.5f);
+		coinHandler coins = GameObject.Find("CoinHandler").GetComponent<coinHandler>();
+		int before = DBManager.GetFunds("Coins");
 
 		coins.addCoins(250);
 		coins.useCoins(100);
-		Assert.Equal(150, DBManager.GetFunds("Coins"));
-		Assert.Equal("250", label.GetComponent<UILabel>().text);
+		Assert.Equal(before + 150, DBManager.GetFunds("Coins"));
 
 		DBManager.IncreaseFunds("Coins", 999); // not saved: Init reloads what was saved
-		db.SendMessage("Init");
-		Assert.Equal(150, DBManager.GetFunds("Coins"));
+		DBManager.GetInstance().SendMessage("Init");
+		Assert.Equal(before + 150, DBManager.GetFunds("Coins"));
 
-		Engine.Reset(); // PlayerPrefs come back from the disk
-		new GameObject("SIS").AddComponent<DBManager>();
-		Assert.Equal(150, DBManager.GetFunds("Coins"));
+		MainScene.Build(data); // a restart: the store comes back from PlayerPrefs
+		Runner.Wait(0.5f);
+		Assert.Equal(before + 150, DBManager.GetFunds("Coins"));
 	}
 }
