@@ -32,4 +32,21 @@ public class HostTests
 		Runner.Execute("key Escape");
 		Assert.NotNull(GameObject.Find("Panel-RequesterQuitGame/RequesterQuitGame"));
 	}
+
+	// Issue 15: `send` reaches no method behind the store's "paid" answer, a watched video or the game's own rules.
+	[Fact]
+	public void SendGrantsNoPurchaseCoinsOrBoard()
+	{
+		MainScene.Build(Path.Combine(Path.GetTempPath(), "host-paid-" + Guid.NewGuid().ToString("N")));
+		Runner.Wait(1f);
+		Runner.Execute("click SkipButton");
+		string saved = PlayerPrefs.GetString("data");
+		foreach (string line in new[] { "send CharacterIAPController unlockAll", "send CharacterIAPController iapCharacterPurchased " + MainScene.Prefix + ".tiger",
+			"send CharacterIAPController unlockFreeCharacter fox", "send CoinHandler addCoins 5000", "send LudoGame loadBoard 4" })
+			Runner.Execute(line);
+		Runner.Wait(1f);
+		Assert.Equal(saved, PlayerPrefs.GetString("data"));
+		Assert.Equal(0, SIS.DBManager.GetFunds("Coins"));
+		Assert.False(SIS.DBManager.isPurchased("tiger") || SIS.DBManager.isPurchased("fox"));
+	}
 }

@@ -72,9 +72,11 @@ public class ShopTests
 	public void J14_CoinLabelsCountToBalanceAndShopOpensAndCloses()
 	{
 		Boot(0);
-		Run("send CoinHandler addCoins 300", "wait 2");
+		Comp<coinHandler>("CoinHandler").addCoins(300);
+		Run("wait 2");
 		Assert.Equal("300", Text("UI Root/CoinLabel"));
-		Run("send CoinHandler useCoins 120", "wait 2");
+		Comp<coinHandler>("CoinHandler").useCoins(120);
+		Run("wait 2");
 		Assert.Equal("180", Text("UI Root/CoinLabel"));
 		Run("send LudoGame mmStartGame", "wait 1", "send LudoGame playerCharacterSelectButton Player0", "wait 1");
 		Assert.Equal("180", Text("Panel-HaveCoins/Label"));
@@ -153,7 +155,9 @@ public class ShopTests
 		Boot(200);
 		Run("send LudoGame mmStartGame", "wait 1");
 		Choose(0, "Bear");
-		Run("send LudoGame playerSettingsStartButton", "wait 3", "send LudoGame gameOver", "wait 8");
+		Run("send LudoGame playerSettingsStartButton", "wait 3");
+		lg.gameOver();
+		Run("wait 8");
 		Assert.Equal(105, DBManager.GetFunds("Coins")); // 100 left after the trial, 5 won
 		Run("click Panel-Results/Panel-ResultButtons/Restart", "wait 1");
 		Assert.NotNull(GameObject.Find("Panel-BuyOrTryAgain/coinSection"));
@@ -163,7 +167,8 @@ public class ShopTests
 		Assert.Equal("Bear", lg.playerCharacterName[0]);
 		Assert.Equal(5, DBManager.GetFunds("Coins"));
 
-		Run("send LudoGame gameOver", "wait 8", "click Panel-Results/Panel-ResultButtons/Restart", "wait 1");
+		lg.gameOver();
+		Run("wait 8", "click Panel-Results/Panel-ResultButtons/Restart", "wait 1");
 		Assert.NotNull(GameObject.Find("Panel-BuyOrTryAgain/videoSection"));
 		Run("send Panel-BuyOrTryAgain buttonLookvideo", "wait 1");
 		Assert.Equal(T("VIDEO_REWARD_FAILED"), Text("RequesterInfoOK/Info"));
@@ -182,9 +187,11 @@ public class ShopTests
 		Assert.Null(GameObject.Find("RequesterRewards/Check1"));
 		Assert.Equal("3", Text("Panel-OnlineRewards/rewardCounter2"));
 
-		Run("send CharacterList secretEggRegisterEvent 11", "send CharacterList secretEggRegisterEvent 12", "send CharacterList secretEggRegisterEvent 11");
+		CharacterList eggs = Comp<CharacterList>("CharacterList");
+		foreach (int opponent in new[] { 11, 12, 11 }) eggs.secretEggRegisterEvent(opponent);
 		Assert.False(DBManager.isPurchased("egg"));
-		Run("send CharacterList secretEggRegisterEvent 13", "wait 1");
+		eggs.secretEggRegisterEvent(13);
+		Run("wait 1");
 		Assert.True(DBManager.isPurchased("egg"));
 		Assert.Equal("Egg", Text("Panel-UnlockCharacter/characterName"));
 		Assert.Contains(4, Comp<AchievementsService>("GameServices").unlocked);
