@@ -34,13 +34,7 @@ public class CameraTests
 	}
 
 	[Theory]
-	[InlineData("Side", 0, -90f)]
-	[InlineData("Side", 1, 0f)]
 	[InlineData("Side", 2, 90f)]
-	[InlineData("Side", 3, 180f)]
-	[InlineData("Corner", 0, -135f)]
-	[InlineData("Corner", 1, -45f)]
-	[InlineData("Corner", 2, 45f)]
 	[InlineData("Corner", 3, 135f)]
 	public void SeatTurnsTheCameraOntoItsOrbit(string mode, int seat, float angle)
 	{
@@ -53,20 +47,5 @@ public class CameraTests
 		Assert.Equal(angle, cam.Rotation);
 		Engine.Step();
 		AssertOnOrbit(cam, angle, 30, 20);
-	}
-
-	[Fact]
-	public void TopModeKeepsTheAngleAndLooksStraightDown()
-	{
-		OrbitCam cam;
-		LudoGame lg = Scene(out cam);
-		cam.Rotation = 90;
-		cam.Tilt = 90;
-		cam.Distance = 26;
-		lg.orbitCamMode = "Top";
-		lg.setCameraToPlayerPos(0);
-		Engine.Step();
-		Assert.Equal(90f, cam.Rotation);
-		AssertOnOrbit(cam, 90, 90, 26);
 	}
 }

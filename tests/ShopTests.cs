@@ -71,7 +71,8 @@ public class ShopTests
 	[Fact]
 	public void J14_CoinLabelsCountToBalanceAndShopOpensAndCloses()
 	{
-		Boot(0);
+		string data = Path.Combine(Path.GetTempPath(), "shop-" + Guid.NewGuid().ToString("N"));
+		Boot(0, data);
 		Comp<coinHandler>("CoinHandler").addCoins(300);
 		Run("wait 2");
 		Assert.Equal("300", Text("UI Root/CoinLabel"));
@@ -93,6 +94,8 @@ public class ShopTests
 		Assert.Equal(T("CONTACTING_STORE"), Text("QuickMessage/Info"));
 		Assert.Equal(-3000f, Y("IAP-Full/Offset"));
 		Assert.Equal(0f, Y("UI Root/Panel-CharacterChooser"));
+		Assert.Equal(180, DBManager.GetFunds("Coins"));
+		MainScene.Build(data); // a restart: the balance was saved
 		Assert.Equal(180, DBManager.GetFunds("Coins"));
 	}
 

@@ -133,7 +133,7 @@ namespace SIS
 			public Product WithID(string id)
 			{
 				IAPObject o = GetIAPObject(id);
-				return o == null || o.storePrice.Length == 0 ? null : new Product(id, o.storePrice);
+				return o == null || o.storePrice.Length == 0 ? null : new Product(o.storePrice);
 			}
 		}
 	}

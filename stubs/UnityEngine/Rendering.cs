@@ -63,7 +63,7 @@ namespace UnityEngine
 		public virtual int width { get; set; }
 		public virtual int height { get; set; }
 	}
-	public enum TextureFormat { ARGB32 = 5, RGBA32 = 4 }
+	public enum TextureFormat { ARGB32 = 5 }
 	public class Texture2D : Texture
 	{
 		Color[] pixels;
