@@ -82,7 +82,7 @@ public class LocalGameTests
 		Assert.False(Enumerable.Range(8, 4).Any(Marked));
 
 		Runner.Execute("tap 00");
-		Until(() => false, 0.5f);
+		Until(() => false, 3);
 		Assert.Equal(-1, Pawn(0).currentIndex); // the first tap only selects
 		Runner.Execute("tap Arrow00");
 		Assert.True(Until(() => lg.diceNum == 0, 5));

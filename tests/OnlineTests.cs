@@ -273,7 +273,6 @@ public class OnlineTests : IDisposable
 			PlayerPrefs.Save();
 			lg = MainScene.Build(data, "127.0.0.1", Port);
 			Runner.Wait(1f);
-			PlayerPrefs.SetInt("nso", 0);	// every start's free-character Save marks the data pending (see report)
 			Run("click SkipButton");
 			Assert.True(Until(() => ServerLogin.IsLoggedIn()));
 			if (i == 1) break;

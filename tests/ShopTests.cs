@@ -203,8 +203,9 @@ public class ShopTests
 		Run("wait 60", "send LudoGame mmStartGame", "wait 1", "send LudoGame gotoMainMenu", "wait 1");
 		Assert.Equal(1, ads.interstitialsRequested);
 		IAPManager.CompletePurchaseForTest(P + "removeads");
-		Run("send LudoGame mmStartGame", "wait 1", "send LudoGame gotoMainMenu", "send GameFunctions showAd GameOver");
+		Run("send LudoGame mmStartGame", "wait 1", "send LudoGame gotoMainMenu", "send GameFunctions showAd GameOver", "wait 300");
 		Assert.Equal(1, ads.interstitialsRequested);
+		foreach (string n in new[] { "tsChartBoost", "tsRevMob", "tsAdMob", "tsAppLovin" }) Assert.Empty(Comp<AdNetworkReceiver>(n).calls); // nor AdController's timed ad
 	}
 
 	[Fact]

@@ -171,6 +171,7 @@ public class CharacterIAPController : MonoBehaviour
 			if (text2 == "com.dormeza.ludo3d.removeads")
 			{
 				id = "removeads";
+				GameObject.Find("AdController").SendMessage("disableAds");
 			}
 			if (!restoreTimerTrigger)
 			{

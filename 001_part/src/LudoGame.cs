@@ -16,7 +16,7 @@ public partial class LudoGame : MonoBehaviour
 	public static int characterSet = 1;
 	public GameObject[] allCharacters;
 
-	private int selectedCharacterID;	
+	private int selectedCharacterID = -1;	
 	public int curPlayer;
 	public fieldColorEnum[] playerColor;
 	public string[] playerCharacterName;

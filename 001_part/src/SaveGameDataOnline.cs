@@ -6,7 +6,7 @@ using UnityEngine.Analytics;
 
 /// <summary>
 /// Keeps saved progress in step with the server for signed-in players; "nso" set to 1 marks local
-/// data that has not reached the server.
+/// data that has not reached the server, 2 a device that has never synced.
 /// </summary>
 [System.Serializable]
 public class SaveGameDataOnline : MonoBehaviour
@@ -19,10 +19,11 @@ public class SaveGameDataOnline : MonoBehaviour
 
   public virtual void Start()
   {
-    // Starts with "nso" at 0 so a fresh install takes server data on first load.
+    // Starts with "nso" at 2 so a fresh install takes server data at its first login; saves made
+    // before its first sync keep the 2.
     if (!PlayerPrefs.HasKey("nso"))
     {
-      PlayerPrefs.SetInt("nso", 0);
+      PlayerPrefs.SetInt("nso", 2);
       PlayerPrefs.Save();
     }
   }
@@ -46,9 +47,9 @@ public class SaveGameDataOnline : MonoBehaviour
         ServerPlayer.SetValue("sis", PlayerPrefs.GetString("data"));
       }
       else
-        PlayerPrefs.SetInt("nso", 1);
+        PlayerPrefs.SetInt("nso", PlayerPrefs.GetInt("nso", 2) == 2 ? 2 : 1);
     else
-      PlayerPrefs.SetInt("nso", 1);
+      PlayerPrefs.SetInt("nso", PlayerPrefs.GetInt("nso", 2) == 2 ? 2 : 1);
     PlayerPrefs.Save();
   }
 
@@ -58,8 +59,8 @@ public class SaveGameDataOnline : MonoBehaviour
     Debug.Log("LOAD_DATA: Start");
     bool loggedIn = ServerLogin.IsLoggedIn();
     bool validUser = OnlinePlay.username.Substring(0, 3) == "A@_" || OnlinePlay.username.Substring(0, 3) == "I@_";
-    // Server data replaces local data only when nothing is pending; with "nso" at 1, local data is
-    // pushed instead.
+    // Server data replaces local data when nothing is pending or the device has never synced; with
+    // "nso" at 1, local data is pushed instead.
     if (loggedIn & validUser)
     {
       Debug.Log("LOAD_DATA: username check OK");
@@ -80,6 +81,7 @@ public class SaveGameDataOnline : MonoBehaviour
               else
               {
                 PlayerPrefs.SetString("data", sis);
+                PlayerPrefs.SetInt("nso", 0);
                 PlayerPrefs.Save();
                 dbManager.SendMessage("Init");
               }

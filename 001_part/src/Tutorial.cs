@@ -68,9 +68,10 @@ public class Tutorial : MonoBehaviour
       showArrors();
     DBManager.SetPlayerData("Tutor", new JSONData(tutor));
     if (tutor == 99)
+    {
       DBManager.Save();
-    if (tutor == 99)
       tutorSkipButton.SetActive(false);
+    }
   }
 
   /// <summary>
