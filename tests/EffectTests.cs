@@ -24,13 +24,8 @@ public class EffectTests
 	[Fact]
 	public void J34_PreviewLightsPathInMoverColourThenHides()
 	{
-		GameObject go = Boot();
-		Tutorial.tutor = 99;
-		LudoGame lg = go.GetComponent<LudoGame>();
-		lg.playMode = "Local"; lg.myID = -1;
-		lg.playerCharacterName[0] = "Leo"; lg.playerCharacterName[2] = "Owl";
-		lg.computerPlayer[2] = true;
-		go.GetComponent<guiController>().startGame();
+		LudoGame lg = Boot().GetComponent<LudoGame>();
+		LocalGameTests.Seat("Human", "None", "Computer");
 		Runner.Wait(1f);
 
 		Runner.Execute("send LudoGame setDiceNum 6");
@@ -58,32 +53,25 @@ public class EffectTests
 	}
 
 	[Fact]
-	public void StartSquareFlashesOnlyWhileFlashIsSet()
+	public void StartSquareOfThePlayerToMoveFlashesUntilTheRoll()
 	{
 		Boot();
-		Renderer sq = R("start_square_blue");
-		homeFlash hf = sq.GetComponent<homeFlash>();
-		Color blue = sq.sharedMaterial.color;
-		Runner.Wait(0.5f);
-		Assert.Equal(blue, sq.sharedMaterial.color);
-
-		hf.flash = true;
-		Runner.Wait(0.1f);
+		Renderer[] sq = Array.ConvertAll(MainScene.Colours, c => R("start_square_" + c.ToLower()));
+		Color[] own = Array.ConvertAll(sq, r => r.sharedMaterial.color);
+		LocalGameTests.Seat("Human", "None", "Human"); // red's turn sets its flash
 		float low = 1f, high = 0f;
 		for (int i = 0; i < 30; i++)
 		{
 			Engine.Step(Runner.Frame);
-			low = Math.Min(low, sq.sharedMaterial.color.b);
-			high = Math.Max(high, sq.sharedMaterial.color.b);
+			low = Math.Min(low, sq[0].sharedMaterial.color.r);
+			high = Math.Max(high, sq[0].sharedMaterial.color.r);
+			for (int s = 1; s < 4; s++) Assert.Equal(own[s], sq[s].sharedMaterial.color);
 		}
 		// Ten shades from black up to 0.9 of its own colour, bouncing.
-		Assert.True(low < 0.3f && high > 0.7f && high < blue.b, low + " " + high);
+		Assert.True(low < 0.3f && high > 0.7f && high < own[0].r, low + " " + high);
 
-		hf.flash = false;
-		Engine.Step(Runner.Frame);
-		Assert.Equal(blue, sq.sharedMaterial.color);
-		Runner.Wait(0.5f);
-		Assert.Equal(blue, sq.sharedMaterial.color);
+		Runner.Execute("send LudoGame setDiceNum 3"); // the roll ends it
+		Assert.Equal(own[0], sq[0].sharedMaterial.color);
 	}
 
 	[Fact]

@@ -21,6 +21,11 @@ public class LocalGameTests
 	void Start(params string[] seats)
 	{
 		Boot();
+		Seat(seats);
+	}
+
+	internal static void Seat(params string[] seats)
+	{
 		Runner.Execute("send Tutorial skipTutorial");
 		Runner.Execute("click Panel-MainMenu/StartGame-Button");
 		for (int i = 0; i < seats.Length; i++)
