@@ -139,6 +139,13 @@ namespace Host
 			O("Prefabs/FriendRow/username", typeof(UILabel));
 			O("Prefabs/FriendRow/OnlineStatus", typeof(UISprite), typeof(UIButtonColor));
 			O("Prefabs/FriendRow/OnlineStatus/Label-OnlineStatus", typeof(UILabel));
+			// its delete button, bound as in NGUI's inspector: deleteFriend(the row's name, its username label's text)
+			EventDelegate delete = new EventDelegate(C<onlineUserEdit>("Prefabs/FriendRow"), "deleteFriend");
+			delete.parameters[0].obj = paths["Prefabs/FriendRow"];
+			delete.parameters[0].field = "name";
+			delete.parameters[1].obj = C<UILabel>("Prefabs/FriendRow/username");
+			delete.parameters[1].field = "text";
+			O("Prefabs/FriendRow/Delete", typeof(UISprite), typeof(BoxCollider), typeof(UIButton)).GetComponent<UIButton>().onClick.Add(delete);
 		}
 
 		// ---- the 3D world: camera, die, snow ----
@@ -249,6 +256,8 @@ namespace Host
 			foreach (string n in new[] { "Restart", "Chat-Button", "MainMenu", "Rate" })
 				O("UI Root/Panel-Results/Panel-ResultButtons/" + n, typeof(UISprite), typeof(BoxCollider));
 			O("UI Root/Panel-Results/CoinsWon/Label", typeof(UILabel));
+			Off("UI Root/Panel-Results");                      // showResults switches them on
+			Off("UI Root/Panel-Results/Panel-ResultButtons");
 			O("UI Root/CoinLabel", typeof(UILabel), typeof(coinLabelCounter));
 			O("UI Root/Panel-GameNews");
 			O("GameNews-Persistent");
@@ -272,9 +281,10 @@ namespace Host
 			Requester("Panel-RequesterFan", "RequesterFan", typeof(RequesterFan));
 			Requester("Panel-MultipleUsers", "MultipleUsers", typeof(LobbyMultipleUsers));
 			Requester("Panel-OnlineRewards", "RequesterRewards", typeof(Rewards));
-			Requester("Panel-BuyAllCharacters", "BuyAllCharacters", typeof(BuyAllCharacters));
 			Requester("Panel-BuyOrTryAgain", "BuyOrTryAgain", typeof(BuyOrTryAgain));
 			Requester("Panel-BuyPremiumBoards", "BuyPremiumBoards", typeof(BuyPremiumBoards));
+			// enabled last of the three, it answers a failed purchase last: its dialog's OK brings the chooser back
+			Requester("Panel-BuyAllCharacters", "BuyAllCharacters", typeof(BuyAllCharacters));
 			Requester("Panel-UnlockCharacter", "UnlockCharacter", typeof(unlockedCharacter));
 			Requester("Panel-Purchase", "PurchaseCharacter", typeof(purchaseCharacter));
 			foreach (string n in new[] { "BuyAllCharacters", "BuyOrTryAgain", "UnlockCharacter", "PurchaseCharacter" })
@@ -317,6 +327,8 @@ namespace Host
 			O("UI Root/Canvas", typeof(AudioSource), typeof(RequesterController));
 			O("UI Root/Canvas/Panel-Requester-InputText", typeof(RequesterInputText));
 			O("UI Root/Canvas/Panel-Requester-InputText/Content/InputField", typeof(InputField));
+			Off("UI Root/Canvas/Panel-Requester-InputText/Content");   // open switches them on
+			Off("UI Root/Canvas/Panel-Requester-InputText/blackBG");
 		}
 
 		static void Requester(string panel, string child, Type script)
@@ -381,7 +393,7 @@ namespace Host
 				"panelMainMenu", paths[ui + "Panel-MainMenu"], "panelGameName", paths[ui + "Panel-GameName"], "panelLogo", paths[ui + "Panel-Logo"],
 				"intro", paths[ui + "Intro"], "introShort", paths[ui + "IntroShort"], "skipButton", paths[ui + "SkipButton"],
 				"tutorial", paths["Tutorial"], "characterList", list);
-			Set(C<ChristmasSettings>(ui + "InGame"), "settingsPanel", paths[ui + "InGame/ChristmasSettings"], "snow", paths["SnowParticles"],
+			Set(C<ChristmasSettings>(ui + "InGame"), "settingsPanel", paths[ui + "InGame/ChristmasSettings"], "snow", Off("ChristmasSnow", typeof(ParticleSystem)),
 				"snowGround", O("SnowGround"), "inGameSantaHatButton", paths[ui + "InGame/InGameMenu/SantaHatButton"], "ludoGO", lg,
 				"inGameMenu", paths[ui + "InGame/InGameMenu"], "checkBoxSnow", C<UIToggle>(ui + "InGame/ChristmasSettings/Snow"),
 				"checkBoxSnowGround", C<UIToggle>(ui + "InGame/ChristmasSettings/SnowGround"), "checkBoxSantaHat", C<UIToggle>(ui + "InGame/ChristmasSettings/SantaHat"));
@@ -410,6 +422,9 @@ namespace Host
 			O("CharacterIAPController", typeof(CharacterIAPController));
 			O("GleyAdsController", typeof(GleyAdsController));
 			foreach (string n in new[] { "tsChartBoost", "tsRevMob", "tsAdMob", "EasyAmazonAdsManager", "tsAppLovin" }) O(n, typeof(AdNetworkReceiver));
+			O("tsChartBoost", typeof(tsChartBoost));
+			O("tsAdMob", typeof(tsAdMob));
+			O("EasyAmazonAdsManager", typeof(tsAmazon));
 			Set(C<AdController>("AdController"), "gameName", "Ludo3D", "tsAppLovin", paths["tsAppLovin"]);
 			O("tsFacebook", typeof(Social));
 			foreach (string p in new[] { "Panel-BuyAllCharacters", "Panel-BuyOrTryAgain", "Panel-UnlockCharacter", "Panel-Purchase" })

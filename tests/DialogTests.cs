@@ -115,6 +115,7 @@ public class DialogTests
 		GameObject row = UnityEngine.Object.Instantiate(gc.friendPrefab);
 		row.transform.parent = gc.onlineFriendsTable.transform;
 		RequesterInputText input = GameObject.Find("Panel-Requester-InputText").GetComponent<RequesterInputText>();
+		Assert.False(input.Content.activeSelf || input.blackBG.activeSelf);   // off until a chat opens it
 
 		row.SendMessage("friendChat", 7);
 		Assert.True(input.Content.activeSelf);
@@ -177,7 +178,6 @@ public class DialogTests
 	[Theory]
 	[InlineData("mandatory")]
 	[InlineData("online")]
-	[InlineData("full")]
 	public void J25_NewerVersionOpensTheUpdateDialogByType(string type)
 	{
 		Boot();

@@ -48,6 +48,7 @@ public class MenuTests
 		GameObject lg = Boot(data);
 		Run("click StartGame-Button", "wait 1", "click Panel-PlayerSettings/Buttons/Start", "wait 2");
 		Assert.NotNull(GameObject.Find("InGame/InGameMenu"));
+		Assert.Null(GameObject.Find("Panel-Results"));   // its buttons would leave the running game
 		return lg.GetComponent<LudoGame>();
 	}
 
@@ -165,11 +166,13 @@ public class MenuTests
 		Func<bool> hatOn = () => game.allCharacters[0].GetComponent<characterController>().animationGO.transform.Find("SantaHat").gameObject.activeSelf;
 		// Christmas time (the hat button shows): all options start on.
 		Assert.True(hatOn());
+		Run("send LudoGame showPauseMenu", "click Boards/Original", "wait 1", "send LudoGame pauseMenuAction Exit", "wait 1");
+		Assert.NotNull(GameObject.Find("ChristmasSnow"));   // a board change leaves the Christmas snow on
 		Run("click InGame/InGameMenu/SantaHatButton", "wait 1", "click InGame/ChristmasSettings/SantaHat", "click InGame/ChristmasSettings/Snow");
 		Assert.Equal(0, PlayerPrefs.GetInt("christmasSantaHat"));
 		Assert.False(hatOn());
 		Assert.Equal(0, PlayerPrefs.GetInt("christmasSnow"));
-		Assert.Null(GameObject.Find("SnowParticles"));
+		Assert.Null(GameObject.Find("ChristmasSnow"));
 		Run("click InGame/ChristmasSettings/SantaHat");
 		Assert.Equal(1, PlayerPrefs.GetInt("christmasSantaHat"));
 		Assert.True(hatOn());

@@ -169,6 +169,25 @@ public class OnlineTests : IDisposable
 	}
 
 	[Fact]
+	public void J28_TheRowsDeleteButtonAsksAndDeletesTheFriendOnTheServer()
+	{
+		StartPeer("L@_bert");
+		Assert.True(Boot("Annie"));
+		Run("send AddFriends/SearchNewFriends/Search-Username set_value Bert", "send LudoGame searchUsername");
+		Assert.True(Until(() => Text("AddSearchFriend/username") == "bert"));
+		Run("send LudoGame addSearchedFriend");
+		Assert.True(Until(() => GameObject.Find("friendsScrollView/Table/L@_bert/Delete") != null));
+		Run("click friendsScrollView/Table/L@_bert/Delete");
+		Assert.EndsWith(" 'bert' ?", Text("RequesterYesNo/Info"));
+		Run("send Panel-RequesterYesNo buttonYesPressed");
+		Assert.Null(GameObject.Find("friendsScrollView/Table/L@_bert"));
+		List<uint> friends = null;
+		ServerPlayer.GetFriends(f => friends = f);
+		Assert.True(Until(() => friends != null));
+		Assert.Empty(friends);
+	}
+
+	[Fact]
 	public void J29_J30_InvitedGameRollsMovesTurnsChatPauseAndLeave()
 	{
 		StartGame();

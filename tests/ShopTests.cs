@@ -103,6 +103,7 @@ public class ShopTests
 		Assert.StartsWith(T("IAP_ERROR"), Text("RequesterInfoOK/Info"));
 		Assert.False(DBManager.isPurchased("bear"));
 		Run("send Panel-RequesterInfoOK buttonOKPressed", "wait 1");
+		Assert.Equal(0f, Y("UI Root/Panel-CharacterChooser"));   // OK brings the chooser back
 
 		Run("click ScrollView-CMS/Tiger", "wait 1"); // 0 coins: the buy-all dialog
 		Assert.Equal(T("USE") + " 'Tiger'", Text("BuyAllCharacters/Header"));

@@ -69,11 +69,23 @@ public class UIEventListener : MonoBehaviour
 }
 
 // A method of a target script called by name with the parameters set in the inspector (or by the host).
+[Serializable]
 public class EventDelegate
 {
+	[Serializable]
 	public class Parameter
 	{
+		public UnityEngine.Object obj;
+		public string field;
 		public object value;
+
+		// As NGUI's inspector binds it: obj's field or property named field, read at the call; else the set value.
+		public object Get()
+		{
+			if (obj == null || string.IsNullOrEmpty(field)) return value;
+			FieldInfo f = obj.GetType().GetField(field);
+			return f != null ? f.GetValue(obj) : obj.GetType().GetProperty(field).GetValue(obj);
+		}
 	}
 
 	public MonoBehaviour target;
@@ -107,7 +119,7 @@ public class EventDelegate
 		object[] args = new object[ps.Length];
 		for (int i = 0; i < ps.Length; i++)
 		{
-			object v = parameters != null && i < parameters.Length ? parameters[i].value : null;
+			object v = parameters != null && i < parameters.Length ? parameters[i].Get() : null;
 			if (v is IConvertible && !ps[i].ParameterType.IsInstanceOfType(v)) v = Convert.ChangeType(v, ps[i].ParameterType);
 			args[i] = v;
 		}

@@ -460,6 +460,14 @@ namespace UnityEngine
 				foreach (object x in (IList)v) r.Add(CopyValue(x, map));
 				return r;
 			}
+			// a stand-in's [Serializable] class (NGUI's EventDelegate) is copied by value, as Unity serializes it
+			if (vt.IsClass && vt.IsSerializable && vt.Assembly == typeof(Engine).Assembly && !(v is IEnumerable))
+			{
+				object r = System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(vt);
+				foreach (FieldInfo f in vt.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+					f.SetValue(r, CopyValue(f.GetValue(v), map));
+				return r;
+			}
 			return v;
 		}
 	}
