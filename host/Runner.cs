@@ -1,5 +1,5 @@
 // The frame loop at 30 simulated frames a second and the input commands of the start program
-// (wait, send, click, tap, swipe, key, show, quit). Tests drive the game through it as well.
+// (wait, send, add, click, tap, swipe, key, show, quit). Tests drive the game through it as well.
 using System;
 using System.Globalization;
 using System.IO;
@@ -51,6 +51,16 @@ namespace Host
 				case "swipe": EasyTouch.RaiseSwipe(new Gesture { deltaPosition = new Vector2(Number(w[1]), Number(w[2])), deltaTime = Frame }); break;
 				case "key": Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), rest, true)); break;
 				case "show": Out.WriteLine(Show(rest)); break;
+				case "add":
+					{
+						// the game's script put on OBJECT, or on a new object named after it; Start runs before the next Update
+						Type t = typeof(LudoGame).Assembly.GetType(w[1]);
+						string on = rest.Substring(w[1].Length).Trim();
+						if (t == null || !t.IsSubclassOf(typeof(MonoBehaviour))) { Out.WriteLine("? no script " + w[1]); break; }
+						GameObject go = on.Length > 0 ? Find(on) : new GameObject(w[1]);
+						if (go != null) go.AddComponent(t);
+						break;
+					}
 				default: Out.WriteLine("? unknown command: " + line); return true;
 			}
 			Engine.Step(Frame);

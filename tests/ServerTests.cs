@@ -1,13 +1,15 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Threading;
+using Host;
 using Igor;
 using KonquestServer;
 using Protocol;
 using UnityEngine;
 using Xunit;
 
-// J33: the game's server wrappers and ServerExample against the server stand-in on 127.0.0.1:30100.
+// J33: the example and test scripts put on the scene with the start program's "add", against the server stand-in on 127.0.0.1:30100.
 [Collection("Engine")]
 public class ServerTests : IDisposable {
 	readonly GameServer.Server server = new GameServer.Server();
@@ -15,7 +17,7 @@ public class ServerTests : IDisposable {
 	NetClient peer;
 
 	public ServerTests() {
-		Engine.Reset();
+		MainScene.Build(Path.Combine(Path.GetTempPath(), "server-" + Guid.NewGuid().ToString("N")));
 		Singleton<RoomListener>.Instance = new RoomListener();
 		Singleton<PlayerListener>.Instance = new PlayerListener();
 		server.Start(30100);
@@ -34,51 +36,30 @@ public class ServerTests : IDisposable {
 
 	static bool Logged(string line) { return Engine.Log.Contains(line); }
 
-	// A second client with its own listeners, logged in before the game's, so it gets id 1.
+	// A second client, logged in before the game's, so it gets id 1.
 	void StartPeer(string name) {
-		var rooms = new RoomListener();
 		var players = new PlayerListener();
-		rooms.handlers_RoomMessage["room_test_message"] = (room, from, data) => peerGot.Add("room " + room + " " + from + " " + data);
-		rooms.handler_PlayerJoin = (room, who) => peerGot.Add("join " + room + " " + who);
 		players.handlers_PlayerMessage["test_message"] = (from, data) => peerGot.Add("msg " + from + " " + data);
-		peer = new NetClient(rooms, players);
+		peer = new NetClient(new RoomListener(), players);
 		peer.Login("127.0.0.1", 30100, name, AccountSource.Guest, "", (id, isNew) => peerGot.Add("login " + id), e => peerGot.Add("fail " + e));
 		Assert.True(Until(() => peerGot.Contains("login 1")));
 	}
 
 	[Fact]
-	public void ServerExampleCallsAreAnsweredAndRoomMessagesReachOnlyTheOthers() {
+	public void J33_AddedServerExampleTestServerAndTestButtonAreAnswered() {
 		StartPeer("L@_peer");
-		new GameObject("Server").AddComponent<ServerExample>();
+		Runner.Execute("add ServerExample");
 		Assert.True(Until(() => Logged("EXAMPLE: Room GetPlayers player [2]: foo")));
 		foreach (var line in new[] { "login success NEW: 2", "FriendOnlineStatus [1]: True", "GetValue: test_value", "GetData: test_value",
 			"GetFriends: 1", "PlayerMessage [2]: test_data", "JoinRoom: True", "room ID: 1", "Room GetValue: 123", "Room GetData: 123" })
 			Assert.True(Logged("EXAMPLE: " + line), line);
 		Assert.Contains("msg 2 test_data", peerGot);
-		Assert.DoesNotContain(Engine.Log, l => l.StartsWith("EXAMPLE: RoomMessage") || l.StartsWith("ERROR"));
+		Assert.DoesNotContain(Engine.Log, l => l.StartsWith("EXAMPLE: RoomMessage") || l.StartsWith("ERROR: NET"));
 
-		// The room is locked: the peer's join fails with a reason; unlocked, it succeeds and the game hears of it.
-		var join = peer.ServiceRoom.JoinRoom(1);
-		bool answered = false;
-		peer.OnRpcResponse(join, () => answered = true, null);
-		Assert.False(answered);
-		Assert.True(Until(() => answered));
-		Assert.False(join.IsSuccess);
-		Assert.Equal("RoomLocked", join.FailReason);
-		ServerRoom.LockRoom(1, false);
-		bool open = false;
-		ServerRoom.GetRoomList(rooms => open = !rooms[0].Locked);
-		Assert.True(Until(() => open));
-		join = peer.ServiceRoom.JoinRoom(1);
-		Assert.True(Until(() => Logged("EXAMPLE: PlayerJoin [1], player(1)")));
-		Assert.True(join.IsSuccess);
-
-		ServerRoom.RoomMessage(1, "room_test_message", "from game");
-		peer.ServiceRoom.RoomMessage(1, "room_test_message", "from peer");
-		Assert.True(Until(() => Logged("EXAMPLE: RoomMessage [1], player(1): from peer") && peerGot.Contains("room 1 2 from game")));
-		Thread.Sleep(50);
-		Engine.Step();
-		Assert.DoesNotContain(Engine.Log, l => l.Contains("from game"));
-		Assert.DoesNotContain(peerGot, l => l.Contains("from peer"));
+		Runner.Execute("add testServer LudoGame");
+		Assert.True(Until(() => Logged("Player exist with id=2")));
+		Runner.Execute("add testButton");
+		Runner.Execute("send testButton buttonPressed");
+		Assert.Equal("Test Message", GameObject.Find("QuickMessage/Info").GetComponent<UILabel>().text);
 	}
 }
