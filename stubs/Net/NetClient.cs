@@ -112,6 +112,8 @@ namespace KonquestServer {
 
 		// Main thread, once a frame: everything that arrived, in order.
 		void Pump() {
+			// Frames run faster than the real clock: while requests are open on a live connection, the frame waits (up to about half a second) for the next line.
+			for (int i = 0; i < 500 && inbox.IsEmpty && pending.Count > 0 && conn != null && !conn.Closed; i++) Thread.Sleep(1);
 			while (inbox.TryDequeue(out var item)) {
 				if (item.conn.Closed) continue;
 				try { Deliver(item.conn, item.msg, item.at); }
