@@ -158,29 +158,11 @@ public class OnlineTests : IDisposable
 		peer.Disconnect();
 		Assert.True(Until(() => Text(status) == T("OFFLINE")));
 
-		GameObject.Find("friendsScrollView/Table/L@_bert").GetComponent<onlineUserEdit>().deleteFriend("L@_bert", "bert");
+		Run("click friendsScrollView/Table/L@_bert/Delete"); // the row's button: deleteFriend(row name, username label)
+		Assert.EndsWith(" 'bert' ?", Text("RequesterYesNo/Info"));
 		Run("send Panel-RequesterYesNo buttonYesPressed");
 		Assert.True(Until(() => GameObject.Find("friendsScrollView/Table/L@_bert") == null));
 		Assert.Equal(0, Online.numFriends);
-		List<uint> friends = null;
-		ServerPlayer.GetFriends(f => friends = f);
-		Assert.True(Until(() => friends != null));
-		Assert.Empty(friends);
-	}
-
-	[Fact]
-	public void J28_TheRowsDeleteButtonAsksAndDeletesTheFriendOnTheServer()
-	{
-		StartPeer("L@_bert");
-		Assert.True(Boot("Annie"));
-		Run("send AddFriends/SearchNewFriends/Search-Username set_value Bert", "send LudoGame searchUsername");
-		Assert.True(Until(() => Text("AddSearchFriend/username") == "bert"));
-		Run("send LudoGame addSearchedFriend");
-		Assert.True(Until(() => GameObject.Find("friendsScrollView/Table/L@_bert/Delete") != null));
-		Run("click friendsScrollView/Table/L@_bert/Delete");
-		Assert.EndsWith(" 'bert' ?", Text("RequesterYesNo/Info"));
-		Run("send Panel-RequesterYesNo buttonYesPressed");
-		Assert.Null(GameObject.Find("friendsScrollView/Table/L@_bert"));
 		List<uint> friends = null;
 		ServerPlayer.GetFriends(f => friends = f);
 		Assert.True(Until(() => friends != null));
