@@ -137,7 +137,7 @@ namespace Host
 			// A row of the friend list: onlineFriendData, username, OnlineStatus/Label-OnlineStatus.
 			O("Prefabs/FriendRow", typeof(onlineFriendData), typeof(onlineUserEdit), typeof(UIButtonMessage), typeof(BoxCollider));
 			O("Prefabs/FriendRow/username", typeof(UILabel));
-			O("Prefabs/FriendRow/OnlineStatus", typeof(UISprite), typeof(UIButtonColor));
+			O("Prefabs/FriendRow/OnlineStatus", typeof(UISprite), typeof(UIButton), typeof(BoxCollider));
 			O("Prefabs/FriendRow/OnlineStatus/Label-OnlineStatus", typeof(UILabel));
 			// its delete button, bound as in NGUI's inspector: deleteFriend(the row's name, its username label's text)
 			EventDelegate delete = new EventDelegate(C<onlineUserEdit>("Prefabs/FriendRow"), "deleteFriend");
@@ -146,6 +146,14 @@ namespace Host
 			delete.parameters[1].obj = C<UILabel>("Prefabs/FriendRow/username");
 			delete.parameters[1].field = "text";
 			O("Prefabs/FriendRow/Delete", typeof(UISprite), typeof(BoxCollider), typeof(UIButton)).GetComponent<UIButton>().onClick.Add(delete);
+			// its invite (OnlineStatus) and chat buttons: sendInvite / friendChat(the row's friendId)
+			foreach (string[] b in new[] { new[] { "OnlineStatus", "sendInvite" }, new[] { "Chat", "friendChat" } })
+			{
+				EventDelegate d = new EventDelegate(C<onlineUserEdit>("Prefabs/FriendRow"), b[1]);
+				d.parameters[0].obj = C<onlineFriendData>("Prefabs/FriendRow");
+				d.parameters[0].field = "friendId";
+				O("Prefabs/FriendRow/" + b[0], typeof(UISprite), typeof(BoxCollider), typeof(UIButton)).GetComponent<UIButton>().onClick.Add(d);
+			}
 		}
 
 		// ---- the 3D world: camera, die, snow ----
@@ -282,6 +290,8 @@ namespace Host
 			Requester("Panel-MultipleUsers", "MultipleUsers", typeof(LobbyMultipleUsers));
 			Requester("Panel-OnlineRewards", "RequesterRewards", typeof(Rewards));
 			Requester("Panel-BuyOrTryAgain", "BuyOrTryAgain", typeof(BuyOrTryAgain));
+			string bt = "UI Root/Panel-BuyOrTryAgain/BuyOrTryAgain/";
+			Set(C<BuyOrTryAgain>("UI Root/Panel-BuyOrTryAgain"), "coinSection", O(bt + "coinSection"), "videoSection", O(bt + "videoSection"));
 			Requester("Panel-BuyPremiumBoards", "BuyPremiumBoards", typeof(BuyPremiumBoards));
 			// enabled last of the three, it answers a failed purchase last: its dialog's OK brings the chooser back
 			Requester("Panel-BuyAllCharacters", "BuyAllCharacters", typeof(BuyAllCharacters));
@@ -326,7 +336,10 @@ namespace Host
 			// the uGUI text input dialog sits under a canvas that plays the dialog sounds
 			O("UI Root/Canvas", typeof(AudioSource), typeof(RequesterController));
 			O("UI Root/Canvas/Panel-Requester-InputText", typeof(RequesterInputText));
-			O("UI Root/Canvas/Panel-Requester-InputText/Content/InputField", typeof(InputField));
+			// typed text (set_text) reaches the characters-left counter, as the inspector binds the field's value change
+			RequesterInputText requester = C<RequesterInputText>("UI Root/Canvas/Panel-Requester-InputText");
+			Set(requester, "inputField", C<InputField>("UI Root/Canvas/Panel-Requester-InputText/Content/InputField"));
+			requester.inputField.onValueChanged.AddListener(delegate { requester.inputFieldUpdated(); });
 			Off("UI Root/Canvas/Panel-Requester-InputText/Content");   // open switches them on
 			Off("UI Root/Canvas/Panel-Requester-InputText/blackBG");
 		}
@@ -458,6 +471,8 @@ namespace Host
 			Button(ui + "Panel-CharacterChooser/Back", gc, "characterChooserBackButton");
 			Button(ui + "InGame/Panel-Pause/Music", gc, "setMusicButtonPressed");
 			Button(ui + "InGame/Panel-Pause/Sfx", gc, "setSfxButton");
+			foreach (string b in new[] { "MainMenu", "Restart", "SnowSettings", "Exit" }) Button(ui + "InGame/Panel-Pause/" + b, gc, "pauseMenuAction", b);
+			Button(ui + "Panel-BuyOrTryAgain/BuyOrTryAgain/coinSection/Use100Coins", C<BuyOrTryAgain>(ui + "Panel-BuyOrTryAgain"), "buttonUse100Coins");
 			Button(ui + "Panel-Results/Panel-ResultButtons/Restart", gc, "resultButtonPressed", "Restart");
 			Button(ui + "Panel-Results/Panel-ResultButtons/MainMenu", gc, "gotoMainMenuFromResultScreen");
 			// menus: camera panel, boards, Christmas settings, tutorial skip, language flags

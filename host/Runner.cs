@@ -13,13 +13,15 @@ namespace Host
 		public const float Frame = 1f / 30f;
 		public static TextWriter Out = Console.Out;
 
-		// What only the store's "paid" answer, a watched video or the game's own rules grant: `send` does not call these.
+		// What only the store's "paid" answer, a watched video, the game's own rules or a shown button grant: `send` does not call these.
 		static readonly string[] Granted = {
 			"unlockAll", "unlockFreeCharacter", "iapCharacterPurchased", "purchaseSuccessfull",
 			"addCoins", "useCoins", "resultAddCoins", "resultAddCoins2", "giftInfoDone", "showResults",
 			"loadBoard", "gameOver", "gameOverOnline", "secretEggRegisterEvent", "onlineSettingsSetCharacter",
 			"characterPurchasedOrRewarded", "isCharacterPurchased", "isTryCharacterReadyToUse", "resultsFromVideoRewards",
-			"giveVideoRewardToUser", "canGameBeRestartedWithSameCharacters", "canGameBeRestartedWithSameCharactersYes" };
+			"giveVideoRewardToUser", "canGameBeRestartedWithSameCharacters", "canGameBeRestartedWithSameCharactersYes",
+			"showResults2", "purchaseCharacterRequester", "startGame", "restartGameAnswer", "playerSettingsStartButton", "showPauseMenu",
+			"pauseMenuAction", "buttonUse100Coins", "disableAds" };
 
 		/// <summary>Runs every line of input until it ends, "quit" or Application.Quit.</summary>
 		public static void Run(TextReader input)
@@ -43,7 +45,7 @@ namespace Host
 				case "wait": Wait(Number(w[1])); return true;
 				case "send":
 					{
-						if (w.Length > 2 && Array.IndexOf(Granted, w[2]) >= 0) { Out.WriteLine("? send " + w[2] + " refused: only the store, a watched video or the game grants that"); return true; }
+						if (w.Length > 2 && Array.IndexOf(Granted, w[2]) >= 0) { Out.WriteLine("? send " + w[2] + " refused: only the store, a watched video, the game or a shown button grants that"); return true; }
 						GameObject go = Find(w[1]);
 						if (go == null) break;
 						if (w.Length > 3) go.SendMessage(w[2], Arg(line.Substring(line.IndexOf(w[2], line.IndexOf(w[1]) + w[1].Length) + w[2].Length).Trim()));
@@ -102,6 +104,8 @@ namespace Host
 		{
 			UIInput input = go.GetComponent<UIInput>();
 			if (input != null) return " input=\"" + input.value + "\"";
+			UnityEngine.UI.InputField field = go.GetComponent<UnityEngine.UI.InputField>();
+			if (field != null) return " input=\"" + field.text + "\"";
 			UILabel label = go.GetComponent<UILabel>();
 			return (label != null ? " text=\"" + label.text + "\"" : "") + Look(go);
 		}

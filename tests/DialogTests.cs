@@ -43,13 +43,13 @@ public class DialogTests
 		Assert.False(Open("RequesterInfoOK"));
 
 		Do("click StartGame-Button", "wait 2", "click Panel-PlayerSettings/Buttons/Start", "wait 3", "key Escape", "wait 1",
-			"send LudoGame pauseMenuAction Restart", "wait 1");
+			"click InGame/Panel-Pause/Restart", "wait 1");
 		Assert.Equal(L.GetTermTranslation("SURE_GAME_LOST"), Text("RequesterYesNo/Info"));
 		Do("send Panel-RequesterYesNo buttonNoPressed", "wait 1");
 		Assert.False(Open("RequesterYesNo"));
 		Assert.Equal(1, Count("Analytics GameStarted-Local"));   // No: the game goes on
 		Assert.True(Open("InGame/InGameMenu"));
-		Do("key Escape", "wait 1", "send LudoGame pauseMenuAction Restart", "wait 1", "send Panel-RequesterYesNo buttonYesPressed", "wait 1");
+		Do("key Escape", "wait 1", "click InGame/Panel-Pause/Restart", "wait 1", "send Panel-RequesterYesNo buttonYesPressed", "wait 1");
 		Assert.Equal(2, Count("Analytics GameStarted-Local"));   // Yes: restarted
 	}
 
@@ -120,8 +120,7 @@ public class DialogTests
 		row.SendMessage("friendChat", 7);
 		Assert.True(input.Content.activeSelf);
 		Assert.Equal(L.GetTermTranslation("SEND"), input.submitButtonText.text);
-		input.inputField.text = "hello";
-		Do("send Panel-Requester-InputText buttonSubmitPressed");
+		Do("send Panel-Requester-InputText/Content/InputField set_text hello", "send Panel-Requester-InputText buttonSubmitPressed");
 		Assert.Equal(L.GetTermTranslation("MESSAGE_SENT"), Text("QuickMessage/Info"));
 		Do("wait 0.7");
 		Assert.True(GameObject.Find("Panel-QuickMessage").transform.localPosition.y > 0f);   // "Top": slid in from above
@@ -129,8 +128,9 @@ public class DialogTests
 		Do("wait 2.5");
 		Assert.False(Open("QuickMessage"));               // slid out by itself
 
-		row.SendMessage("friendChat", 7);
-		input.inputField.text = "never mind";
+		input.open(new Hashtable { { "Go", row }, { "Func", "inputLobbyChat" }, { "MaxChars", 8 } });
+		Do("send Panel-Requester-InputText/Content/InputField set_text never", "wait 1");
+		Assert.Equal("3", input.charsLeft.text);        // the counter follows the typed text
 		Do("send Panel-Requester-InputText buttonExitPressed", "wait 1");
 		Assert.False(Open("QuickMessage"));               // nothing sent
 		Assert.False(input.Content.activeSelf);

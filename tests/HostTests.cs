@@ -33,7 +33,7 @@ public class HostTests
 		Assert.NotNull(GameObject.Find("Panel-RequesterQuitGame/RequesterQuitGame"));
 	}
 
-	// Issue 15: `send` reaches no method behind the store's "paid" answer, a watched video or the game's own rules.
+	// Issues 15, 21: `send` reaches no method behind the store's "paid" answer, a watched video, the game's own rules or a shown button.
 	[Fact]
 	public void SendGrantsNoPurchaseCoinsOrBoard()
 	{
@@ -42,11 +42,14 @@ public class HostTests
 		Runner.Execute("click SkipButton");
 		string saved = PlayerPrefs.GetString("data");
 		foreach (string line in new[] { "send CharacterIAPController unlockAll", "send CharacterIAPController iapCharacterPurchased " + MainScene.Prefix + ".tiger",
-			"send CharacterIAPController unlockFreeCharacter fox", "send CoinHandler addCoins 5000", "send LudoGame loadBoard 4" })
+			"send CharacterIAPController unlockFreeCharacter fox", "send CoinHandler addCoins 5000", "send LudoGame loadBoard 4",
+			"send LudoGame startGame", "send AdController disableAds" })
 			Runner.Execute(line);
 		Runner.Wait(1f);
 		Assert.Equal(saved, PlayerPrefs.GetString("data"));
 		Assert.Equal(0, SIS.DBManager.GetFunds("Coins"));
 		Assert.False(SIS.DBManager.isPurchased("tiger") || SIS.DBManager.isPurchased("fox"));
+		Assert.DoesNotContain(Engine.Log, l => l.StartsWith("Analytics GameStarted"));
+		Assert.NotEqual(2, PlayerPrefs.GetInt("mEnable_AdC"));
 	}
 }

@@ -167,7 +167,7 @@ public class LocalGameTests
 		Assert.True(Until(() => lg.curPlayer == 2 && lg.diceNum == 0, 8)); // yellow to move
 		Runner.Execute("key Escape");
 		Assert.True(lg.gamePaused);
-		Runner.Execute("send LudoGame pauseMenuAction MainMenu");
+		Runner.Execute("click InGame/Panel-Pause/MainMenu");
 		Runner.Wait(0.5f);
 		Runner.Execute("send Panel-RequesterYesNo buttonYesPressed");
 		Assert.False(LudoGame.gameActive);
@@ -189,7 +189,8 @@ public class LocalGameTests
 		Assert.Equal(14, at.Count(i => i == -1));
 		Assert.False(PlayerPrefs.HasKey("SG_Present"));
 
-		Runner.Execute("send LudoGame restartGameAnswer true"); // a new start is a fresh game
+		foreach (string line in new[] { "key Escape", "click InGame/Panel-Pause/Restart", "wait 0.5", "send Panel-RequesterYesNo buttonYesPressed" })
+			Runner.Execute(line); // a new start is a fresh game
 		Assert.True(Enumerable.Range(0, 16).All(k => Pawn(k).currentIndex == -1));
 		Assert.Equal(0, lg.curPlayer);
 	}

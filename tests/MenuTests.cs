@@ -136,26 +136,29 @@ public class MenuTests
 		DBManager.SetPlayerData("Tutor", new JSONData(99));
 		DBManager.Save();
 		Play(data);
-		const string pause = "send LudoGame showPauseMenu", restart = "send LudoGame restartGameAnswer true";
+		const string pause = "key Escape";
+		string[] restart = { "click InGame/Panel-Pause/Restart", "wait 0.5", "send Panel-RequesterYesNo buttonYesPressed", "wait 1" };
 		// One count per round, however many premium boards are tried in it.
 		Run(pause, "click Boards/CandyLand", "wait 1", "click Boards/Ruins", "wait 1");
 		Assert.Equal(3, SceneManager.GetSceneAt(1).buildIndex);
 		Assert.Equal(9, DBManager.GetPlayerData("BoardTested").AsInt);
 		// The next round falls back to board 1; the tenth trial round is the last.
-		Run(restart, "wait 1");
+		Run(restart);
 		Assert.Equal(1, SceneManager.GetSceneAt(1).buildIndex);
 		Run(pause, "click Boards/SnowLand", "wait 1");
 		Assert.Equal(4, SceneManager.GetSceneAt(1).buildIndex);
 		Assert.Equal(10, DBManager.GetPlayerData("BoardTested").AsInt);
 
-		Run(restart, "wait 1", pause, "click Boards/CandyLand", "wait 1");
+		Run(restart);
+		Run(pause, "click Boards/CandyLand", "wait 1");
 		Assert.NotNull(GameObject.Find("Panel-BuyPremiumBoards/BuyPremiumBoards"));
 		Assert.Equal(1, SceneManager.GetSceneAt(1).buildIndex);
 		Run("click Boards/PumpkinFarm", "wait 1");
 		Assert.Equal(5, SceneManager.GetSceneAt(1).buildIndex);
 
 		IAPManager.CompletePurchaseForTest(MainScene.Prefix + ".unlockpremiumboards");
-		Run("click Boards/CandyLand", "wait 1", restart, "wait 1");
+		Run("click Boards/CandyLand", "wait 1");
+		Run(restart);
 		Assert.Equal(2, SceneManager.GetSceneAt(1).buildIndex);
 	}
 
@@ -166,7 +169,7 @@ public class MenuTests
 		Func<bool> hatOn = () => game.allCharacters[0].GetComponent<characterController>().animationGO.transform.Find("SantaHat").gameObject.activeSelf;
 		// Christmas time (the hat button shows): all options start on.
 		Assert.True(hatOn());
-		Run("send LudoGame showPauseMenu", "click Boards/Original", "wait 1", "send LudoGame pauseMenuAction Exit", "wait 1");
+		Run("key Escape", "wait 1", "click Boards/Original", "wait 1", "click InGame/Panel-Pause/Exit", "wait 1");
 		Assert.NotNull(GameObject.Find("ChristmasSnow"));   // a board change leaves the Christmas snow on
 		Run("click InGame/InGameMenu/SantaHatButton", "wait 1", "click InGame/ChristmasSettings/SantaHat", "click InGame/ChristmasSettings/Snow");
 		Assert.Equal(0, PlayerPrefs.GetInt("christmasSantaHat"));

@@ -152,8 +152,11 @@ public class OnlineTests : IDisposable
 		Ask(peer.ServicePlayer.PlayerMessage(new List<uint> { OnlinePlay.myPlayerId }, "ChatMessage", "hi annie"));
 		Assert.True(Until(() => Text("RequesterInfoOK/Info") == "hi annie"));
 		Assert.Equal(T("MESSAGE_FROM") + " bert", Text("RequesterInfoOK/Header"));
-		Run("send friendsScrollView/Table/L@_bert friendChat " + peerId, "send friendsScrollView/Table/L@_bert inputLobbyChat hi bert");
+		Run("click friendsScrollView/Table/L@_bert/Chat", "send Panel-Requester-InputText/Content/InputField set_text hi bert",
+			"send Panel-Requester-InputText buttonSubmitPressed");
 		Assert.True(Got("ChatMessage hi bert"));
+		Run("click friendsScrollView/Table/L@_bert/OnlineStatus"); // "Invite": a room, then the invitation
+		Assert.True(Until(() => OnlinePlay.myRoomId != 0 && got.Contains("GameInvite " + OnlinePlay.myRoomId)));
 
 		peer.Disconnect();
 		Assert.True(Until(() => Text(status) == T("OFFLINE")));
@@ -261,30 +264,45 @@ public class OnlineTests : IDisposable
 	}
 
 	[Fact]
-	public void J32_GameServicesUserSavesTheDataOnlineAndAFreshFolderRestoresIt()
+	public void J32_GameServicesUserSavesTheDataOnlineAnotherDeviceAndAnUnchangedRestartTakeIt()
 	{
-		for (int i = 0; i < 2; i++)
+		string[] devices = { Temp(), Temp() };
+		for (int i = 0; i < 3; i++)
 		{
-			string data = Temp();
-			MainScene.Build(data);
-			SIS.DBManager.SetPlayerData("uname", new SimpleJSON.JSONData("A@_gamer"));
-			if (i == 0) SIS.DBManager.SetPlayerData("marker", new SimpleJSON.JSONData("kept online"));
-			SIS.DBManager.Save();
-			PlayerPrefs.SetInt("of", 0);
-			PlayerPrefs.Save();
-			lg = MainScene.Build(data, "127.0.0.1", Port);
+			if (i < 2)
+			{
+				MainScene.Build(devices[i]);
+				SIS.DBManager.SetPlayerData("uname", new SimpleJSON.JSONData("A@_gamer"));
+				if (i == 0) SIS.DBManager.SetPlayerData("marker", new SimpleJSON.JSONData("kept online"));
+				SIS.DBManager.Save();
+				PlayerPrefs.SetInt("of", 0);
+				PlayerPrefs.Save();
+			}
+			lg = MainScene.Build(devices[i % 2], "127.0.0.1", Port);
 			Runner.Wait(1f);
 			Run("click SkipButton");
 			Assert.True(Until(() => ServerLogin.IsLoggedIn()));
-			if (i == 1) break;
+			if (i == 2) break;
 			string sis = null;
-			ServerPlayer.GetValue("sis", v => sis = v);
-			Assert.True(Until(() => sis != null));
-			Assert.Contains("kept online", sis);
+			if (i == 1)
+			{
+				// the second device takes the first one's data, then makes progress that reaches the server
+				Assert.True(Until(() => (string)SIS.DBManager.GetPlayerData("marker") == "kept online"));
+				Assert.Contains("ONLINEPLAY: Login success EXISTING: 1", Engine.Log);
+				SIS.DBManager.IncreaseFunds("Coins", 12);
+				SIS.DBManager.Save();
+			}
+			Assert.True(Until(() =>
+			{
+				ServerPlayer.GetValue("sis", v => sis = v);
+				Runner.Wait(0.1f);
+				return sis != null && sis.Contains("kept online") && (i == 0 || sis.Contains("Coins"));
+			}));
 			ServerLogin.Logout();
 		}
-		Assert.True(Until(() => (string)SIS.DBManager.GetPlayerData("marker") == "kept online"));
-		Assert.Contains("ONLINEPLAY: Login success EXISTING: 1", Engine.Log);
+		// the first device, restarted with no change of its own, takes the newer copy
+		Assert.True(Until(() => SIS.DBManager.GetFunds("Coins") == 12));
+		Assert.Equal(0, PlayerPrefs.GetInt("nso"));
 	}
 
 	[Fact]

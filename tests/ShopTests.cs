@@ -159,22 +159,21 @@ public class ShopTests
 		Boot(200);
 		Run("send LudoGame mmStartGame", "wait 1");
 		Choose(0, "Bear");
-		Run("send LudoGame playerSettingsStartButton", "wait 3");
+		Run("click Panel-PlayerSettings/Buttons/Start", "wait 3");
 		lg.gameOver();
 		Run("wait 8");
 		Assert.Equal(105, DBManager.GetFunds("Coins")); // 100 left after the trial, 5 won
 		Run("click Panel-Results/Panel-ResultButtons/Restart", "wait 1");
-		Assert.NotNull(GameObject.Find("Panel-BuyOrTryAgain/coinSection"));
 		Assert.False(LudoGame.gameActive);
-		Run("send Panel-BuyOrTryAgain buttonUse100Coins", "wait 2");
+		Run("click BuyOrTryAgain/coinSection/Use100Coins", "wait 2");
 		Assert.True(LudoGame.gameActive);
 		Assert.Equal("Bear", lg.playerCharacterName[0]);
 		Assert.Equal(5, DBManager.GetFunds("Coins"));
 
 		lg.gameOver();
 		Run("wait 8", "click Panel-Results/Panel-ResultButtons/Restart", "wait 1");
-		Assert.NotNull(GameObject.Find("Panel-BuyOrTryAgain/videoSection"));
-		Run("send Panel-BuyOrTryAgain buttonLookvideo", "wait 1");
+		Assert.NotNull(GameObject.Find("BuyOrTryAgain/videoSection"));
+		Run("click BuyOrTryAgain/coinSection/Use100Coins", "send Panel-BuyOrTryAgain buttonLookvideo", "wait 1"); // the coin part is hidden
 		Assert.Equal(T("VIDEO_REWARD_FAILED"), Text("RequesterInfoOK/Info"));
 		Assert.False(LudoGame.gameActive);
 		Assert.Equal(10, DBManager.GetFunds("Coins"));

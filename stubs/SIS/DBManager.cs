@@ -11,7 +11,7 @@ namespace SIS
 		static DBManager instance;
 		static JSONNode data;
 
-		/// <summary>Raised after the data was saved or reloaded.</summary>
+		/// <summary>Raised after the data was reloaded, or saved with a change.</summary>
 		public static event Action updatedDataEvent;
 
 		public virtual void Awake()
@@ -94,9 +94,11 @@ namespace SIS
 		public static void Save()
 		{
 			if (data == null) Load();
-			PlayerPrefs.SetString("data", data.ToString());
+			string text = data.ToString();
+			bool changed = text != PlayerPrefs.GetString("data", string.Empty);
+			PlayerPrefs.SetString("data", text);
 			PlayerPrefs.Save();
-			Raise();
+			if (changed) Raise();
 		}
 	}
 }
