@@ -14,7 +14,7 @@ namespace UnityEngine.UI
 	{
 		string mText = "";
 		public int characterLimit;
-		public OnChangeEvent onValueChanged = new OnChangeEvent();
+		public UnityEvent<string> onValueChanged = new UnityEvent<string>();
 
 		public string text
 		{
@@ -28,8 +28,6 @@ namespace UnityEngine.UI
 				onValueChanged.Invoke(v);
 			}
 		}
-
-		public class OnChangeEvent : UnityEvent<string> { }
 	}
 }
 
