@@ -21,7 +21,7 @@ namespace Host
 			"characterPurchasedOrRewarded", "isCharacterPurchased", "isTryCharacterReadyToUse", "resultsFromVideoRewards",
 			"giveVideoRewardToUser", "canGameBeRestartedWithSameCharacters", "canGameBeRestartedWithSameCharactersYes",
 			"showResults2", "purchaseCharacterRequester", "startGame", "restartGameAnswer", "playerSettingsStartButton", "showPauseMenu",
-			"pauseMenuAction", "buttonUse100Coins", "disableAds" };
+			"pauseMenuAction", "buttonUse100Coins", "disableAds", "startLudoGame", "loadLocalGame", "loadSavedGameAnswer", "startOnlineGame" };
 
 		/// <summary>Runs every line of input until it ends, "quit" or Application.Quit.</summary>
 		public static void Run(TextReader input)
@@ -48,6 +48,7 @@ namespace Host
 						if (w.Length > 2 && Array.IndexOf(Granted, w[2]) >= 0) { Out.WriteLine("? send " + w[2] + " refused: only the store, a watched video, the game or a shown button grants that"); return true; }
 						GameObject go = Find(w[1]);
 						if (go == null) break;
+						if (w.Length > 2 && w[2] != "open" && Closed(go)) { Out.WriteLine("? send " + w[2] + " refused: the dialog " + w[1] + " is closed and takes no answer, only open"); return true; }
 						if (w.Length > 3) go.SendMessage(w[2], Arg(line.Substring(line.IndexOf(w[2], line.IndexOf(w[1]) + w[1].Length) + w[2].Length).Trim()));
 						else go.SendMessage(w[2]);
 						break;
@@ -129,6 +130,18 @@ namespace Host
 			ParticleEmitter pe = go.GetComponent<ParticleEmitter>();
 			if (pe != null) sb.Append(" emit=").Append(pe.emit);
 			return sb.ToString();
+		}
+
+		// A dialog's shown part (its script's requesterGO) is not active: the dialog is closed.
+		static bool Closed(GameObject go)
+		{
+			foreach (MonoBehaviour mb in go.GetComponents<MonoBehaviour>())
+			{
+				System.Reflection.FieldInfo f = mb.GetType().GetField("requesterGO");
+				GameObject shown = f == null ? null : f.GetValue(mb) as GameObject;
+				if (shown != null && !shown.activeInHierarchy) return true;
+			}
+			return false;
 		}
 
 		static GameObject Find(string name)

@@ -33,7 +33,8 @@ public class HostTests
 		Assert.NotNull(GameObject.Find("Panel-RequesterQuitGame/RequesterQuitGame"));
 	}
 
-	// Issues 15, 21: `send` reaches no method behind the store's "paid" answer, a watched video, the game's own rules or a shown button.
+	// Issues 15, 21, 25: `send` reaches no method behind the store's "paid" answer, a watched video, the game's own rules or a shown
+	// button, and a closed dialog takes no answer.
 	[Fact]
 	public void SendGrantsNoPurchaseCoinsOrBoard()
 	{
@@ -43,7 +44,9 @@ public class HostTests
 		string saved = PlayerPrefs.GetString("data");
 		foreach (string line in new[] { "send CharacterIAPController unlockAll", "send CharacterIAPController iapCharacterPurchased " + MainScene.Prefix + ".tiger",
 			"send CharacterIAPController unlockFreeCharacter fox", "send CoinHandler addCoins 5000", "send LudoGame loadBoard 4",
-			"send LudoGame startGame", "send AdController disableAds" })
+			"send LudoGame startGame", "send AdController disableAds", "send LudoGame startLudoGame", "send LudoGame loadLocalGame",
+			"send LudoGame loadSavedGameAnswer true", "send LudoGame startOnlineGame 0",
+			"wait 1", "key Escape", "wait 1", "send Panel-RequesterQuitGame buttonNoPressed", "wait 1", "send Panel-RequesterQuitGame buttonYesPressed" })
 			Runner.Execute(line);
 		Runner.Wait(1f);
 		Assert.Equal(saved, PlayerPrefs.GetString("data"));
@@ -51,5 +54,6 @@ public class HostTests
 		Assert.False(SIS.DBManager.isPurchased("tiger") || SIS.DBManager.isPurchased("fox"));
 		Assert.DoesNotContain(Engine.Log, l => l.StartsWith("Analytics GameStarted"));
 		Assert.NotEqual(2, PlayerPrefs.GetInt("mEnable_AdC"));
+		Assert.False(Application.quitRequested);
 	}
 }
