@@ -161,6 +161,9 @@ public class DialogTests
 		Assert.False(Open("RequesterTimer"));
 		Assert.False(game.playerDisconnected);            // false: the game goes on
 		Assert.False(game.opponentInPause);
+
+		GameObject.Find("Panel-RequesterTimer").SendMessage("open", new Hashtable { { "Time", 5 }, { "Width", 640 } });
+		Assert.Equal(640, GameObject.Find("RequesterTimer/Sprite-BG").GetComponent<UISprite>().width); // its own background
 	}
 
 	[Fact]

@@ -220,7 +220,9 @@ public class LocalGameTests
 	{
 		Start("Human", "None", "Human");
 		Pawn(3).setCharacterPosition(22);
-		Pawn(9).setCharacterPosition(50); // board field 24
+		Pawn(9).setCharacterPosition(48);
+		Pawn(9).setCharacterPosition(50); // board field 24; field 48 is left free
+		Assert.True(Pawn(9).playerPath[48].GetComponent<FieldStatus>().objectOnField == null);
 		Transform field = Pawn(9).playerPath[50];
 		lg.testingMode = true;
 		lg.testingDiceNum = 2;

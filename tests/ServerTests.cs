@@ -62,4 +62,11 @@ public class ServerTests : IDisposable {
 		Runner.Execute("send testButton buttonPressed");
 		Assert.Equal("Test Message", GameObject.Find("QuickMessage/Info").GetComponent<UILabel>().text);
 	}
+
+	[Fact]
+	public void J33_ServerExampleAloneInItsRoomLogsNoDataForPlayerTwo() {
+		Runner.Execute("add ServerExample");
+		Assert.True(Until(() => Logged("EXAMPLE: Room GetPlayers player [2]: ")));
+		Assert.DoesNotContain(Engine.Log, l => l.StartsWith("ERROR: NET"));
+	}
 }

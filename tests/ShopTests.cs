@@ -271,6 +271,14 @@ public class ShopTests
 			Assert.Equal(P + "tiger,published,managed_by_android,false,en_US;Tiger;Get the 'Tiger' character.;no_NO;Tiger;Figuren Tiger;", tiger.Substring(0, tiger.IndexOf("da_DK")));
 			Assert.EndsWith(";sv_SE;Tiger;Figuren Tiger,true,8000000", tiger);
 			Assert.All(rows, r => Assert.Equal(7, r.Split(',').Length));
+
+			// GameFunctions assigned as the inspector does
+			ExportGooglePlayIAP assigned = new GameObject("Export2").AddComponent<ExportGooglePlayIAP>();
+			assigned.gameFunctions = GameObject.Find("GameFunctions");
+			assigned.startExport = true;
+			File.Delete("AndroidIAP_Export.csv");
+			Run("wait 20");
+			Assert.Equal(ids, File.ReadAllLines("AndroidIAP_Export.csv").Select(r => r.Split(',')[0]));
 		}
 		finally
 		{

@@ -840,6 +840,8 @@ public class AdController : MonoBehaviour
 			}
 		}
 		num = (int)Mathf.Floor(num2 * adNetwork.Length);
+		// A split value of exactly 1 wraps to the first network, as the loop below wraps.
+		if (num > adNetwork.Length - 1) num = 0;
 		bool flag = false;
 		for (int i = 0; i < adNetwork.Length; i++)
 		{

@@ -138,9 +138,9 @@ public class characterController : MonoBehaviour
 	public bool isOtherPlayerHit()
 	{
 		bool pHit = false;
-		// A non-neutral field colour means it is occupied. Goal fields are excluded so several
-		// pawns can share them. The occupant's own colour is not checked here.
-		if((playerPath[targetIndex].GetComponent(typeof(FieldStatus)) as FieldStatus).fieldColor != fieldColorEnum.Neutral && (playerPath[targetIndex].GetComponent(typeof(FieldStatus)) as FieldStatus).fieldType != fieldTypeEnum.Goal){
+		// A field of another colour is occupied by an opponent. Goal fields are excluded so several
+		// pawns can share them, and an own-colour pawn is spared as in doMovePlayer.
+		if((playerPath[targetIndex].GetComponent(typeof(FieldStatus)) as FieldStatus).fieldColor != fieldColorEnum.Neutral && (playerPath[targetIndex].GetComponent(typeof(FieldStatus)) as FieldStatus).fieldColor != this.playerColor && (playerPath[targetIndex].GetComponent(typeof(FieldStatus)) as FieldStatus).fieldType != fieldTypeEnum.Goal){
 			GameObject oppPlayer = (playerPath[targetIndex].GetComponent(typeof(FieldStatus)) as FieldStatus).objectOnField;
 			oppPlayer.SendMessage ("iAmDead");
 			pHit = true;
@@ -353,6 +353,9 @@ public class characterController : MonoBehaviour
 	
 	public void setCharacterPosition(int pos)
 	{
+		// The field the pawn leaves is freed first, so it keeps no record of this pawn.
+		if (currentIndex > -1)
+			clearField(currentIndex);
 		currentIndex = pos;
 		// Setting targetIndex too keeps a later trigger from treating this as an unfinished move.
 		targetIndex = currentIndex;
@@ -360,7 +363,6 @@ public class characterController : MonoBehaviour
 		if(currentIndex > -1){
 			transform.position = playerPath[currentIndex].position + this.characterAdjust;
 			this.transform.rotation = Quaternion.LookRotation(playerPath[currentIndex].forward);
-			clearField(currentIndex);
 			(playerPath[currentIndex].GetComponent(typeof(FieldStatus)) as FieldStatus).fieldColor = playerColor;
 			(playerPath[currentIndex].GetComponent(typeof(FieldStatus)) as FieldStatus).objectOnField = this.gameObject;
 		}else

@@ -12,8 +12,8 @@ public class ExportGooglePlayIAP : MonoBehaviour
 
     public GameObject gameFunctions;
     /// <summary>
-    /// Without an assigned or found GameFunctions this stays empty, and with an empty prefix the
-    /// filter in export matches every non-empty key.
+    /// Read in Start from the assigned or found GameFunctions; with an empty prefix the filter in
+    /// export would match every non-empty key.
     /// </summary>
     private string bundleIdPrefix = string.Empty;
 
@@ -30,7 +30,7 @@ public class ExportGooglePlayIAP : MonoBehaviour
 
     public virtual void Start()
     {
-        // The prefix is only read when gameFunctions is not assigned in the inspector.
+        // Without one assigned in the inspector, GameFunctions is looked up by name.
         if (gameFunctions == null)
         {
             gameFunctions = GameObject.Find("GameFunctions");
@@ -42,6 +42,10 @@ public class ExportGooglePlayIAP : MonoBehaviour
             {
                 bundleIdPrefix = "com.dormeza.";
             }
+        }
+        else
+        {
+            bundleIdPrefix = ((GameFunctions) gameFunctions.GetComponent(typeof(GameFunctions))).bundleIdentifier;
         }
         if (fixedMicroPrice == "8000000")
         {
@@ -67,6 +71,7 @@ public class ExportGooglePlayIAP : MonoBehaviour
         string tmpPrice = string.Empty;
         string csvText = string.Empty;
         int count = 0;
+        string language = LocalizationManager.CurrentLanguage;
 
         for (i = 0; i < ids.Length; i++)
         {
@@ -150,5 +155,6 @@ public class ExportGooglePlayIAP : MonoBehaviour
         
         // The file is written relative to the working directory and replaces any earlier export.
         File.WriteAllText("AndroidIAP_Export.csv", csvText);
+        LocalizationManager.CurrentLanguage = language;
     }
 }

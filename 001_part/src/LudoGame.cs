@@ -856,7 +856,7 @@ public partial class LudoGame : MonoBehaviour
 		}
 		else
 		{
-			if (curPlayer == myID)
+			if (playMode == "Online" && curPlayer == myID)
 				ServerRoom.RoomMessage(OnlinePlay.myRoomId, "turnover", "");
 			gameOver();
 		}

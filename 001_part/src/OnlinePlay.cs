@@ -549,9 +549,12 @@ public class OnlinePlay : MonoBehaviour {
         if (!exists) {
 			ServerPlayer.GetAccount(friendId, delegate(Account acc) {
 
-				// There is no bounds check here. The arrays hold the saved "of" count plus 20
-				// slots, so a session that adds more than 20 new friends beyond that count writes
-				// past the end.
+				// The arrays hold the saved "of" count plus 20 slots and grow by one when full.
+				if (numFriends==friendsIds.Length) {
+					System.Array.Resize(ref friendsIds, numFriends+1);
+					System.Array.Resize(ref friendsNames, numFriends+1);
+					System.Array.Resize(ref friendsOnlineStatus, numFriends+1);
+				}
 				friendsIds[numFriends]=(int)friendId;
 				friendsNames[numFriends]=acc.Id;
 				friendsOnlineStatus[numFriends]=online;

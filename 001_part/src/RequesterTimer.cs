@@ -51,9 +51,7 @@ public class RequesterTimer : UnityEngine.MonoBehaviour
 		{
 			blackBG.SetActive(false);
 		}
-		// This looks up the RequesterInfoOK background, not a timer-named object, so that path
-		// must exist for the sizing to apply.
-		UnityEngine.GameObject gameObject = UnityEngine.GameObject.Find("RequesterInfoOK/Sprite-BG");
+		UnityEngine.GameObject gameObject = UnityEngine.GameObject.Find("RequesterTimer/Sprite-BG");
 		if (@params[(object)"Width"] != null)
 		{
 			if (gameObject != null)

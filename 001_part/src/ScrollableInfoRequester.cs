@@ -50,8 +50,8 @@ public class ScrollableInfoRequester : MonoBehaviour
 		{
 			blackBG.SetActive(false);
 		}
-		// Resizes the sprite found under the RequesterInfoOK path, not a path of its own.
-		GameObject gameObject = GameObject.Find("RequesterInfoOK/Sprite-BG");
+		// Resizes the background of its own shown part.
+		GameObject gameObject = GameObject.Find(requesterGO.name + "/Sprite-BG");
 		if (!RuntimeServices.EqualityOperator(@params[(object)"Width"], null) && gameObject != (UnityEngine.Object)null)
 		{
 			((UIWidget)(UISprite)(object)gameObject.GetComponent(typeof(UISprite))).width = RuntimeServices.UnboxInt32(@params[(object)"Width"]);

@@ -92,9 +92,9 @@ public class ServerExample : MonoBehaviour {
 		ServerRoom.SetPlayerValue(newRoomId, "test_prd", "foo");
 		ServerRoom.GetPlayers(newRoomId, (Hashtable players) => {
 			// GetPlayers keys the table by boxed uint ids, so the key must be 2u. A boxed int 2
-			// would not match.
+			// would not match. A room without player 2 logs no value.
 			var player2_data = players[ 2u ] as Hashtable;
-			Debug.Log("EXAMPLE: Room GetPlayers player [2]: "+ player2_data["test_prd"]);
+			Debug.Log("EXAMPLE: Room GetPlayers player [2]: "+ player2_data?["test_prd"]);
 		});
 		
 		ServerRoom.RoomMessage(newRoomId, "room_test_message", "bar");

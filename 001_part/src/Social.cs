@@ -45,6 +45,7 @@ public class Social : MonoBehaviour
 			newTexture.SetPixels(0,0, sharePic.width, sharePic.height, sharePic.GetPixels());
 			newTexture.Apply();		
 			byte[] bytes = newTexture.EncodeToPNG();
+			Destroy(newTexture);
 			
 			// The file is overwritten on every share.
 			string destination = Application.persistentDataPath + "/SharePicture.png";

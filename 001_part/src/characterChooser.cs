@@ -507,8 +507,8 @@ public partial class characterChooser : MonoBehaviour {
 	}
 
 	public virtual void giftInfoDone (){
-		showHaveCoins();
 		GameObject.Find("CoinHandler").SendMessage("addCoins",500);
+		showHaveCoins();
 		int yposition = 0;
 		chooserPanel.transform.localPosition = new Vector3(chooserPanel.transform.localPosition.x,yposition,chooserPanel.transform.localPosition.z);
 		// The flag stores that the 500-coin gift was given. Whatever reads it must check it so the

@@ -75,9 +75,8 @@ using UnityEngine;
 			{
 				friendOnlineBool = oLScript.friendsOnlineStatus[n];
 				friendName = oLScript.friendsNames[n];
-				// Substring(1, 2) throws on names shorter than three characters; a name such as
-				// "x@_Bob" becomes "Bob".
-				if ((friendName.Substring(1, 2)).Equals((string)("@_")))
+				// A name such as "x@_Bob" becomes "Bob"; names under three characters stay as they are.
+				if (friendName.Length > 2 && (friendName.Substring(1, 2)).Equals((string)("@_")))
 				{
 					friendName = (string)friendName.Substring(3);
 				}
@@ -117,8 +116,8 @@ using UnityEngine;
 			{
 				friendOnlineBool = oLScript.friendsOnlineStatus[n];
 				friendName = oLScript.friendsNames[n];
-				// Same prefix stripping as sendInvite; names under three characters throw here.
-				if ((friendName.Substring(1, 2)).Equals((string)("@_")))
+				// Same prefix stripping as sendInvite.
+				if (friendName.Length > 2 && (friendName.Substring(1, 2)).Equals((string)("@_")))
 				{
 					friendName = (string)friendName.Substring(3);
 				}

@@ -37,7 +37,7 @@ using UnityEngine;
 
 	public virtual IEnumerator roomCreated(uint newRoomId)
 	{
-		// Joins roomId, the field, not the newRoomId parameter.
+		roomId = (int)newRoomId;
 		ServerRoom.JoinRoom((uint)roomId, new JoinRoomCallback((bool isSuccess, string failReason) =>
 		{
 			Debug.Log("EXAMPLE: JoinRoom: " + isSuccess);
