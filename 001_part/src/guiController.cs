@@ -976,8 +976,8 @@ public partial class guiController : MonoBehaviour
 	public string stripUsernameCode(string user){
 		string str = user;
 		// A username prefix is one character followed by "@_", as in "L@_name" -> "name". A string
-		// shorter than three characters that is not empty makes Substring throw.
-		if(user != string.Empty && user.Substring(1,2) == "@_") str = user.Substring(3);
+		// shorter than three characters is kept as it is.
+		if(user.Length > 2 && user.Substring(1,2) == "@_") str = user.Substring(3);
 		
 		return str;
 	}
