@@ -1,5 +1,5 @@
 // Stand-in for I2 Localization's LocalizationManager (namespace I2.Loc): translates terms from the
-// terms file shipped with the game, 001_part/Resources/I2Languages.csv (header Key,<codes...>).
+// terms file shipped with the game, Resources/I2Languages.csv (header Key,<codes...>).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -60,7 +60,7 @@ namespace I2.Loc
 			string path = Find(AppContext.BaseDirectory) ?? Find(Directory.GetCurrentDirectory());
 			if (path == null)
 			{
-				Console.Error.WriteLine("I2: 001_part/Resources/I2Languages.csv not found; terms show as keys");
+				Console.Error.WriteLine("I2: Resources/I2Languages.csv not found; terms show as keys");
 				return;
 			}
 			List<List<string>> rows = ParseCsv(File.ReadAllText(path));
@@ -77,7 +77,7 @@ namespace I2.Loc
 		{
 			for (DirectoryInfo d = dir == null ? null : new DirectoryInfo(dir); d != null; d = d.Parent)
 			{
-				string p = Path.Combine(d.FullName, "001_part", "Resources", "I2Languages.csv");
+				string p = Path.Combine(d.FullName, "Resources", "I2Languages.csv");
 				if (File.Exists(p))
 					return p;
 			}

@@ -1,5 +1,5 @@
 // Stand-in for the SIS (Simple IAP System) store manager and its item types. The items are the
-// game's data, read from 001_part/Resources/StoreItems.csv. Billing is absent: PurchaseProduct
+// game's data, read from Resources/StoreItems.csv. Billing is absent: PurchaseProduct
 // always answers "not paid"; only a test's own call (CompletePurchaseForTest) completes a purchase.
 using System;
 using System.Collections.Generic;
@@ -59,10 +59,10 @@ namespace SIS
 			foreach (string start in new[] { AppContext.BaseDirectory, Directory.GetCurrentDirectory() })
 				for (DirectoryInfo d = new DirectoryInfo(start); d != null; d = d.Parent)
 				{
-					string f = Path.Combine(d.FullName, "001_part", "Resources", "StoreItems.csv");
+					string f = Path.Combine(d.FullName, "Resources", "StoreItems.csv");
 					if (File.Exists(f)) return f;
 				}
-			throw new FileNotFoundException("SIS: 001_part/Resources/StoreItems.csv not found");
+			throw new FileNotFoundException("SIS: Resources/StoreItems.csv not found");
 		}
 
 		static List<IAPObject> Read(string file)
