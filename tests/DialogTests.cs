@@ -1,4 +1,4 @@
-// Issue 10 (J21-J26), through the start program's scene: the dialogs answer their callers, the
+// Dialogs (J21-J26) through the start program's scene: the dialogs answer their callers, the
 // instructions and More menus, share, quit, the version check's update dialog, coming soon and fan.
 using System;
 using System.Collections;

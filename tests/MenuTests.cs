@@ -1,4 +1,4 @@
-// Menus (issue 8) through the start program's scene: game setup (J2), camera (J7), music and sound (J8),
+// Menus through the start program's scene: game setup (J2), camera (J7), music and sound (J8),
 // boards (J9), Christmas settings (J10), tutorial (J11) and language (J12).
 using System;
 using System.IO;
