@@ -42,9 +42,9 @@ public class RequesterMenu : UnityEngine.MonoBehaviour
 		returnFunc = (string)((object)@params[(object)"Func"] is string ? @params[(object)"Func"] : RuntimeServices.Coerce(@params[(object)"Func"], typeof(string)));
 		// "Menu" is required, since Split runs on it without a null check. An empty string still
 		// yields one item.
-		string text = (string)((object)@params[(object)"Menu"] is string ? @params[(object)"Menu"] : RuntimeServices.Coerce(@params[(object)"Menu"], typeof(string)));
-		int num = 0;
-		string[] array = text.Split(new char[1] { ',' });
+		string menu = (string)(@params["Menu"] is string ? @params["Menu"] : RuntimeServices.Coerce(@params["Menu"], typeof(string)));
+		int i = 0;
+		string[] items = menu.Split(new char[1] { ',' });
 		// An open that omits CloseType gets the empty default.
 		closeType = string.Empty;
 		if (@params[(object)"CloseType"] != null)
@@ -52,47 +52,47 @@ public class RequesterMenu : UnityEngine.MonoBehaviour
 			closeType = (string)((object)@params[(object)"CloseType"] is string ? @params[(object)"CloseType"] : RuntimeServices.Coerce(@params[(object)"CloseType"], typeof(string)));
 		}
 		requesterGO.SetActive(true);
-		for (num = 0; num < 6; num++)
+		for (i = 0; i < 6; i++)
 		{
 			// Items are found by scene path once and then cached. Each open hides all six and
 			// clears their names before showing the new ones.
-			if (menuGO[num] == null)
+			if (menuGO[i] == null)
 			{
-				menuGO[num] = UnityEngine.GameObject.Find(RuntimeServices.op_Addition("RequesterMenu/MenuItems/", (object)num));
+				menuGO[i] = UnityEngine.GameObject.Find(RuntimeServices.op_Addition("RequesterMenu/MenuItems/", i));
 			}
-			menuGO[num].SetActive(false);
-			menuNames[num] = string.Empty;
+			menuGO[i].SetActive(false);
+			menuNames[i] = string.Empty;
 		}
-		num = 0;
+		i = 0;
 		// More than six entries would index past the slot arrays.
-		for (; num < Extensions.get_length((global::System.Array)array); num++)
+		for (; i < Extensions.get_length(items); i++)
 		{
-			menuNames[num] = array[num];
-			menuGO[num].SetActive(true);
-			((UILabel)menuGO[num].GetComponentInChildren(typeof(UILabel))).text = array[num];
+			menuNames[i] = items[i];
+			menuGO[i].SetActive(true);
+			((UILabel)menuGO[i].GetComponentInChildren(typeof(UILabel))).text = items[i];
 		}
-		UnityEngine.GameObject gameObject = UnityEngine.GameObject.Find("RequesterMenu/Sprite-BG");
+		UnityEngine.GameObject background = UnityEngine.GameObject.Find("RequesterMenu/Sprite-BG");
 		if (@params[(object)"Width"] != null)
 		{
-			if (gameObject != null)
+			if (background != null)
 			{
-				((UISprite)gameObject.GetComponent(typeof(UISprite))).width = RuntimeServices.UnboxInt32(@params[(object)"Width"]);
+				((UISprite)background.GetComponent(typeof(UISprite))).width = RuntimeServices.UnboxInt32(@params["Width"]);
 			}
 		}
 		// The height grows by 70 per item beyond two, so 2 items give 200, 4 give 340 and 1 gives
 		// 130. An explicit "Height" is ignored.
-		int num2 = 200 + 70 * (((global::System.Array)array).Length - 2);
-		if (gameObject != null)
+		int height = 200 + 70 * (items.Length - 2);
+		if (background != null)
 		{
-			((UISprite)gameObject.GetComponent(typeof(UISprite))).height = num2;
+			((UISprite)background.GetComponent(typeof(UISprite))).height = height;
 		}
-		((UnityEngine.Component)this).gameObject.transform.localScale = new UnityEngine.Vector3(0.1f, 0.1f, 0.1f);
+		gameObject.transform.localScale = new UnityEngine.Vector3(0.1f, 0.1f, 0.1f);
 		Hashtable dictionary = new Hash();
 		dictionary.Add((object)"scale", (object)UnityEngine.Vector3.one);
 		dictionary.Add((object)"time", (object)0.6f);
 		dictionary.Add((object)"islocal", (object)true);
 		dictionary.Add((object)"easetype", (object)"easeOutBack");
-		iTween.ScaleTo(((UnityEngine.Component)this).gameObject, dictionary);
+		iTween.ScaleTo(gameObject, dictionary);
 	}
 
 	public virtual void menu0Pressed()
@@ -131,7 +131,7 @@ public class RequesterMenu : UnityEngine.MonoBehaviour
 		{
 			if (returnFunc != string.Empty)
 			{
-				returnGO.SendMessage(returnFunc, (object)menuId);
+				returnGO.SendMessage(returnFunc, menuId);
 			}
 		}
 		closeRequester(false);
@@ -143,7 +143,7 @@ public class RequesterMenu : UnityEngine.MonoBehaviour
 		{
 			if (returnFunc != string.Empty)
 			{
-				returnGO.SendMessage(returnFunc, (object)(-1));
+				returnGO.SendMessage(returnFunc, -1);
 			}
 		}
 		closeRequester(true);
@@ -164,7 +164,7 @@ public class RequesterMenu : UnityEngine.MonoBehaviour
 			dictionary.Add((object)"easetype", (object)"easeInQuad");
 			dictionary.Add((object)"oncompletetarget", (object)((UnityEngine.Component)this).gameObject);
 			dictionary.Add((object)"oncomplete", (object)"endCloseRequester");
-			iTween.ScaleTo(((UnityEngine.Component)this).gameObject, dictionary);
+			iTween.ScaleTo(gameObject, dictionary);
 			return;
 		}
 		if (!(closeType == string.Empty))

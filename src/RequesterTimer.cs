@@ -51,28 +51,28 @@ public class RequesterTimer : UnityEngine.MonoBehaviour
 		{
 			blackBG.SetActive(false);
 		}
-		UnityEngine.GameObject gameObject = UnityEngine.GameObject.Find("RequesterTimer/Sprite-BG");
+		UnityEngine.GameObject background = UnityEngine.GameObject.Find("RequesterTimer/Sprite-BG");
 		if (@params[(object)"Width"] != null)
 		{
-			if (gameObject != null)
+			if (background != null)
 			{
-				((UISprite)gameObject.GetComponent(typeof(UISprite))).width = RuntimeServices.UnboxInt32(@params[(object)"Width"]);
+				((UISprite)background.GetComponent(typeof(UISprite))).width = RuntimeServices.UnboxInt32(@params["Width"]);
 			}
 		}
 		if (@params[(object)"Height"] != null)
 		{
-			if (gameObject != null)
+			if (background != null)
 			{
-				((UISprite)gameObject.GetComponent(typeof(UISprite))).height = RuntimeServices.UnboxInt32(@params[(object)"Height"]);
+				((UISprite)background.GetComponent(typeof(UISprite))).height = RuntimeServices.UnboxInt32(@params["Height"]);
 			}
 		}
-		((UnityEngine.Component)this).gameObject.transform.localScale = new UnityEngine.Vector3(0.1f, 0.1f, 0.1f);
+		gameObject.transform.localScale = new UnityEngine.Vector3(0.1f, 0.1f, 0.1f);
 		Hashtable dictionary = new Hash();
 		dictionary.Add((object)"scale", (object)UnityEngine.Vector3.one);
 		dictionary.Add((object)"time", (object)0.6f);
 		dictionary.Add((object)"islocal", (object)true);
 		dictionary.Add((object)"easetype", (object)"easeOutBack");
-		iTween.ScaleTo(((UnityEngine.Component)this).gameObject, dictionary);
+		iTween.ScaleTo(gameObject, dictionary);
 	}
 
 	public virtual void Update()
@@ -101,7 +101,7 @@ public class RequesterTimer : UnityEngine.MonoBehaviour
 		{
 			if (returnFunc != string.Empty)
 			{
-				returnGO.SendMessage(returnFunc, (object)timerReachedGoal);
+				returnGO.SendMessage(returnFunc, timerReachedGoal);
 			}
 		}
 		closeRequester();
@@ -116,7 +116,7 @@ public class RequesterTimer : UnityEngine.MonoBehaviour
 		dictionary.Add((object)"easetype", (object)"easeInQuad");
 		dictionary.Add((object)"oncompletetarget", (object)((UnityEngine.Component)this).gameObject);
 		dictionary.Add((object)"oncomplete", (object)"endCloseRequester");
-		iTween.ScaleTo(((UnityEngine.Component)this).gameObject, dictionary);
+		iTween.ScaleTo(gameObject, dictionary);
 	}
 
 	public virtual void endCloseRequester()
@@ -131,27 +131,27 @@ public class RequesterTimer : UnityEngine.MonoBehaviour
 	/// </summary>
 	public virtual void setTimeLabel()
 	{
-		int num = (int)UnityEngine.Mathf.Floor(timer);
-		int num2 = (int)UnityEngine.Mathf.Floor((float)(num / 60));
-		string text = null;
-		num -= 60 * num2;
-		if (num2 < 10)
+		int seconds = (int)UnityEngine.Mathf.Floor(timer);
+		int minutes = (int)UnityEngine.Mathf.Floor((float)(seconds / 60));
+		string label = null;
+		seconds -= 60 * minutes;
+		if (minutes < 10)
 		{
-			text = RuntimeServices.op_Addition(RuntimeServices.op_Addition("0", (object)num2), ":");
+			label = RuntimeServices.op_Addition(RuntimeServices.op_Addition("0", minutes), ":");
 		}
 		else
 		{
-			text = RuntimeServices.op_Addition(RuntimeServices.op_Addition(string.Empty, (object)num2), ":");
+			label = RuntimeServices.op_Addition(RuntimeServices.op_Addition(string.Empty, minutes), ":");
 		}
-		if (num < 10)
+		if (seconds < 10)
 		{
-			text = RuntimeServices.op_Addition((object)text, RuntimeServices.op_Addition("0", (object)num));
+			label = RuntimeServices.op_Addition(label, RuntimeServices.op_Addition("0", seconds));
 		}
 		else
 		{
-			text = RuntimeServices.op_Addition((object)text, RuntimeServices.op_Addition(string.Empty, (object)num));
+			label = RuntimeServices.op_Addition(label, RuntimeServices.op_Addition(string.Empty, seconds));
 		}
-		timeLabel.text = text;
+		timeLabel.text = label;
 	}
 
 	public virtual void Main()
