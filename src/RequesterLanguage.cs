@@ -30,7 +30,7 @@ public class RequesterLanguage : UnityEngine.MonoBehaviour
 		{
 			if (UnityEngine.PlayerPrefs.HasKey("Lang"))
 			{
-				((UnityEngine.Component)this).gameObject.SendMessage(UnityEngine.PlayerPrefs.GetString("Lang").ToLower());
+				gameObject.SendMessage(UnityEngine.PlayerPrefs.GetString("Lang").ToLower());
 			}
 		}
 	}
@@ -52,28 +52,28 @@ public class RequesterLanguage : UnityEngine.MonoBehaviour
 		requesterGO.SetActive(true);
 		// The background is looked up by scene path, so renaming that object silently skips the
 		// resize.
-		UnityEngine.GameObject gameObject = UnityEngine.GameObject.Find("RequesterLanguage/Sprite-BG");
+		UnityEngine.GameObject background = UnityEngine.GameObject.Find("RequesterLanguage/Sprite-BG");
 		if (@params[(object)"Width"] != null)
 		{
-			if (gameObject != null)
+			if (background != null)
 			{
-				((UISprite)gameObject.GetComponent(typeof(UISprite))).width = RuntimeServices.UnboxInt32(@params[(object)"Width"]);
+				((UISprite)background.GetComponent(typeof(UISprite))).width = RuntimeServices.UnboxInt32(@params["Width"]);
 			}
 		}
 		if (@params[(object)"Height"] != null)
 		{
-			if (gameObject != null)
+			if (background != null)
 			{
-				((UISprite)gameObject.GetComponent(typeof(UISprite))).height = RuntimeServices.UnboxInt32(@params[(object)"Height"]);
+				((UISprite)background.GetComponent(typeof(UISprite))).height = RuntimeServices.UnboxInt32(@params["Height"]);
 			}
 		}
-		((UnityEngine.Component)this).gameObject.transform.localScale = new UnityEngine.Vector3(0.1f, 0.1f, 0.1f);
+		gameObject.transform.localScale = new UnityEngine.Vector3(0.1f, 0.1f, 0.1f);
 		Hashtable dictionary = new Hash();
 		dictionary.Add((object)"scale", (object)UnityEngine.Vector3.one);
 		dictionary.Add((object)"time", (object)0.6f);
 		dictionary.Add((object)"islocal", (object)true);
 		dictionary.Add((object)"easetype", (object)"easeOutBack");
-		iTween.ScaleTo(((UnityEngine.Component)this).gameObject, dictionary);
+		iTween.ScaleTo(gameObject, dictionary);
 	}
 
 	public virtual void en()
@@ -133,7 +133,7 @@ public class RequesterLanguage : UnityEngine.MonoBehaviour
 			// language name.
 			if (returnFunc != string.Empty)
 			{
-				returnGO.SendMessage(returnFunc, (object)lang);
+				returnGO.SendMessage(returnFunc, lang);
 			}
 		}
 		closeRequester();
@@ -144,9 +144,8 @@ public class RequesterLanguage : UnityEngine.MonoBehaviour
 		// Opening from the language button passes no "Go" or "Func", so returnGO is cleared and no
 		// callback fires.
 		Hash hash = new Hash();
-		hash.Add((object)"Header", (object)I2.Loc.LocalizationManager.GetTermTranslation("LANGUAGE"));
-		Hashtable dictionary = hash;
-		open(dictionary);
+		hash.Add("Header", I2.Loc.LocalizationManager.GetTermTranslation("LANGUAGE"));
+		open(hash);
 	}
 
 	public virtual void closeRequester()
@@ -158,7 +157,7 @@ public class RequesterLanguage : UnityEngine.MonoBehaviour
 		dictionary.Add((object)"easetype", (object)"easeInQuad");
 		dictionary.Add((object)"oncompletetarget", (object)((UnityEngine.Component)this).gameObject);
 		dictionary.Add((object)"oncomplete", (object)"endCloseRequester");
-		iTween.ScaleTo(((UnityEngine.Component)this).gameObject, dictionary);
+		iTween.ScaleTo(gameObject, dictionary);
 	}
 
 	/// <summary>
@@ -168,7 +167,7 @@ public class RequesterLanguage : UnityEngine.MonoBehaviour
 	public virtual void endCloseRequester()
 	{
 		requesterGO.SetActive(false);
-		((UnityEngine.Component)this).gameObject.transform.localScale = UnityEngine.Vector3.one;
+		gameObject.transform.localScale = UnityEngine.Vector3.one;
 		languageButtonGO.SetActive(true);
 	}
 

@@ -31,42 +31,42 @@ public class RequesterShare : UnityEngine.MonoBehaviour
 		}
 		// "Info" is always written, so a missing entry leaves the label empty.
 		infoText.text = (string)((object)@params[(object)"Info"] is string ? @params[(object)"Info"] : RuntimeServices.Coerce(@params[(object)"Info"], typeof(string)));
-		UnityEngine.GameObject gameObject = UnityEngine.GameObject.Find("RequesterShare/Sprite-BG");
+		UnityEngine.GameObject background = UnityEngine.GameObject.Find("RequesterShare/Sprite-BG");
 		if (@params[(object)"Width"] != null)
 		{
-			if (gameObject != null)
+			if (background != null)
 			{
-				((UISprite)gameObject.GetComponent(typeof(UISprite))).width = RuntimeServices.UnboxInt32(@params[(object)"Width"]);
+				((UISprite)background.GetComponent(typeof(UISprite))).width = RuntimeServices.UnboxInt32(@params["Width"]);
 			}
 		}
 		if (@params[(object)"Height"] != null)
 		{
-			if (gameObject != null)
+			if (background != null)
 			{
-				((UISprite)gameObject.GetComponent(typeof(UISprite))).height = RuntimeServices.UnboxInt32(@params[(object)"Height"]);
+				((UISprite)background.GetComponent(typeof(UISprite))).height = RuntimeServices.UnboxInt32(@params["Height"]);
 			}
 		}
-		// flag is fixed to true, so open always proceeds to show and animate the dialog.
-		bool flag = true;
+		// shareAvailable is fixed to true, so open always proceeds to show and animate the dialog.
+		bool shareAvailable = true;
 		shareAndroid.SetActive(true);
 		fbBtn.SetActive(false);
 		twBtn.SetActive(false);
 		msgBtn.SetActive(false);
 		shareButtonLeft.SetActive(false);
 		shareButtonRight.SetActive(false);
-		if (!flag)
+		if (!shareAvailable)
 		{
 			endCloseRequester();
 			return;
 		}
 		requesterGO.SetActive(true);
-		((UnityEngine.Component)this).gameObject.transform.localScale = new UnityEngine.Vector3(0.1f, 0.1f, 0.1f);
+		gameObject.transform.localScale = new UnityEngine.Vector3(0.1f, 0.1f, 0.1f);
 		Hashtable dictionary = new Hash();
 		dictionary.Add((object)"scale", (object)UnityEngine.Vector3.one);
 		dictionary.Add((object)"time", (object)0.6f);
 		dictionary.Add((object)"islocal", (object)true);
 		dictionary.Add((object)"easetype", (object)"easeOutBack");
-		iTween.ScaleTo(((UnityEngine.Component)this).gameObject, dictionary);
+		iTween.ScaleTo(gameObject, dictionary);
 	}
 
 	public virtual void closeRequester()
@@ -78,7 +78,7 @@ public class RequesterShare : UnityEngine.MonoBehaviour
 		dictionary.Add((object)"easetype", (object)"easeInQuad");
 		dictionary.Add((object)"oncompletetarget", (object)((UnityEngine.Component)this).gameObject);
 		dictionary.Add((object)"oncomplete", (object)"endCloseRequester");
-		iTween.ScaleTo(((UnityEngine.Component)this).gameObject, dictionary);
+		iTween.ScaleTo(gameObject, dictionary);
 	}
 
 	public virtual void endCloseRequester()
@@ -115,10 +115,10 @@ public class RequesterShare : UnityEngine.MonoBehaviour
 
 	public virtual void goFunction(string func)
 	{
-		UnityEngine.GameObject gameObject = UnityEngine.GameObject.Find("tsFacebook");
-		if (gameObject != null)
+		UnityEngine.GameObject tsFacebook = UnityEngine.GameObject.Find("tsFacebook");
+		if (tsFacebook != null)
 		{
-			gameObject.SendMessage(func);
+			tsFacebook.SendMessage(func);
 		}
 	}
 

@@ -31,13 +31,13 @@ public class RequesterUpdateAvailable : UnityEngine.MonoBehaviour
 		requesterGO.SetActive(true);
 		// The type is compared in lowercase, so "Mandatory" also counts.
 		updateType = type.ToLower();
-		string text = I2.Loc.LocalizationManager.GetTermTranslation("UPDATE_NEW");
-		text = text.ToUpper();
-		headerText.text = RuntimeServices.op_Addition(RuntimeServices.op_Addition("! ", text), " !");
+		string header = I2.Loc.LocalizationManager.GetTermTranslation("UPDATE_NEW");
+		header = header.ToUpper();
+		headerText.text = RuntimeServices.op_Addition(RuntimeServices.op_Addition("! ", header), " !");
 		if (!(updateType == "mandatory"))
 		{
-			object text2 = RuntimeServices.op_Addition(RuntimeServices.op_Addition(I2.Loc.LocalizationManager.GetTermTranslation("UPDATE_AVAILABLE"), "\n\n"), I2.Loc.LocalizationManager.GetTermTranslation("UPDATE_NOW"));
-			infoText.text = (string)((object)text2 is string ? text2 : RuntimeServices.Coerce(text2, typeof(string)));
+			object info = RuntimeServices.op_Addition(RuntimeServices.op_Addition(I2.Loc.LocalizationManager.GetTermTranslation("UPDATE_AVAILABLE"), "\n\n"), I2.Loc.LocalizationManager.GetTermTranslation("UPDATE_NOW"));
+			infoText.text = (string)(info is string ? info : RuntimeServices.Coerce(info, typeof(string)));
 			yesNoButtons.SetActive(true);
 			okButton.SetActive(false);
 		}
@@ -59,19 +59,19 @@ public class RequesterUpdateAvailable : UnityEngine.MonoBehaviour
 		{
 			infoText.text = (string)((object)@params[(object)"Info"] is string ? @params[(object)"Info"] : RuntimeServices.Coerce(@params[(object)"Info"], typeof(string)));
 		}
-		UnityEngine.GameObject gameObject = UnityEngine.GameObject.Find("RequesterUpdateAvailable/Sprite-BG");
+		UnityEngine.GameObject background = UnityEngine.GameObject.Find("RequesterUpdateAvailable/Sprite-BG");
 		if (@params[(object)"Width"] != null)
 		{
-			if (gameObject != null)
+			if (background != null)
 			{
-				((UISprite)gameObject.GetComponent(typeof(UISprite))).width = RuntimeServices.UnboxInt32(@params[(object)"Width"]);
+				((UISprite)background.GetComponent(typeof(UISprite))).width = RuntimeServices.UnboxInt32(@params["Width"]);
 			}
 		}
 		if (@params[(object)"Height"] != null)
 		{
-			if (gameObject != null)
+			if (background != null)
 			{
-				((UISprite)gameObject.GetComponent(typeof(UISprite))).height = RuntimeServices.UnboxInt32(@params[(object)"Height"]);
+				((UISprite)background.GetComponent(typeof(UISprite))).height = RuntimeServices.UnboxInt32(@params["Height"]);
 			}
 		}
 		requesterGO.SetActive(true);
@@ -84,21 +84,20 @@ public class RequesterUpdateAvailable : UnityEngine.MonoBehaviour
 	{
 		// The backdrop is shown with every open and hidden only in endCloseRequester.
 		blackBG.SetActive(true);
-		((UnityEngine.Component)this).gameObject.transform.localScale = new UnityEngine.Vector3(0.1f, 0.1f, 0.1f);
+		gameObject.transform.localScale = new UnityEngine.Vector3(0.1f, 0.1f, 0.1f);
 		Hashtable dictionary = new Hash();
 		dictionary.Add((object)"scale", (object)UnityEngine.Vector3.one);
 		dictionary.Add((object)"time", (object)0.6f);
 		dictionary.Add((object)"islocal", (object)true);
 		dictionary.Add((object)"easetype", (object)"easeOutBack");
-		iTween.ScaleTo(((UnityEngine.Component)this).gameObject, dictionary);
+		iTween.ScaleTo(gameObject, dictionary);
 	}
 
 	public virtual void buttonYesPressed()
 	{
 		// This needs a scene object named "GameFunctions" with that component, or it throws before
 		// the store opens.
-		UnityEngine.GameObject gameObject = UnityEngine.GameObject.Find("GameFunctions");
-		GameFunctions gameFunctions = (GameFunctions)gameObject.GetComponent(typeof(GameFunctions));
+		GameFunctions gameFunctions = (GameFunctions)UnityEngine.GameObject.Find("GameFunctions").GetComponent(typeof(GameFunctions));
 		UnityEngine.Application.OpenURL(RuntimeServices.op_Addition("market://details?id=", gameFunctions.androidID));
 		// For a mandatory update the dialog stays up after the store opens, so the player cannot
 		// carry on without updating.
@@ -122,7 +121,7 @@ public class RequesterUpdateAvailable : UnityEngine.MonoBehaviour
 		dictionary.Add((object)"easetype", (object)"easeInQuad");
 		dictionary.Add((object)"oncompletetarget", (object)((UnityEngine.Component)this).gameObject);
 		dictionary.Add((object)"oncomplete", (object)"endCloseRequester");
-		iTween.ScaleTo(((UnityEngine.Component)this).gameObject, dictionary);
+		iTween.ScaleTo(gameObject, dictionary);
 	}
 
 	public virtual void endCloseRequester()
