@@ -59,7 +59,7 @@ public class QuickMessage : MonoBehaviour
 		if (messageActive && showTimer < Time.realtimeSinceStartup)
 		{
 			messageActive = false;
-			iTween.MoveTo(((Component)this).gameObject, new Hash
+			iTween.MoveTo(gameObject, new Hash
 			{
 				{
 					"position",
@@ -79,7 +79,7 @@ public class QuickMessage : MonoBehaviour
 				},
 				{
 					"oncompletetarget",
-					((Component)this).gameObject
+					gameObject
 				},
 				{
 					"oncomplete",
@@ -101,16 +101,16 @@ public class QuickMessage : MonoBehaviour
 		requesterGO.SetActive(true);
 		// Looked up by scene path; the height read below does not check for null, so this object
 		// must exist.
-		GameObject gameObject = GameObject.Find("QuickMessage/Sprite-BG");
-		if (!RuntimeServices.EqualityOperator(@params[(object)"Width"], null) && gameObject != (UnityEngine.Object)null)
+		GameObject background = GameObject.Find("QuickMessage/Sprite-BG");
+		if (!RuntimeServices.EqualityOperator(@params["Width"], null) && background != null)
 		{
-			((UIWidget)(UISprite)(object)gameObject.GetComponent(typeof(UISprite))).width = RuntimeServices.UnboxInt32(@params[(object)"Width"]);
+			((UISprite)background.GetComponent(typeof(UISprite))).width = RuntimeServices.UnboxInt32(@params["Width"]);
 		}
-		if (!RuntimeServices.EqualityOperator(@params[(object)"Height"], null) && gameObject != (UnityEngine.Object)null)
+		if (!RuntimeServices.EqualityOperator(@params["Height"], null) && background != null)
 		{
-			((UIWidget)(UISprite)(object)gameObject.GetComponent(typeof(UISprite))).height = RuntimeServices.UnboxInt32(@params[(object)"Height"]);
+			((UISprite)background.GetComponent(typeof(UISprite))).height = RuntimeServices.UnboxInt32(@params["Height"]);
 		}
-		float height = ((UIWidget)(UISprite)(object)gameObject.GetComponent(typeof(UISprite))).height;
+		float height = ((UISprite)background.GetComponent(typeof(UISprite))).height;
 		if (!RuntimeServices.EqualityOperator(@params[(object)"Duration"], null))
 		{
 			showDuration = RuntimeServices.UnboxSingle(@params[(object)"Duration"]);
@@ -127,7 +127,7 @@ public class QuickMessage : MonoBehaviour
 		endY = 0;
 		// Screen height in UI units, used to place the notice just off or just inside the top or
 		// bottom edge.
-		float num = NGUITools.screenSize.y * ((UIRoot)(object)GameObject.Find("UI Root").GetComponent(typeof(UIRoot))).pixelSizeAdjustment;
+		float screenHeight = NGUITools.screenSize.y * ((UIRoot)GameObject.Find("UI Root").GetComponent(typeof(UIRoot))).pixelSizeAdjustment;
 		if (!RuntimeServices.EqualityOperator(@params[(object)"Placement"], null))
 		{
 			placement = (string)RuntimeServices.Coerce(@params[(object)"Placement"], typeof(string));
@@ -144,18 +144,18 @@ public class QuickMessage : MonoBehaviour
 		}
 		if (placement == "Top")
 		{
-			startY = num * 0.5f + height;
+			startY = screenHeight * 0.5f + height;
 			// Ends 20 units below the top edge; for a 1536 high screen and 100 high notice, starts
 			// at 868 and ends at 698.
-			endY = num * 0.5f - height * 0.5f - 20f;
+			endY = screenHeight * 0.5f - height * 0.5f - 20f;
 		}
 		if (placement == "Bottom")
 		{
-			startY = -(num * 0.5f) - height;
-			endY = -(num * 0.5f) + height * 0.5f + 20f + offsetY;
+			startY = -(screenHeight * 0.5f) - height;
+			endY = -(screenHeight * 0.5f) + height * 0.5f + 20f + offsetY;
 		}
-		((Component)this).gameObject.transform.localPosition = new Vector3(startX, startY, 0f);
-		iTween.MoveTo(((Component)this).gameObject, new Hash
+		gameObject.transform.localPosition = new Vector3(startX, startY, 0f);
+		iTween.MoveTo(gameObject, new Hash
 		{
 			{
 				"position",
@@ -195,7 +195,7 @@ public class QuickMessage : MonoBehaviour
 	/// </summary>
 	public virtual void hideMessage()
 	{
-		((Component)this).gameObject.transform.localPosition = new Vector3(0f, -5000f, 0f);
+		gameObject.transform.localPosition = new Vector3(0f, -5000f, 0f);
 		requesterGO.SetActive(false);
 		if (returnGO != (UnityEngine.Object)null && returnFunc != string.Empty)
 		{

@@ -55,17 +55,17 @@ public class RequesterInfoOK : MonoBehaviour
 		}
 		// Width and Height change only the sprite found at this scene path; if it is absent they
 		// are ignored.
-		GameObject gameObject = GameObject.Find("RequesterInfoOK/Sprite-BG");
-		if (!RuntimeServices.EqualityOperator(@params[(object)"Width"], null) && gameObject != (UnityEngine.Object)null)
+		GameObject background = GameObject.Find("RequesterInfoOK/Sprite-BG");
+		if (!RuntimeServices.EqualityOperator(@params["Width"], null) && background != null)
 		{
-			((UIWidget)(UISprite)(object)gameObject.GetComponent(typeof(UISprite))).width = RuntimeServices.UnboxInt32(@params[(object)"Width"]);
+			((UISprite)background.GetComponent(typeof(UISprite))).width = RuntimeServices.UnboxInt32(@params["Width"]);
 		}
-		if (!RuntimeServices.EqualityOperator(@params[(object)"Height"], null) && gameObject != (UnityEngine.Object)null)
+		if (!RuntimeServices.EqualityOperator(@params["Height"], null) && background != null)
 		{
-			((UIWidget)(UISprite)(object)gameObject.GetComponent(typeof(UISprite))).height = RuntimeServices.UnboxInt32(@params[(object)"Height"]);
+			((UISprite)background.GetComponent(typeof(UISprite))).height = RuntimeServices.UnboxInt32(@params["Height"]);
 		}
-		((Component)this).gameObject.transform.localScale = new Vector3(0.1f, 0.1f, 0.1f);
-		iTween.ScaleTo(((Component)this).gameObject, new Hash
+		gameObject.transform.localScale = new Vector3(0.1f, 0.1f, 0.1f);
+		iTween.ScaleTo(gameObject, new Hash
 		{
 			{
 				"scale",
@@ -97,7 +97,7 @@ public class RequesterInfoOK : MonoBehaviour
 
 	public virtual void closeRequester()
 	{
-		iTween.ScaleTo(((Component)this).gameObject, new Hash
+		iTween.ScaleTo(gameObject, new Hash
 		{
 			{
 				"scale",
@@ -117,7 +117,7 @@ public class RequesterInfoOK : MonoBehaviour
 			},
 			{
 				"oncompletetarget",
-				((Component)this).gameObject
+				gameObject
 			},
 			{
 				"oncomplete",

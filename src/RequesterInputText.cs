@@ -63,15 +63,15 @@ public class RequesterInputText : MonoBehaviour
 		returnFunc = (string)RuntimeServices.Coerce(@params[(object)"Func"], typeof(string));
 		Content.SetActive(true);
 		// Without Width or Height the dialog keeps its current background size.
-		int num = (int)BG.rect.height;
-		int num2 = (int)BG.rect.width;
+		int height = (int)BG.rect.height;
+		int width = (int)BG.rect.width;
 		if (!RuntimeServices.EqualityOperator(@params[(object)"Width"], null))
 		{
-			num2 = RuntimeServices.UnboxInt32(@params[(object)"Width"]);
+			width = RuntimeServices.UnboxInt32(@params["Width"]);
 		}
 		if (!RuntimeServices.EqualityOperator(@params[(object)"Height"], null))
 		{
-			num = RuntimeServices.UnboxInt32(@params[(object)"Height"]);
+			height = RuntimeServices.UnboxInt32(@params["Height"]);
 		}
 		// BG must be present and true to darken the screen; it is only cleared again in
 		// endCloseRequester.
@@ -94,12 +94,12 @@ public class RequesterInputText : MonoBehaviour
 			inputField.characterLimit = 0;
 		}
 		inputField.text = string.Empty;
-		BG.sizeDelta = new Vector2((float)num2, (float)num);
+		BG.sizeDelta = new Vector2((float)width, (float)height);
 		// The glow is 34 larger in each dimension, 17 per side, so a 400 by 200 box gets a 434 by
 		// 234 glow.
-		Glow.sizeDelta = new Vector2(num2 + 34f, num + 34f);
-		((Component)this).gameObject.transform.localScale = new Vector3(0.1f, 0.1f, 0.1f);
-		iTween.ScaleTo(((Component)this).gameObject, new Hash
+		Glow.sizeDelta = new Vector2(width + 34f, height + 34f);
+		gameObject.transform.localScale = new Vector3(0.1f, 0.1f, 0.1f);
+		iTween.ScaleTo(gameObject, new Hash
 		{
 			{
 				"scale",
@@ -125,8 +125,8 @@ public class RequesterInputText : MonoBehaviour
 		if (maxChars > 0)
 		{
 			// Remaining characters, for example a limit of 20 with 5 typed shows 15.
-			int num = maxChars - inputField.text.Length;
-			charsLeft.text = RuntimeServices.op_Addition(string.Empty, num);
+			int remaining = maxChars - inputField.text.Length;
+			charsLeft.text = RuntimeServices.op_Addition(string.Empty, remaining);
 		}
 	}
 
@@ -136,7 +136,7 @@ public class RequesterInputText : MonoBehaviour
 		{
 			returnGO.SendMessage(returnFunc, inputField.text);
 		}
-		((Component)((Component)this).transform.parent).gameObject.SendMessage("playButtonSound");
+		transform.parent.gameObject.SendMessage("playButtonSound");
 		closeRequester();
 	}
 
@@ -149,13 +149,13 @@ public class RequesterInputText : MonoBehaviour
 		{
 			returnGO.SendMessage(returnFunc, string.Empty);
 		}
-		((Component)((Component)this).transform.parent).gameObject.SendMessage("playExitButtonSound");
+		transform.parent.gameObject.SendMessage("playExitButtonSound");
 		closeRequester();
 	}
 
 	public virtual void closeRequester()
 	{
-		iTween.ScaleTo(((Component)this).gameObject, new Hash
+		iTween.ScaleTo(gameObject, new Hash
 		{
 			{
 				"scale",
@@ -175,7 +175,7 @@ public class RequesterInputText : MonoBehaviour
 			},
 			{
 				"oncompletetarget",
-				((Component)this).gameObject
+				gameObject
 			},
 			{
 				"oncomplete",

@@ -51,28 +51,28 @@ public class ScrollableInfoRequester : MonoBehaviour
 			blackBG.SetActive(false);
 		}
 		// Resizes the background of its own shown part.
-		GameObject gameObject = GameObject.Find(requesterGO.name + "/Sprite-BG");
-		if (!RuntimeServices.EqualityOperator(@params[(object)"Width"], null) && gameObject != (UnityEngine.Object)null)
+		GameObject background = GameObject.Find(requesterGO.name + "/Sprite-BG");
+		if (!RuntimeServices.EqualityOperator(@params["Width"], null) && background != null)
 		{
-			((UIWidget)(UISprite)(object)gameObject.GetComponent(typeof(UISprite))).width = RuntimeServices.UnboxInt32(@params[(object)"Width"]);
+			((UISprite)background.GetComponent(typeof(UISprite))).width = RuntimeServices.UnboxInt32(@params["Width"]);
 		}
-		if (!RuntimeServices.EqualityOperator(@params[(object)"Height"], null) && gameObject != (UnityEngine.Object)null)
+		if (!RuntimeServices.EqualityOperator(@params["Height"], null) && background != null)
 		{
-			((UIWidget)(UISprite)(object)gameObject.GetComponent(typeof(UISprite))).height = RuntimeServices.UnboxInt32(@params[(object)"Height"]);
+			((UISprite)background.GetComponent(typeof(UISprite))).height = RuntimeServices.UnboxInt32(@params["Height"]);
 		}
 		// ScrollHeight is applied only when InfoPart carries a UILabel.
 		if (!RuntimeServices.EqualityOperator(@params[(object)"ScrollHeight"], null) && InfoPart != (UnityEngine.Object)null)
 		{
-			UILabel component = (UILabel)(object)InfoPart.GetComponent(typeof(UILabel));
-			if (component != (UnityEngine.Object)null)
+			UILabel infoLabel = (UILabel)InfoPart.GetComponent(typeof(UILabel));
+			if (infoLabel != null)
 			{
-				((UIWidget)component).height = RuntimeServices.UnboxInt32(@params[(object)"ScrollHeight"]);
+				infoLabel.height = RuntimeServices.UnboxInt32(@params["ScrollHeight"]);
 				Debug.Log(RuntimeServices.op_Addition("Dette var en UILabel, og er satt til ", @params[(object)"ScrollHeight"]));
 			}
 		}
 		((UIProgressBar)scollBar).value = 0.02f;
-		((Component)this).gameObject.transform.localScale = new Vector3(0.1f, 0.1f, 0.1f);
-		iTween.ScaleTo(((Component)this).gameObject, new Hash
+		gameObject.transform.localScale = new Vector3(0.1f, 0.1f, 0.1f);
+		iTween.ScaleTo(gameObject, new Hash
 		{
 			{
 				"scale",
@@ -107,7 +107,7 @@ public class ScrollableInfoRequester : MonoBehaviour
 
 	public virtual void closeRequester()
 	{
-		iTween.ScaleTo(((Component)this).gameObject, new Hash
+		iTween.ScaleTo(gameObject, new Hash
 		{
 			{
 				"scale",
@@ -127,7 +127,7 @@ public class ScrollableInfoRequester : MonoBehaviour
 			},
 			{
 				"oncompletetarget",
-				((Component)this).gameObject
+				gameObject
 			},
 			{
 				"oncomplete",
