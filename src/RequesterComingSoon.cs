@@ -27,11 +27,11 @@ public class RequesterComingSoon : MonoBehaviour
 		// dialog opens on page 1 at full opacity.
 		page1.SetActive(true);
 		page2.SetActive(true);
-		((UIPanel)(object)page1.GetComponent(typeof(UIPanel))).alpha = 1f;
-		((UIPanel)(object)page2.GetComponent(typeof(UIPanel))).alpha = 0f;
+		((UIPanel)page1.GetComponent(typeof(UIPanel))).alpha = 1f;
+		((UIPanel)page2.GetComponent(typeof(UIPanel))).alpha = 0f;
 		page2.SetActive(false);
-		((Component)this).gameObject.transform.localScale = new Vector3(0.1f, 0.1f, 0.1f);
-		iTween.ScaleTo(((Component)this).gameObject, new Hash
+		gameObject.transform.localScale = new Vector3(0.1f, 0.1f, 0.1f);
+		iTween.ScaleTo(gameObject, new Hash
 		{
 			{
 				"scale",
@@ -58,7 +58,7 @@ public class RequesterComingSoon : MonoBehaviour
 	public virtual void buttonOKPressed()
 	{
 		activePanel = page1;
-		iTween.ValueTo(((Component)this).gameObject, new Hash
+		iTween.ValueTo(gameObject, new Hash
 		{
 			{
 				"from",
@@ -89,7 +89,7 @@ public class RequesterComingSoon : MonoBehaviour
 
 	public virtual void closeRequester()
 	{
-		iTween.ScaleTo(((Component)this).gameObject, new Hash
+		iTween.ScaleTo(gameObject, new Hash
 		{
 			{
 				"scale",
@@ -109,7 +109,7 @@ public class RequesterComingSoon : MonoBehaviour
 			},
 			{
 				"oncompletetarget",
-				((Component)this).gameObject
+				gameObject
 			},
 			{
 				"oncomplete",
@@ -143,7 +143,7 @@ public class RequesterComingSoon : MonoBehaviour
 		page1.SetActive(false);
 		page2.SetActive(true);
 		activePanel = page2;
-		iTween.ValueTo(((Component)this).gameObject, new Hash
+		iTween.ValueTo(gameObject, new Hash
 		{
 			{
 				"from",
@@ -173,6 +173,6 @@ public class RequesterComingSoon : MonoBehaviour
 	/// </summary>
 	public virtual void updateValue(float val)
 	{
-		((UIPanel)(object)activePanel.GetComponent(typeof(UIPanel))).alpha = val;
+		((UIPanel)activePanel.GetComponent(typeof(UIPanel))).alpha = val;
 	}
 }

@@ -30,7 +30,7 @@ public class RequesterController : MonoBehaviour
 	{
 		if (quickMessageSnd != (UnityEngine.Object)null)
 		{
-			((AudioSource)(object)((Component)this).gameObject.GetComponent(typeof(AudioSource))).PlayOneShot(quickMessageSnd);
+			((AudioSource)gameObject.GetComponent(typeof(AudioSource))).PlayOneShot(quickMessageSnd);
 		}
 	}
 
@@ -38,7 +38,7 @@ public class RequesterController : MonoBehaviour
 	{
 		if (buttonSnd != (UnityEngine.Object)null)
 		{
-			((AudioSource)(object)((Component)this).gameObject.GetComponent(typeof(AudioSource))).PlayOneShot(buttonSnd);
+			((AudioSource)gameObject.GetComponent(typeof(AudioSource))).PlayOneShot(buttonSnd);
 		}
 	}
 
@@ -46,7 +46,7 @@ public class RequesterController : MonoBehaviour
 	{
 		if (exitButtonSnd != (UnityEngine.Object)null)
 		{
-			((AudioSource)(object)((Component)this).gameObject.GetComponent(typeof(AudioSource))).PlayOneShot(exitButtonSnd);
+			((AudioSource)gameObject.GetComponent(typeof(AudioSource))).PlayOneShot(exitButtonSnd);
 		}
 	}
 }

@@ -10,8 +10,8 @@ public class RequesterFan : MonoBehaviour
 	public virtual void open()
 	{
 		requesterGO.SetActive(true);
-		((Component)this).gameObject.transform.localScale = new Vector3(0.1f, 0.1f, 0.1f);
-		iTween.ScaleTo(((Component)this).gameObject, new Hash
+		gameObject.transform.localScale = new Vector3(0.1f, 0.1f, 0.1f);
+		iTween.ScaleTo(gameObject, new Hash
 		{
 			{
 				"scale",
@@ -34,7 +34,7 @@ public class RequesterFan : MonoBehaviour
 
 	public virtual void closeRequester()
 	{
-		iTween.ScaleTo(((Component)this).gameObject, new Hash
+		iTween.ScaleTo(gameObject, new Hash
 		{
 			{
 				"scale",
@@ -54,7 +54,7 @@ public class RequesterFan : MonoBehaviour
 			},
 			{
 				"oncompletetarget",
-				((Component)this).gameObject
+				gameObject
 			},
 			{
 				"oncomplete",

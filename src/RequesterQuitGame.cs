@@ -28,12 +28,12 @@ public class RequesterQuitGame : UnityEngine.MonoBehaviour
 	public virtual void Start()
 	{
 		// canShow and canShowCount are sized to GameBundleId and all start true.
-		canShowCount = ((global::System.Array)GameBundleId).Length;
-		canShow = new bool[((global::System.Array)GameBundleId).Length];
-		int num = default(int);
-		for (num = 0; num < ((global::System.Array)GameBundleId).Length; num++)
+		canShowCount = GameBundleId.Length;
+		canShow = new bool[GameBundleId.Length];
+		int i = default(int);
+		for (i = 0; i < GameBundleId.Length; i++)
 		{
-			canShow[num] = true;
+			canShow[i] = true;
 		}
 	}
 
@@ -61,21 +61,21 @@ public class RequesterQuitGame : UnityEngine.MonoBehaviour
 			returnFunc = string.Empty;
 		}
 		requesterGO.SetActive(true);
-		((UnityEngine.Component)this).gameObject.transform.localScale = new UnityEngine.Vector3(0.1f, 0.1f, 0.1f);
+		gameObject.transform.localScale = new UnityEngine.Vector3(0.1f, 0.1f, 0.1f);
 		Hashtable dictionary = new Hash();
 		dictionary.Add((object)"scale", (object)UnityEngine.Vector3.one);
 		dictionary.Add((object)"time", (object)0.6f);
 		dictionary.Add((object)"islocal", (object)true);
 		dictionary.Add((object)"easetype", (object)"easeOutBack");
-		iTween.ScaleTo(((UnityEngine.Component)this).gameObject, dictionary);
+		iTween.ScaleTo(gameObject, dictionary);
 	}
 
 	public virtual void hideGames()
 	{
 		// This loops over GameBundleId's length, so gameGO needs at least that many entries.
-		for (int num = 0; num < ((global::System.Array)GameBundleId).Length; num++)
+		for (int i = 0; i < GameBundleId.Length; i++)
 		{
-			gameGO[num].SetActive(false);
+			gameGO[i].SetActive(false);
 		}
 	}
 
@@ -98,7 +98,7 @@ public class RequesterQuitGame : UnityEngine.MonoBehaviour
 		dictionary.Add((object)"easetype", (object)"easeInQuad");
 		dictionary.Add((object)"oncompletetarget", (object)((UnityEngine.Component)this).gameObject);
 		dictionary.Add((object)"oncomplete", (object)"endCloseRequester");
-		iTween.ScaleTo(((UnityEngine.Component)this).gameObject, dictionary);
+		iTween.ScaleTo(gameObject, dictionary);
 	}
 
 	/// <summary>
@@ -120,8 +120,8 @@ public class RequesterQuitGame : UnityEngine.MonoBehaviour
 
 	public virtual void gameButtonPressed(string gameId)
 	{
-		int num = UnityBuiltins.parseInt(gameId);
-		UnityEngine.Application.OpenURL(RuntimeServices.op_Addition("market://details?id=", GameBundleId[num]));
+		int index = UnityBuiltins.parseInt(gameId);
+		UnityEngine.Application.OpenURL(RuntimeServices.op_Addition("market://details?id=", GameBundleId[index]));
 	}
 
 	public virtual void game_0()
