@@ -28,24 +28,24 @@ public class LobbyMultipleUsers : MonoBehaviour
 	/// </summary>
 	public virtual void showMultipleUser(System.Collections.Hashtable _params)
 	{
-		string text = null;
+		string username = null;
 		string os = null;
 		object value = _params[(object)"name0"];
 		if (!(value is string))
 		{
 			value = RuntimeServices.Coerce(value, typeof(string));
 		}
-		text = (string)value;
-		os = getOS(text);
-		userLabels[0].text = RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(text.Substring(3), " (id="), _params[(object)"id0"]), ")"), os);
+		username = (string)value;
+		os = getOS(username);
+		userLabels[0].text = RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(username.Substring(3), " (id="), _params["id0"]), ")"), os);
 		object value2 = _params[(object)"name1"];
 		if (!(value2 is string))
 		{
 			value2 = RuntimeServices.Coerce(value2, typeof(string));
 		}
-		text = (string)value2;
-		os = getOS(text);
-		userLabels[1].text = RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(text.Substring(3), " (id="), _params[(object)"id1"]), ")"), os);
+		username = (string)value2;
+		os = getOS(username);
+		userLabels[1].text = RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(username.Substring(3), " (id="), _params["id1"]), ")"), os);
 		// An id2 of 0 means there are only two users, so the third row is hidden and the
 		// background is shortened to 320.
 		if (RuntimeServices.EqualityOperator(_params[(object)"id2"], 0))
@@ -61,20 +61,19 @@ public class LobbyMultipleUsers : MonoBehaviour
 			{
 				value3 = RuntimeServices.Coerce(value3, typeof(string));
 			}
-			text = (string)value3;
-			os = getOS(text);
-			userLabels[2].text = RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(text.Substring(3), " (id="), _params[(object)"id2"]), ")"), os);
+			username = (string)value3;
+			os = getOS(username);
+			userLabels[2].text = RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(username.Substring(3), " (id="), _params["id2"]), ")"), os);
 		}
 		requesterGO.SetActive(true);
 		// Starts at 0.1 scale and grows to full size with an overshoot over 0.6 s.
 		this.gameObject.transform.localScale = new Vector3(0.1f, 0.1f, 0.1f);
-		GameObject gameObject = this.gameObject;
 		Hash hash = new Hash();
 		((System.Collections.Hashtable)hash).Add((object)"scale", (object)Vector3.one);
 		((System.Collections.Hashtable)hash).Add((object)"time", (object)0.6f);
 		((System.Collections.Hashtable)hash).Add((object)"islocal", (object)true);
 		((System.Collections.Hashtable)hash).Add((object)"easetype", (object)"easeOutBack");
-		iTween.ScaleTo(gameObject, (System.Collections.Hashtable)hash);
+		iTween.ScaleTo(this.gameObject, hash);
 	}
 
 	public virtual string getOS(string username)
@@ -97,14 +96,13 @@ public class LobbyMultipleUsers : MonoBehaviour
 	/// </summary>
 	public virtual void selectedUsername(string button)
 	{
-		int num = UnityBuiltins.parseInt(button.Substring(4, 1));
+		int index = UnityBuiltins.parseInt(button.Substring(4, 1));
 		closeRequester();
-		GameObject.Find("LudoGame").SendMessage("afterMutipleUsersSelection", num);
+		GameObject.Find("LudoGame").SendMessage("afterMutipleUsersSelection", index);
 	}
 
 	public virtual void closeRequester()
 	{
-		GameObject gameObject = this.gameObject;
 		System.Collections.Hashtable args = new Hash();
 		((System.Collections.Hashtable)args).Add((object)"scale", (object)new Vector3(0.1f, 0.1f, 0.1f));
 		((System.Collections.Hashtable)args).Add((object)"time", (object)0.3f);
@@ -112,7 +110,7 @@ public class LobbyMultipleUsers : MonoBehaviour
 		((System.Collections.Hashtable)args).Add((object)"easetype", (object)"easeInQuad");
 		((System.Collections.Hashtable)args).Add((object)"oncompletetarget", (object)this.gameObject);
 		((System.Collections.Hashtable)args).Add((object)"oncomplete", (object)"endCloseRequester");
-		iTween.ScaleTo(gameObject, args);
+		iTween.ScaleTo(this.gameObject, args);
 	}
 
 	/// <summary>

@@ -29,14 +29,14 @@ public class Rewards : MonoBehaviour
   /// </summary>
   public virtual void open(Hashtable @params)
   {
-    returnGO = ((GameObject)(@params["Go"] as GameObject));
-    returnFunc = ((string)(@params["Func"] as string));
+    returnGO = @params["Go"] as GameObject;
+    returnFunc = @params["Func"] as string;
     requesterGO.SetActive(true);
-    GameObject gameObject = GameObject.Find("RequesterRewards/Sprite-BG");
-    if (@params["Width"] != null && (UnityEngine.Object)gameObject != (UnityEngine.Object)null)
-      gameObject.GetComponent<UISprite>().width = (int)@params["Width"];
-    if (@params["Height"] != null && (UnityEngine.Object)gameObject != (UnityEngine.Object)null)
-      gameObject.GetComponent<UISprite>().height = (int)@params["Height"];
+    GameObject background = GameObject.Find("RequesterRewards/Sprite-BG");
+    if (@params["Width"] != null && background != null)
+      background.GetComponent<UISprite>().width = (int)@params["Width"];
+    if (@params["Height"] != null && background != null)
+      background.GetComponent<UISprite>().height = (int)@params["Height"];
     // Starts at a tenth of full size so the easeOutBack tween to one grows the dialog with a
     // slight overshoot.
     this.gameObject.transform.localScale = new Vector3(0.1f, 0.1f, 0.1f);
@@ -46,23 +46,23 @@ public class Rewards : MonoBehaviour
     hashtable1.Add((object)"islocal", (object)true);
     hashtable1.Add((object)"easetype", (object)"easeOutBack");
     iTween.ScaleTo(this.gameObject, hashtable1);
-    int asInt = DBManager.GetPlayerData("friendsRewarded").AsInt;
+    int friendsRewarded = DBManager.GetPlayerData("friendsRewarded").AsInt;
     // Two rewarded friends earns the first reward; the label below shows the same threshold of 2.
-    if (asInt >= 2)
+    if (friendsRewarded >= 2)
       this.rewardCheckMarks[0].SetActive(true);
     else
       this.rewardCheckMarks[0].SetActive(false);
-    int num = DBManager.GetPlayerData("onlineFriendGames").AsInt;
+    int onlineFriendGames = DBManager.GetPlayerData("onlineFriendGames").AsInt;
     // Five online friend games earns the second reward; below that the counter shows progress,
     // e.g. "3".
-    if (num >= 5)
+    if (onlineFriendGames >= 5)
     {
       this.rewardCounter2GO.SetActive(false);
       this.rewardCheckMarks[1].SetActive(true);
     }
     else
     {
-      this.rewardCounter2.text = string.Empty + num;
+      this.rewardCounter2.text = string.Empty + onlineFriendGames;
       this.rewardCheckMarks[1].SetActive(false);
     }
     this.rewardLabels[0].text = LocalizationManager.GetTermTranslation("LOBBY_REWARDS_WHENADDED") + " 2" + " " + LocalizationManager.GetTermTranslation("FRIENDS");
@@ -80,15 +80,14 @@ public class Rewards : MonoBehaviour
     hashtable1.Add((object)"easetype", (object)"easeInQuad");
     hashtable1.Add((object)"oncompletetarget", (object)this.gameObject);
     hashtable1.Add((object)"oncomplete", (object)"endCloseRequester");
-    Hashtable hashtable2 = hashtable1;
-    iTween.ScaleTo(this.gameObject, hashtable2);
+    iTween.ScaleTo(this.gameObject, hashtable1);
   }
 
   public virtual void endCloseRequester()
   {
     requesterGO.SetActive(false);
     // The callback is skipped when no target or an empty function name was given.
-    if ((UnityEngine.Object)returnGO != (UnityEngine.Object)null && returnFunc != string.Empty)
+    if (returnGO != null && returnFunc != string.Empty)
       returnGO.SendMessage(returnFunc);
   }
 
