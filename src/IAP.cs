@@ -36,21 +36,19 @@ public class IAP : MonoBehaviour
 	/// </summary>
 	public virtual void showIAP(System.Collections.Hashtable _params)
 	{
-		GameObject gameObject = null;
-		IAP iAP = this;
+		GameObject found = null;
 		object value = _params[(object)"Go"];
 		if (!(value is GameObject))
 		{
 			value = RuntimeServices.Coerce(value, typeof(GameObject));
 		}
-		iAP.returnGO = (GameObject)value;
-		IAP iAP2 = this;
+		returnGO = (GameObject)value;
 		object value2 = _params[(object)"Func"];
 		if (!(value2 is string))
 		{
 			value2 = RuntimeServices.Coerce(value2, typeof(string));
 		}
-		iAP2.returnFunc = (string)value2;
+		returnFunc = (string)value2;
 		// Starts at y -500 and eases up to 0 over 0.3 s.
 		int y = -500;
 		Vector3 localPosition = offset.transform.localPosition;
@@ -67,26 +65,26 @@ public class IAP : MonoBehaviour
 		{
 			scrollBar.value = 0.002f;
 			freeOffersGO.SendMessage("UpdateAvailableButtons");
-			gameObject = GameObject.Find("IAPItem 000/Title");
-			if (gameObject != null)
+			found = GameObject.Find("IAPItem 000/Title");
+			if (found != null)
 			{
-				((UILabel)gameObject.GetComponent(typeof(UILabel))).text = I2.Loc.LocalizationManager.GetTermTranslation("COINS0");
+				((UILabel)found.GetComponent(typeof(UILabel))).text = I2.Loc.LocalizationManager.GetTermTranslation("COINS0");
 			}
-			gameObject = GameObject.Find("IAPItem 001/Title");
-			if (gameObject != null)
+			found = GameObject.Find("IAPItem 001/Title");
+			if (found != null)
 			{
-				((UILabel)gameObject.GetComponent(typeof(UILabel))).text = I2.Loc.LocalizationManager.GetTermTranslation("COINSBAG");
+				((UILabel)found.GetComponent(typeof(UILabel))).text = I2.Loc.LocalizationManager.GetTermTranslation("COINSBAG");
 			}
-			gameObject = GameObject.Find("IAPItem 002/Title");
-			if (gameObject != null)
+			found = GameObject.Find("IAPItem 002/Title");
+			if (found != null)
 			{
-				((UILabel)gameObject.GetComponent(typeof(UILabel))).text = I2.Loc.LocalizationManager.GetTermTranslation("COINSCHEST");
+				((UILabel)found.GetComponent(typeof(UILabel))).text = I2.Loc.LocalizationManager.GetTermTranslation("COINSCHEST");
 			}
 		}
-		gameObject = GameObject.Find("FreeOffersOnly");
-		if (gameObject != null)
+		found = GameObject.Find("FreeOffersOnly");
+		if (found != null)
 		{
-			gameObject.SendMessage("UpdateAvailableButtons");
+			found.SendMessage("UpdateAvailableButtons");
 		}
 	}
 

@@ -17,54 +17,54 @@ public class tsLanguage : MonoBehaviour
 	/// </summary>
 	public virtual void Start()
 	{
-		string text = "EN";
+		string lang = "EN";
 		if (PlayerPrefs.HasKey("Lang"))
 		{
-			text = PlayerPrefs.GetString("Lang");
+			lang = PlayerPrefs.GetString("Lang");
 		}
 		else
 		{
-			text = detectLanguage();
+			lang = detectLanguage();
 		}
-		changeLanguage(text);
+		changeLanguage(lang);
 		selectLanguagePanel.SetActive(false);
 	}
 
 	public virtual string detectLanguage()
 	{
-		string text = Application.systemLanguage.ToString();
-		if (text == "Spanish")
+		string lang = Application.systemLanguage.ToString();
+		if (lang == "Spanish")
 		{
-			text = "ES";
+			lang = "ES";
 		}
-		else if (text == "Danish")
+		else if (lang == "Danish")
 		{
-			text = "DK";
+			lang = "DK";
 		}
-		else if (text == "Swedish")
+		else if (lang == "Swedish")
 		{
-			text = "SE";
+			lang = "SE";
 		}
-		else if (text == "German")
+		else if (lang == "German")
 		{
-			text = "DE";
+			lang = "DE";
 		}
 		else
 		{
 			// Any other system language name falls back to its first two letters upper-cased, kept
 			// only if it is in the supported list, otherwise English.
-			text = text.Substring(0, 2);
-			text = text.ToUpper();
-			if (text == "EN" || text == "NO" || text == "FR" || text == "DE" || text == "IT" || text == "ES" || text == "DK" || text == "FI" || text == "SE")
+			lang = lang.Substring(0, 2);
+			lang = lang.ToUpper();
+			if (lang == "EN" || lang == "NO" || lang == "FR" || lang == "DE" || lang == "IT" || lang == "ES" || lang == "DK" || lang == "FI" || lang == "SE")
 			{
-				Debug.Log(RuntimeServices.op_Addition("Lang: ", text));
+				Debug.Log(RuntimeServices.op_Addition("Lang: ", lang));
 			}
 			else
 			{
-				text = "EN";
+				lang = "EN";
 			}
 		}
-		return text;
+		return lang;
 	}
 
 	public virtual void changeLanguageButton(string lang)
@@ -83,21 +83,21 @@ public class tsLanguage : MonoBehaviour
 		LocalizationManager.CurrentLanguage = lang;
 		PlayerPrefs.SetString("Lang", lang);
 		PlayerPrefs.Save();
-		((UIButton)(object)flagButton.GetComponent(typeof(UIButton))).normalSprite = lang;
+		((UIButton)flagButton.GetComponent(typeof(UIButton))).normalSprite = lang;
 	}
 
 	public virtual void showLanguageSelectorButton()
 	{
 		AudioController.Play("Button");
 		selectLanguagePanel.SetActive(true);
-		((guiController)(object)((Component)this).gameObject.GetComponent(typeof(guiController))).panelGameName.SetActive(false);
+		((guiController)gameObject.GetComponent(typeof(guiController))).panelGameName.SetActive(false);
 	}
 
 	public virtual void exitButton()
 	{
 		selectLanguagePanel.SetActive(false);
-		((guiController)(object)((Component)this).gameObject.GetComponent(typeof(guiController))).panelGameName.SetActive(true);
-		((Component)this).gameObject.SendMessage("showGameName");
+		((guiController)gameObject.GetComponent(typeof(guiController))).panelGameName.SetActive(true);
+		gameObject.SendMessage("showGameName");
 	}
 
 	public virtual void showFlagButton(bool show)
@@ -112,7 +112,6 @@ public class tsLanguage : MonoBehaviour
 	public virtual void setFlag()
 	{
 		showFlagButton(true);
-		string text = PlayerPrefs.GetString("Lang").ToUpper();
-		((UIButton)(object)flagButton.GetComponent(typeof(UIButton))).normalSprite = text;
+		((UIButton)flagButton.GetComponent(typeof(UIButton))).normalSprite = PlayerPrefs.GetString("Lang").ToUpper();
 	}
 }
