@@ -37,13 +37,13 @@ public class IAP : MonoBehaviour
 	public virtual void showIAP(System.Collections.Hashtable _params)
 	{
 		GameObject found = null;
-		object value = _params[(object)"Go"];
+		object value = _params["Go"];
 		if (!(value is GameObject))
 		{
 			value = RuntimeServices.Coerce(value, typeof(GameObject));
 		}
 		returnGO = (GameObject)value;
-		object value2 = _params[(object)"Func"];
+		object value2 = _params["Func"];
 		if (!(value2 is string))
 		{
 			value2 = RuntimeServices.Coerce(value2, typeof(string));
@@ -55,10 +55,10 @@ public class IAP : MonoBehaviour
 		offset.transform.localPosition = new Vector3(localPosition.x, y, localPosition.z);
 		GameObject go = offset;
 		System.Collections.Hashtable args = new Hash();
-		((System.Collections.Hashtable)args).Add((object)"y", (object)0);
-		((System.Collections.Hashtable)args).Add((object)"time", (object)0.3f);
-		((System.Collections.Hashtable)args).Add((object)"islocal", (object)true);
-		((System.Collections.Hashtable)args).Add((object)"easetype", (object)"easeOutQuad");
+		args.Add("y", 0);
+		args.Add("time", 0.3f);
+		args.Add("islocal", true);
+		args.Add("easetype", "easeOutQuad");
 		iTween.MoveTo(go, args);
 		// The scroll reset and titles only apply when the full store layout exists in the scene.
 		if (GameObject.Find("IAP-Full") != null)

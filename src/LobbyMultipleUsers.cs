@@ -30,7 +30,7 @@ public class LobbyMultipleUsers : MonoBehaviour
 	{
 		string username = null;
 		string os = null;
-		object value = _params[(object)"name0"];
+		object value = _params["name0"];
 		if (!(value is string))
 		{
 			value = RuntimeServices.Coerce(value, typeof(string));
@@ -38,7 +38,7 @@ public class LobbyMultipleUsers : MonoBehaviour
 		username = (string)value;
 		os = getOS(username);
 		userLabels[0].text = RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(username.Substring(3), " (id="), _params["id0"]), ")"), os);
-		object value2 = _params[(object)"name1"];
+		object value2 = _params["name1"];
 		if (!(value2 is string))
 		{
 			value2 = RuntimeServices.Coerce(value2, typeof(string));
@@ -48,7 +48,7 @@ public class LobbyMultipleUsers : MonoBehaviour
 		userLabels[1].text = RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(username.Substring(3), " (id="), _params["id1"]), ")"), os);
 		// An id2 of 0 means there are only two users, so the third row is hidden and the
 		// background is shortened to 320.
-		if (RuntimeServices.EqualityOperator(_params[(object)"id2"], 0))
+		if (RuntimeServices.EqualityOperator(_params["id2"], 0))
 		{
 			spriteBG.height = 320;
 			user2GO.SetActive(false);
@@ -56,7 +56,7 @@ public class LobbyMultipleUsers : MonoBehaviour
 		else
 		{
 			user2GO.SetActive(true);
-			object value3 = _params[(object)"name2"];
+			object value3 = _params["name2"];
 			if (!(value3 is string))
 			{
 				value3 = RuntimeServices.Coerce(value3, typeof(string));
@@ -69,10 +69,10 @@ public class LobbyMultipleUsers : MonoBehaviour
 		// Starts at 0.1 scale and grows to full size with an overshoot over 0.6 s.
 		this.gameObject.transform.localScale = new Vector3(0.1f, 0.1f, 0.1f);
 		Hash hash = new Hash();
-		((System.Collections.Hashtable)hash).Add((object)"scale", (object)Vector3.one);
-		((System.Collections.Hashtable)hash).Add((object)"time", (object)0.6f);
-		((System.Collections.Hashtable)hash).Add((object)"islocal", (object)true);
-		((System.Collections.Hashtable)hash).Add((object)"easetype", (object)"easeOutBack");
+		hash.Add("scale", Vector3.one);
+		hash.Add("time", 0.6f);
+		hash.Add("islocal", true);
+		hash.Add("easetype", "easeOutBack");
 		iTween.ScaleTo(this.gameObject, hash);
 	}
 
@@ -104,12 +104,12 @@ public class LobbyMultipleUsers : MonoBehaviour
 	public virtual void closeRequester()
 	{
 		System.Collections.Hashtable args = new Hash();
-		((System.Collections.Hashtable)args).Add((object)"scale", (object)new Vector3(0.1f, 0.1f, 0.1f));
-		((System.Collections.Hashtable)args).Add((object)"time", (object)0.3f);
-		((System.Collections.Hashtable)args).Add((object)"islocal", (object)true);
-		((System.Collections.Hashtable)args).Add((object)"easetype", (object)"easeInQuad");
-		((System.Collections.Hashtable)args).Add((object)"oncompletetarget", (object)this.gameObject);
-		((System.Collections.Hashtable)args).Add((object)"oncomplete", (object)"endCloseRequester");
+		args.Add("scale", new Vector3(0.1f, 0.1f, 0.1f));
+		args.Add("time", 0.3f);
+		args.Add("islocal", true);
+		args.Add("easetype", "easeInQuad");
+		args.Add("oncompletetarget", this.gameObject);
+		args.Add("oncomplete", "endCloseRequester");
 		iTween.ScaleTo(this.gameObject, args);
 	}
 

@@ -40,12 +40,12 @@ public class Rewards : MonoBehaviour
     // Starts at a tenth of full size so the easeOutBack tween to one grows the dialog with a
     // slight overshoot.
     this.gameObject.transform.localScale = new Vector3(0.1f, 0.1f, 0.1f);
-    Hashtable hashtable1 = new Hashtable();
-    hashtable1.Add((object)"scale", (object)Vector3.one);
-    hashtable1.Add((object)"time", (object)0.6f);
-    hashtable1.Add((object)"islocal", (object)true);
-    hashtable1.Add((object)"easetype", (object)"easeOutBack");
-    iTween.ScaleTo(this.gameObject, hashtable1);
+    Hashtable tweenArgs = new Hashtable();
+    tweenArgs.Add("scale", Vector3.one);
+    tweenArgs.Add("time", 0.6f);
+    tweenArgs.Add("islocal", true);
+    tweenArgs.Add("easetype", "easeOutBack");
+    iTween.ScaleTo(this.gameObject, tweenArgs);
     int friendsRewarded = DBManager.GetPlayerData("friendsRewarded").AsInt;
     // Two rewarded friends earns the first reward; the label below shows the same threshold of 2.
     if (friendsRewarded >= 2)
@@ -73,14 +73,14 @@ public class Rewards : MonoBehaviour
   /// </summary>
   public virtual void closeButton()
   {
-    Hashtable hashtable1 = new Hashtable();
-    hashtable1.Add((object)"scale", (object)new Vector3(0.1f, 0.1f, 0.1f));
-    hashtable1.Add((object)"time", (object)0.3f);
-    hashtable1.Add((object)"islocal", (object)true);
-    hashtable1.Add((object)"easetype", (object)"easeInQuad");
-    hashtable1.Add((object)"oncompletetarget", (object)this.gameObject);
-    hashtable1.Add((object)"oncomplete", (object)"endCloseRequester");
-    iTween.ScaleTo(this.gameObject, hashtable1);
+    Hashtable tweenArgs = new Hashtable();
+    tweenArgs.Add("scale", new Vector3(0.1f, 0.1f, 0.1f));
+    tweenArgs.Add("time", 0.3f);
+    tweenArgs.Add("islocal", true);
+    tweenArgs.Add("easetype", "easeInQuad");
+    tweenArgs.Add("oncompletetarget", this.gameObject);
+    tweenArgs.Add("oncomplete", "endCloseRequester");
+    iTween.ScaleTo(this.gameObject, tweenArgs);
   }
 
   public virtual void endCloseRequester()
