@@ -321,25 +321,25 @@ public partial class guiController : MonoBehaviour
 			// The seat digit is read from the seventh character of the button name (index 6), such
 			// as "Player2..." -> 2.
 			int pNo = UnityBuiltins.parseInt(player.Substring(6,1));
-			string tmp = ((UILabel)GameObject.Find("Player"+ pNo +"/Offset/PlayerName").GetComponent(typeof(UILabel))).text;
-			if(tmp != string.Empty) playerNames[pNo] = tmp;
+			string typedName = ((UILabel)GameObject.Find("Player"+ pNo +"/Offset/PlayerName").GetComponent(typeof(UILabel))).text;
+			if(typedName != string.Empty) playerNames[pNo] = typedName;
 			else {
 				playerNames[pNo] = string.Empty;
 				if(((LudoGame)GetComponent(typeof(LudoGame))).playerCharacterName[pNo] != string.Empty) ((UIInput)GameObject.Find("Player"+ pNo +"/Offset/PlayerName").GetComponent(typeof(UIInput))).value = getCharLangName(((LudoGame)GetComponent(typeof(LudoGame))).playerCharacterName[pNo]);
 				else ((UILabel)GameObject.Find("Player"+ pNo +"/Offset/PlayerName").GetComponent(typeof(UILabel))).text = LocalizationManager.GetTermTranslation("NONE");
 			}
 		}else{
-			string tmp = ((UILabel)GameObject.Find("Panel-OnlineSettings/Offset/PlayerName").GetComponent(typeof(UILabel))).text;
-			tmp = tmp.ToLower();
+			string username = ((UILabel)GameObject.Find("Panel-OnlineSettings/Offset/PlayerName").GetComponent(typeof(UILabel))).text;
+			username = username.ToLower();
 			stopUsernameTween();
 		    // Online usernames must be at least four characters after lowercasing; shorter ones
 		    // are refused before any login call.
-		    if(tmp.Length < 4){
+		    if(username.Length < 4){
 		       ((UILabel)GameObject.Find("Panel-usernameError/Offset/Label").GetComponent(typeof(UILabel))).text = LocalizationManager.GetTermTranslation("USERNAME_MIN_4CHARS");
 		       displayUsernameError();
 		    }else{
 		        OnlinePlay.afterLoginFunction = "afterLogin";
-		        gameObject.SendMessage("loginUser", "L@_" + tmp);
+		        gameObject.SendMessage("loginUser", "L@_" + username);
 		    }
 		}
 
@@ -869,11 +869,11 @@ public partial class guiController : MonoBehaviour
 		setOnlineColors();
 		
 		Dictionary<string,string> eventValue = new Dictionary<string,string>();
-    	string str = "Red";
-        if(onlineColorID == 1) str = "Blue";
-        if(onlineColorID == 2) str = "Yellow";
-        if(onlineColorID == 3) str = "Green";
-        eventValue["Color"] = str;
+    	string colorName = "Red";
+        if(onlineColorID == 1) colorName = "Blue";
+        if(onlineColorID == 2) colorName = "Yellow";
+        if(onlineColorID == 3) colorName = "Green";
+        eventValue["Color"] = colorName;
 
 	}
 	
@@ -974,12 +974,12 @@ public partial class guiController : MonoBehaviour
 	}
 	
 	public string stripUsernameCode(string user){
-		string str = user;
+		string stripped = user;
 		// A username prefix is one character followed by "@_", as in "L@_name" -> "name". A string
 		// shorter than three characters is kept as it is.
-		if(user.Length > 2 && user.Substring(1,2) == "@_") str = user.Substring(3);
+		if(user.Length > 2 && user.Substring(1,2) == "@_") stripped = user.Substring(3);
 		
-		return str;
+		return stripped;
 	}
 	
 	public void serverLoginUser(string afterloginFunc){
@@ -1169,17 +1169,17 @@ public partial class guiController : MonoBehaviour
 	public void initOnlineGame(){
 		if(OnlinePlay.IAmRoomCreator){
 				GameObject messageMain = GameObject.Find("LudoOnlineMessages");
-				int tmp = UnityEngine.Random.Range(0,4);
+				int seat = UnityEngine.Random.Range(0,4);
 				int startWithId = -1;
 				int i;
 				// The search starts at a random seat and walks forward, wrapping from 3 to 0,
 				// until it reaches an occupied seat, whose id then starts the game. If every seat
 				// is -1, startWithId stays -1.
 				for(i = 0; i < 4; i++) if(startWithId == -1){
-					if(((LudoOnlineMessages)messageMain.GetComponent(typeof(LudoOnlineMessages))).onlineIds[tmp] == -1){
-						tmp += 1;
-						if(tmp > 3) tmp = 0;
-					}else startWithId = ((LudoOnlineMessages)messageMain.GetComponent(typeof(LudoOnlineMessages))).onlineIds[tmp];
+					if(((LudoOnlineMessages)messageMain.GetComponent(typeof(LudoOnlineMessages))).onlineIds[seat] == -1){
+						seat += 1;
+						if(seat > 3) seat = 0;
+					}else startWithId = ((LudoOnlineMessages)messageMain.GetComponent(typeof(LudoOnlineMessages))).onlineIds[seat];
 				}
 			// The room is told first, then the creator starts locally with the same id, so every
 			// client begins with the same player.
@@ -1475,9 +1475,9 @@ public partial class guiController : MonoBehaviour
 		cancelMessage = false;
 	}
 	
-	public void fadeOutMessage(float val){
+	public void fadeOutMessage(float alpha){
 		if(cancelMessage) ((UIPanel)messagePanel.GetComponent(typeof(UIPanel))).alpha = 0.0f;
-		else ((UIPanel)messagePanel.GetComponent(typeof(UIPanel))).alpha = val;
+		else ((UIPanel)messagePanel.GetComponent(typeof(UIPanel))).alpha = alpha;
 	}
 	
 	
@@ -1753,16 +1753,16 @@ public partial class guiController : MonoBehaviour
 		tmp.y = ypos;
 		onlineGameDiceInfo.transform.localPosition = tmp;
 		
-		string num = string.Empty + info["num"];
+		string diceText = string.Empty + info["num"];
 		// A dice value of 0 is shown as "X".
-		if(object.Equals(info["num"], 0)) num = "X";
+		if(object.Equals(info["num"], 0)) diceText = "X";
 		Color colBG = getColorFromId(Convert.ToInt32(info["colorId"]));
 		
 		if(GameObject.Find("OnlineDiceInfo/Label") == null){
 			Debug.Log("CANNOT FIND: OnlineDiceInfo/Label");
 		}else{
 			((UILabel)GameObject.Find("OnlineDiceInfo/Label").GetComponent(typeof(UILabel))).text = stripUsernameCode((string)info["username"]);
-			((UILabel)GameObject.Find("OnlineDiceInfo/Dice/Label-DiceNum").GetComponent(typeof(UILabel))).text = num;
+			((UILabel)GameObject.Find("OnlineDiceInfo/Dice/Label-DiceNum").GetComponent(typeof(UILabel))).text = diceText;
 			((UIWidget)GameObject.Find("OnlineDiceInfo/Dice/Dice-BG").GetComponent(typeof(UISprite))).color = colBG;
 		
 			iTween.MoveTo(onlineGameDiceInfo, new Hash{ {"y", 0}, {"time", 0.5f}, {"islocal", true}, {"easetype",  "easeOutCubic"} });
@@ -1966,23 +1966,23 @@ public partial class guiController : MonoBehaviour
 	
 	
 	public void showGameName(){
-		string GameName = LocalizationManager.GetTermTranslation("GAMENAME");
-		string tmp = null;
+		string gameName = LocalizationManager.GetTermTranslation("GAMENAME");
+		string coloredName = null;
 		int i;
 		int j = 0;
 		string[] colId = new string[]{"6184CA", "88CE7C", "D86259", "D3DA78"};
 		
 		
-		for(i = 0; i < GameName.Length; i++){
+		for(i = 0; i < gameName.Length; i++){
 			// The letters cycle through four NGUI color tags, and "3D" takes the next color in the
 			// cycle.
-			tmp += "[" + colId[j] + "]" + GameName.Substring(i,1) + "[-]";
+			coloredName += "[" + colId[j] + "]" + gameName.Substring(i,1) + "[-]";
 			j += 1;
 			if(j >= 4) j = 0;
 		}
-		tmp += " [" + colId[j] + "]3D[-]";
+		coloredName += " [" + colId[j] + "]3D[-]";
 		
-		((UILabel)panelGameName.transform.GetChild(0).GetComponent(typeof(UILabel))).text = tmp;
+		((UILabel)panelGameName.transform.GetChild(0).GetComponent(typeof(UILabel))).text = coloredName;
 	}
 	
 	
@@ -2027,10 +2027,10 @@ public partial class guiController : MonoBehaviour
 
 
 	public void showResults(){
-		int tmpInt = 0;
-		if(PlayerPrefs.HasKey("gamesPlayed")) tmpInt = PlayerPrefs.GetInt("gamesPlayed");
-        tmpInt+= 1;
-        PlayerPrefs.SetInt("gamesPlayed", tmpInt);
+		int gamesPlayed = 0;
+		if(PlayerPrefs.HasKey("gamesPlayed")) gamesPlayed = PlayerPrefs.GetInt("gamesPlayed");
+        gamesPlayed+= 1;
+        PlayerPrefs.SetInt("gamesPlayed", gamesPlayed);
         PlayerPrefs.Save();
 
 		inGameMenu.SetActive(false);
