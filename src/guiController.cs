@@ -683,20 +683,20 @@ public partial class guiController : MonoBehaviour
 	
 	
 	public void setPlayerSettingsCharacter(string charName){
-		GameObject obj = null;
-		GameObject chr = null;
+		GameObject holder = null;
+		GameObject model = null;
 		
 		
-		if(((LudoGame)GetComponent(typeof(LudoGame))).playMode == "Online") obj = GameObject.Find("Panel-OnlineSettings/Offset/CharacterWidget/SelectCharacter");
-		else obj = GameObject.Find("Player" + pSettingsSelectedPlayer + "/Offset/CharacterWidget/SelectCharacter");
+		if(((LudoGame)GetComponent(typeof(LudoGame))).playMode == "Online") holder = GameObject.Find("Panel-OnlineSettings/Offset/CharacterWidget/SelectCharacter");
+		else holder = GameObject.Find("Player" + pSettingsSelectedPlayer + "/Offset/CharacterWidget/SelectCharacter");
 		
-		if(obj.transform.childCount > 0){
-			Destroy(obj.transform.GetChild(0).gameObject);
+		if(holder.transform.childCount > 0){
+			Destroy(holder.transform.GetChild(0).gameObject);
 		}
 		// An unknown name maps to id 0, because characterNameToId returns 0 when there is no
 		// match.
-		chr = NGUITools.AddChild(obj, characterList.characterPrefabs[ characterNameToId(charName) ]);
-		NGUITools.SetChildLayer(chr.transform, LayerMask.NameToLayer("NGUI"));
+		model = NGUITools.AddChild(holder, characterList.characterPrefabs[ characterNameToId(charName) ]);
+		NGUITools.SetChildLayer(model.transform, LayerMask.NameToLayer("NGUI"));
 		updateSantaHats();
 
 	}
@@ -1205,13 +1205,13 @@ public partial class guiController : MonoBehaviour
 		
 		
 		int i;
-		GameObject menu = GameObject.Find("LudoGame");
+		GameObject game = GameObject.Find("LudoGame");
 		GameObject om = GameObject.Find("LudoOnlineMessages");
 		// Only opponents' characters are copied from the online data; my own seat keeps the
 		// character that was already set.
-		for(i = 0; i < 4; i++) if(((LudoOnlineMessages)om.GetComponent(typeof(LudoOnlineMessages))).onlineIds[i] > -1 && ((LudoOnlineMessages)om.GetComponent(typeof(LudoOnlineMessages))).onlineIds[i] != (int)OnlinePlay.myPlayerId) ((LudoGame)menu.GetComponent(typeof(LudoGame))).playerCharacterName[i] = ((LudoOnlineMessages)om.GetComponent(typeof(LudoOnlineMessages))).onlineCharacterName[i];
+		for(i = 0; i < 4; i++) if(((LudoOnlineMessages)om.GetComponent(typeof(LudoOnlineMessages))).onlineIds[i] > -1 && ((LudoOnlineMessages)om.GetComponent(typeof(LudoOnlineMessages))).onlineIds[i] != (int)OnlinePlay.myPlayerId) ((LudoGame)game.GetComponent(typeof(LudoGame))).playerCharacterName[i] = ((LudoOnlineMessages)om.GetComponent(typeof(LudoOnlineMessages))).onlineCharacterName[i];
 		for(i = 0; i < 4; i++) if(playerId == ((LudoOnlineMessages)om.GetComponent(typeof(LudoOnlineMessages))).onlineIds[i]){
-			((LudoGame)menu.GetComponent(typeof(LudoGame))).curPlayer = i;
+			((LudoGame)game.GetComponent(typeof(LudoGame))).curPlayer = i;
 			string msg = stripUsernameCode(((LudoOnlineMessages)om.GetComponent(typeof(LudoOnlineMessages))).onlineUsernames[i]) + " " + LocalizationManager.GetTermTranslation("ONLINE_BEGINS");
 			GameObject.Find("Panel-QuickMessage").SendMessage("open", new Hash{ 
 				{"Info", msg},
@@ -1401,8 +1401,8 @@ public partial class guiController : MonoBehaviour
 		if(inLobby){
 			int i;
 			for(i = 0; i < ((OnlinePlay)GetComponent(typeof(OnlinePlay))).numFriends; i++){
-				Hashtable u = new Hash {{"id", ((OnlinePlay)GetComponent(typeof(OnlinePlay))).friendsIds[i]},{"name", ((OnlinePlay)GetComponent(typeof(OnlinePlay))).friendsNames[i]},{"online", ((OnlinePlay)GetComponent(typeof(OnlinePlay))).friendsOnlineStatus[i]}};
-				updateOnlineFriend(u);
+				Hashtable friend = new Hash {{"id", ((OnlinePlay)GetComponent(typeof(OnlinePlay))).friendsIds[i]},{"name", ((OnlinePlay)GetComponent(typeof(OnlinePlay))).friendsNames[i]},{"online", ((OnlinePlay)GetComponent(typeof(OnlinePlay))).friendsOnlineStatus[i]}};
+				updateOnlineFriend(friend);
 			}
 		}
 	}
@@ -1413,26 +1413,26 @@ public partial class guiController : MonoBehaviour
 	public void updateOnlineFriend(Hashtable user){
 		
 		if(inLobby){
-			GameObject tmpObj = GameObject.Find(user["name"] + "/username");
-			if(tmpObj == null && ((OnlinePlay)GetComponent(typeof(OnlinePlay))).numFriends > 0){
-				tmpObj = NGUITools.AddChild(onlineFriendsTable, friendPrefab);
-				tmpObj.name = (string)user["name"];
+			GameObject go = GameObject.Find(user["name"] + "/username");
+			if(go == null && ((OnlinePlay)GetComponent(typeof(OnlinePlay))).numFriends > 0){
+				go = NGUITools.AddChild(onlineFriendsTable, friendPrefab);
+				go.name = (string)user["name"];
 
 				((UILabel)GameObject.Find("friendsScrollView/Table/" + user["name"] + "/username").GetComponent(typeof(UILabel))).text = stripUsernameCode((string)user["name"]);
 				((onlineFriendData)GameObject.Find("friendsScrollView/Table/" + user["name"]).GetComponent(typeof(onlineFriendData))).friendId = Convert.ToInt32(user["id"]);
 			}
 			
-			tmpObj = GameObject.Find(user["name"] + "/OnlineStatus");
-			GameObject tmpObj2 = GameObject.Find(user["name"] + "/OnlineStatus/Label-OnlineStatus");
-			if(tmpObj != null)
+			go = GameObject.Find(user["name"] + "/OnlineStatus");
+			GameObject statusLabel = GameObject.Find(user["name"] + "/OnlineStatus/Label-OnlineStatus");
+			if(go != null)
 			if(Convert.ToBoolean(user["online"])){
-				((UIWidget)tmpObj.GetComponent(typeof(UISprite))).color = new Color(6f/255f, 174f/255f, 42f/255f, 1.0f);
-				((UIButtonColor)tmpObj.GetComponent(typeof(UIButtonColor))).defaultColor = new Color(6f/255f, 174f/255f, 42f/255f, 1.0f);
-				((UILabel)tmpObj2.GetComponent(typeof(UILabel))).text = LocalizationManager.GetTermTranslation("INVITE");
+				((UIWidget)go.GetComponent(typeof(UISprite))).color = new Color(6f/255f, 174f/255f, 42f/255f, 1.0f);
+				((UIButtonColor)go.GetComponent(typeof(UIButtonColor))).defaultColor = new Color(6f/255f, 174f/255f, 42f/255f, 1.0f);
+				((UILabel)statusLabel.GetComponent(typeof(UILabel))).text = LocalizationManager.GetTermTranslation("INVITE");
 			}else{
-				((UIWidget)tmpObj.GetComponent(typeof(UISprite))).color = new Color(202f/255f, 30f/255f, 30f/255f, 1.0f);
-				((UIButtonColor)tmpObj.GetComponent(typeof(UIButtonColor))).defaultColor = new Color(202f/255f, 30f/255f, 30f/255f, 1.0f);
-				((UILabel)tmpObj2.GetComponent(typeof(UILabel))).text = LocalizationManager.GetTermTranslation("OFFLINE");
+				((UIWidget)go.GetComponent(typeof(UISprite))).color = new Color(202f/255f, 30f/255f, 30f/255f, 1.0f);
+				((UIButtonColor)go.GetComponent(typeof(UIButtonColor))).defaultColor = new Color(202f/255f, 30f/255f, 30f/255f, 1.0f);
+				((UILabel)statusLabel.GetComponent(typeof(UILabel))).text = LocalizationManager.GetTermTranslation("OFFLINE");
 			}
 			
 			((UITable)onlineFriendsTable.GetComponent(typeof(UITable))).Reposition();
@@ -2061,15 +2061,15 @@ public partial class guiController : MonoBehaviour
 		int count = 0;
 		int winPos;
 		
-		GameObject[] obj = new GameObject[4];
+		GameObject[] rows = new GameObject[4];
 		for(i = 0; i < 4; i++){
-			obj[i] = GameObject.Find("Panel-Results/" + i);
+			rows[i] = GameObject.Find("Panel-Results/" + i);
 			int xpos = -1000;
-			obj[i].transform.localPosition = new Vector3(xpos, obj[i].transform.localPosition.y, obj[i].transform.localPosition.z);
+			rows[i].transform.localPosition = new Vector3(xpos, rows[i].transform.localPosition.y, rows[i].transform.localPosition.z);
 		}
 		
 		//sort winners and goalChars
-		string tmpName;
+		string username;
 		for(i = 0; i < 4; i++){
 			winPos = ((LudoGame)GetComponent(typeof(LudoGame))).winPosition[i];
 			if(winPos > 0) {
@@ -2116,24 +2116,24 @@ public partial class guiController : MonoBehaviour
 		
 		for(i = 0; i < count; i++){
 			j = i + 1;
-			obj[ winSorted[i] ].transform.localPosition = new Vector3(obj[ winSorted[i] ].transform.localPosition.x, ypos, obj[ winSorted[i] ].transform.localPosition.z);
+			rows[ winSorted[i] ].transform.localPosition = new Vector3(rows[ winSorted[i] ].transform.localPosition.x, ypos, rows[ winSorted[i] ].transform.localPosition.z);
 			// The nested if/else chain selects the name by player type: a computer or local player
 			// shows the typed name, or the localized character name when none was typed; an online
 			// player shows the server username without its prefix.
-			if(((LudoGame)GetComponent(typeof(LudoGame))).computerPlayer[ winSorted[i]]) if(playerNames[ winSorted[i]] != string.Empty) ((UILabel)obj[ winSorted[i] ].transform.GetChild(0).GetComponent(typeof(UILabel))).text = playerNames[ winSorted[i] ];
-				else ((UILabel)obj[ winSorted[i] ].transform.GetChild(0).GetComponent(typeof(UILabel))).text = getCharLangName(((LudoGame)GetComponent(typeof(LudoGame))).playerCharacterName[ winSorted[i] ]);
+			if(((LudoGame)GetComponent(typeof(LudoGame))).computerPlayer[ winSorted[i]]) if(playerNames[ winSorted[i]] != string.Empty) ((UILabel)rows[ winSorted[i] ].transform.GetChild(0).GetComponent(typeof(UILabel))).text = playerNames[ winSorted[i] ];
+				else ((UILabel)rows[ winSorted[i] ].transform.GetChild(0).GetComponent(typeof(UILabel))).text = getCharLangName(((LudoGame)GetComponent(typeof(LudoGame))).playerCharacterName[ winSorted[i] ]);
 			else if(((LudoGame)GetComponent(typeof(LudoGame))).playMode == "Local")
-				if(playerNames[ winSorted[i]] != string.Empty) ((UILabel)obj[ winSorted[i] ].transform.GetChild(0).GetComponent(typeof(UILabel))).text = playerNames[ winSorted[i] ];
-				else ((UILabel)obj[ winSorted[i] ].transform.GetChild(0).GetComponent(typeof(UILabel))).text = getCharLangName(((LudoGame)GetComponent(typeof(LudoGame))).playerCharacterName[ winSorted[i] ]);
+				if(playerNames[ winSorted[i]] != string.Empty) ((UILabel)rows[ winSorted[i] ].transform.GetChild(0).GetComponent(typeof(UILabel))).text = playerNames[ winSorted[i] ];
+				else ((UILabel)rows[ winSorted[i] ].transform.GetChild(0).GetComponent(typeof(UILabel))).text = getCharLangName(((LudoGame)GetComponent(typeof(LudoGame))).playerCharacterName[ winSorted[i] ]);
 			else{
-				tmpName = ((LudoOnlineMessages)GameObject.Find("LudoOnlineMessages").GetComponent(typeof(LudoOnlineMessages))).onlineUsernames[ winSorted[i] ];
-				((UILabel)obj[ winSorted[i] ].transform.GetChild(0).GetComponent(typeof(UILabel))).text = stripUsernameCode(tmpName);
+				username = ((LudoOnlineMessages)GameObject.Find("LudoOnlineMessages").GetComponent(typeof(LudoOnlineMessages))).onlineUsernames[ winSorted[i] ];
+				((UILabel)rows[ winSorted[i] ].transform.GetChild(0).GetComponent(typeof(UILabel))).text = stripUsernameCode(username);
 			}
-			((UILabel)obj[ winSorted[i] ].transform.GetChild(1).GetComponent(typeof(UILabel))).text = j + ".";
+			((UILabel)rows[ winSorted[i] ].transform.GetChild(1).GetComponent(typeof(UILabel))).text = j + ".";
 			
 			// Each row sits 80 units below the previous one, starting at 120: 120, 40, -40, -120.
 			ypos -= 80;
-			iTween.MoveTo(obj[winSorted[i]], new Hash{ {"x", 0}, {"time", 0.8f}, {"islocal", true}, {"easetype",  "easeOutCubic"} });
+			iTween.MoveTo(rows[winSorted[i]], new Hash{ {"x", 0}, {"time", 0.8f}, {"islocal", true}, {"easetype",  "easeOutCubic"} });
 			yield return new WaitForSeconds(0.2f);
 		}
 		
