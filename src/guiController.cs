@@ -180,8 +180,7 @@ public partial class guiController : MonoBehaviour
 			else if(InGameCameraSettings.activeInHierarchy) cameraSettingsAction("Exit");
 			else if(((ChristmasSettings)inGamePanels.GetComponent(typeof(ChristmasSettings))).settingsPanel.activeInHierarchy) inGamePanels.SendMessage("hideSettings");
 			else if(panelMainMenu.activeInHierarchy){ 
-					Hash req = new Hash();
-					GameObject.Find("Panel-RequesterQuitGame").SendMessage("open", req);
+					GameObject.Find("Panel-RequesterQuitGame").SendMessage("open", new Hash());
 			}
 		 	else if(inGameMenu.activeInHierarchy)  showPauseMenu();
 
@@ -1271,11 +1270,11 @@ public partial class guiController : MonoBehaviour
 					afterSearchUsername(0, string.Empty);
 				else if(searchFoundCounter == 1){
 					//hvis bare en spiller ble funnet er det bare √• gi spilleren til afterSearchUsername()
-					int searchresultsIdTemp = 0;
+					int hitSlot = 0;
 					// With exactly one hit the loop picks the last slot whose id is non-zero,
 					// which is the packed hit at index 0.
-					for(i = 0; i < 3; i++) if(searchResultsId[i] > 0 ) searchresultsIdTemp=i;
-					 afterSearchUsername(searchResultsId[searchresultsIdTemp], searchResultsUsernames[searchresultsIdTemp]);
+					for(i = 0; i < 3; i++) if(searchResultsId[i] > 0 ) hitSlot=i;
+					 afterSearchUsername(searchResultsId[hitSlot], searchResultsUsernames[hitSlot]);
 					
 				}else{
 					//hvis mer enn en er funnet m√• brukeren v√¶re med p√• √• velge
@@ -1328,11 +1327,11 @@ public partial class guiController : MonoBehaviour
 	
 	public bool isUserInFriendsList(int friendId){
 		int i;
-		bool useFound;
-		useFound = false;
+		bool found;
+		found = false;
 		
-		for(i = 0; i < ((OnlinePlay)GetComponent(typeof(OnlinePlay))).numFriends; i++) if(((OnlinePlay)GetComponent(typeof(OnlinePlay))).friendsIds[i] == friendId) useFound=true;
-		return useFound;
+		for(i = 0; i < ((OnlinePlay)GetComponent(typeof(OnlinePlay))).numFriends; i++) if(((OnlinePlay)GetComponent(typeof(OnlinePlay))).friendsIds[i] == friendId) found=true;
+		return found;
 	}
 	
 	
@@ -1604,7 +1603,6 @@ public partial class guiController : MonoBehaviour
 	public IEnumerator doPauseMenuAction(string button){
 		// Wait until the 0.3 s close animation of the pause menu has finished before acting.
 		yield return new WaitForSeconds(0.4f);
-		Hashtable parameters = null;
 		if(button == "MainMenu"){
 			if(((LudoGame)GetComponent(typeof(LudoGame))).playMode == "Local"){
 				int count = 0;
@@ -1612,7 +1610,7 @@ public partial class guiController : MonoBehaviour
 				// count is the number of pieces with currentIndex -1 out of 16. If every piece has
 				// that value, nothing is worth saving and the game exits directly.
 				if(count < 16){
-				GameObject.Find("Panel-RequesterYesNo").SendMessage("open", parameters = new Hash {
+				GameObject.Find("Panel-RequesterYesNo").SendMessage("open", new Hash {
 					{"Info", LocalizationManager.GetTermTranslation("SAVEGAME")},
 					{"Go", gameObject},
 					{"Func", "saveGameAnswer"}
@@ -1622,7 +1620,7 @@ public partial class guiController : MonoBehaviour
 					((LudoGame)GetComponent(typeof(LudoGame))).exitGame();
 				}
 			}else{
-				GameObject.Find("Panel-RequesterYesNo").SendMessage("open", parameters = new Hash {
+				GameObject.Find("Panel-RequesterYesNo").SendMessage("open", new Hash {
 					{"Info", LocalizationManager.GetTermTranslation("ONLINE_YOUWILLDISCONNECT")},
 					{"Go", gameObject},
 					{"Func", "onlineGameGoMainMenuAnswer"}
@@ -1630,7 +1628,7 @@ public partial class guiController : MonoBehaviour
 			}
 		}if(button == "Restart"){
 			if(((LudoGame)GetComponent(typeof(LudoGame))).playMode == "Local"){
-				GameObject.Find("Panel-RequesterYesNo").SendMessage("open", parameters = new Hash {
+				GameObject.Find("Panel-RequesterYesNo").SendMessage("open", new Hash {
 					{"Info", LocalizationManager.GetTermTranslation("SURE_GAME_LOST")},
 					{"Go", gameObject},
 					{"Func", "restartGameAnswer"}
@@ -1888,9 +1886,8 @@ public partial class guiController : MonoBehaviour
 	public void mmOnlineGame(){//row2
 		AudioController.Play("Button");
 		GameObject.Find("Panel-GameNews").SendMessage("hideIcon");
-		Hashtable parameters = null;
 		if(Tutorial.tutor == 99){
-			if(((RequesterUpdateAvailable)GameObject.Find("Panel-UpdateAvailable").GetComponent(typeof(RequesterUpdateAvailable))).updateType.ToLower() == "online") GameObject.Find("Panel-UpdateAvailable").SendMessage("open", parameters = new Hash{
+			if(((RequesterUpdateAvailable)GameObject.Find("Panel-UpdateAvailable").GetComponent(typeof(RequesterUpdateAvailable))).updateType.ToLower() == "online") GameObject.Find("Panel-UpdateAvailable").SendMessage("open", new Hash{
 					{"Info", LocalizationManager.GetTermTranslation("UPDATE_ONLINE")},
 					{"Height", 360}
 				 });
@@ -1903,7 +1900,7 @@ public partial class guiController : MonoBehaviour
 				((OrbitCam)GameObject.Find("Main Camera").GetComponent(typeof(OrbitCam))).enabled = true;
 			}
 		}else{
-			GameObject.Find("Panel-RequesterInfoOK").SendMessage("open", parameters = new Hash{
+			GameObject.Find("Panel-RequesterInfoOK").SendMessage("open", new Hash{
 					{"Info", LocalizationManager.GetTermTranslation("ONLINE_DOTUTORIALFIRST")},
 					{"Height", 360}
 				 });
@@ -1921,16 +1918,14 @@ public partial class guiController : MonoBehaviour
 	}
 	
 	public void mmInstructionSelection(int menuId){
-		 Hashtable parameters = null;
 		 if(menuId == 0){
-		  GameObject.Find("Panel-RequesterInfoOK-Scroll").SendMessage("open", parameters = new Hash{ 
+		  GameObject.Find("Panel-RequesterInfoOK-Scroll").SendMessage("open", new Hash{ 
 					{"Header", LocalizationManager.GetTermTranslation("INSTRUCTIONS_GAMERULES")},
 					{"Info", LocalizationManager.GetTermTranslation("INSTRUCTIONS_GAMERULES_BODY")},
 					{"ScrollHeight", 600}});
 		  
 		 }else if(menuId == 1){
-			parameters = new Hash();
-			GameObject.Find("Panel-RequesterInstructions-Scroll").SendMessage("open", parameters);
+			GameObject.Find("Panel-RequesterInstructions-Scroll").SendMessage("open", new Hash());
 		 }
 	}
 	
