@@ -54,14 +54,14 @@ public class diceControl : MonoBehaviour
 		// brings it back.
 		dicePos = io.transform.position;
 		var moveToY = 1000;
-		var _pos = io.transform.position;
-		_pos.y = (float)((int)(moveToY));
-		io.transform.position = _pos;
-		diceHoldXPos = ((float)(((float)(diceCam.aspect)) - 0.15f));
+		var pos = io.transform.position;
+		pos.y = moveToY;
+		io.transform.position = pos;
+		diceHoldXPos = diceCam.aspect - 0.15f;
 		// A 2436-pixel-wide screen moves the held position 0.3 further in from the edge.
 		if ((UnityEngine.Screen.width == 2436))
 		{
-			diceHoldXPos = ((float)(((float)(diceCam.aspect)) - 0.45f));
+			diceHoldXPos = diceCam.aspect - 0.45f;
 		}
 		game = UnityEngine.GameObject.Find("LudoGame");
 	}
@@ -86,16 +86,16 @@ public class diceControl : MonoBehaviour
 					{
 						// Local games wait three times as long and never set the warning, so the
 						// die is not thrown for the player there; they only show the hint again.
-						if ((((LudoGame)(((LudoGame)(game.GetComponent(typeof(LudoGame)))))).playMode == "Local"))
+						if ((((LudoGame)game.GetComponent(typeof(LudoGame))).playMode == "Local"))
 						{
-							waitClickDiceTimer = ((float)(Time.realtimeSinceStartup + ((float)(waitClickDiceTimerWaitTime*3f))));
+							waitClickDiceTimer = Time.realtimeSinceStartup + waitClickDiceTimerWaitTime*3f;
 						}
 						else
 						{
-							waitClickDiceTimer = ((float)(Time.realtimeSinceStartup + ((float)(waitClickDiceTimerWaitTime))));
+							waitClickDiceTimer = Time.realtimeSinceStartup + waitClickDiceTimerWaitTime;
 							clickDiceWarning = true;
 						}
-						if (!(((LudoGame)(((LudoGame)(game.GetComponent(typeof(LudoGame)))))).gamePaused))
+						if (!(((LudoGame)game.GetComponent(typeof(LudoGame))).gamePaused))
 						{
 							game.SendMessage("showMessage", I2.Loc.LocalizationManager.GetTermTranslation("CLICK_DIE"));
 						}
@@ -114,31 +114,31 @@ public class diceControl : MonoBehaviour
 		currentDiceColor = col;
 		if ((col == fieldColorEnum.Red))
 		{
-			((UnityEngine.Renderer)(GetComponent<Renderer>())).material = diceColors[0];
+			GetComponent<Renderer>().material = diceColors[0];
 		}
 		if ((col == fieldColorEnum.Blue))
 		{
-			((UnityEngine.Renderer)(GetComponent<Renderer>())).material = diceColors[1];
+			GetComponent<Renderer>().material = diceColors[1];
 		}
 		if ((col == fieldColorEnum.Yellow))
 		{
-			((UnityEngine.Renderer)(GetComponent<Renderer>())).material = diceColors[2];
+			GetComponent<Renderer>().material = diceColors[2];
 		}
 		if ((col == fieldColorEnum.Green))
 		{
-			((UnityEngine.Renderer)(GetComponent<Renderer>())).material = diceColors[3];
+			GetComponent<Renderer>().material = diceColors[3];
 		}
 		io.transform.position = (dicePos);
-		io.transform.localScale = (new UnityEngine.Vector3((float)0.2f, (float)0.2f, (float)0.2f));
-		io.transform.eulerAngles = (new UnityEngine.Vector3((float)((float)(UnityEngine.Random.Range(0, 359))), (float)((float)(UnityEngine.Random.Range(0, 359))), (float)((float)(UnityEngine.Random.Range(0, 359)))));
+		io.transform.localScale = (new UnityEngine.Vector3(0.2f, 0.2f, 0.2f));
+		io.transform.eulerAngles = (new UnityEngine.Vector3(UnityEngine.Random.Range(0, 359), UnityEngine.Random.Range(0, 359), UnityEngine.Random.Range(0, 359)));
 		initDiceDone = true;
-		if ((((LudoGame)(((LudoGame)(game.GetComponent(typeof(LudoGame)))))).playMode == "Local"))
+		if ((((LudoGame)game.GetComponent(typeof(LudoGame))).playMode == "Local"))
 		{
-			waitClickDiceTimer = ((float)(Time.realtimeSinceStartup + ((float)(waitClickDiceTimerWaitTime*2f))));
+			waitClickDiceTimer = Time.realtimeSinceStartup + waitClickDiceTimerWaitTime*2f;
 		}
 		else
 		{
-			waitClickDiceTimer = ((float)(Time.realtimeSinceStartup + ((float)(waitClickDiceTimerWaitTime))));
+			waitClickDiceTimer = Time.realtimeSinceStartup + waitClickDiceTimerWaitTime;
 		}
 	}
 
@@ -160,16 +160,16 @@ public class diceControl : MonoBehaviour
 		enableTossAgainCounter++;
 		if (!(initDiceDone))
 		{
-			io.transform.eulerAngles = (new UnityEngine.Vector3((float)((float)(UnityEngine.Random.Range(0, 359))), (float)((float)(UnityEngine.Random.Range(0, 359))), (float)((float)(UnityEngine.Random.Range(0, 359)))));
+			io.transform.eulerAngles = (new UnityEngine.Vector3(UnityEngine.Random.Range(0, 359), UnityEngine.Random.Range(0, 359), UnityEngine.Random.Range(0, 359)));
 		}
 		// Cleared here so Update's click timer stops while the die is rolling.
 		initDiceDone = false;
 		// Each axis turns by a random 0 to 10 units, passed to iTween's RotateBy as the amount.
-		randRot = ((UnityEngine.Vector3)((new UnityEngine.Vector3((float)UnityEngine.Random.value, (float)UnityEngine.Random.value, (float)UnityEngine.Random.value)) * ((float)10)));
-		var diceTimerReduce = ((float)(diceRollSpeed*0.8f));
+		randRot = new UnityEngine.Vector3(UnityEngine.Random.value, UnityEngine.Random.value, UnityEngine.Random.value) * 10f;
+		var diceTimerReduce = diceRollSpeed*0.8f;
 		if ((diceRollFast))
 		{
-			diceTimerReduce = ((float)(diceRollSpeed*0.5f));
+			diceTimerReduce = diceRollSpeed*0.5f;
 		}
 		iTween.RotateBy(io, (new Boo.Lang.Hash { { "amount", (randRot) }, { "time", (diceTimerReduce) }, { "easetype", ("easeInQuint") }, { "oncomplete", ("throwDice2") }, { "oncompleteTarget", (io) } }));
 	}
@@ -185,7 +185,7 @@ public class diceControl : MonoBehaviour
 		x = getAngle(x);
 		y = getAngle(y);
 		z = getAngle(z);
-		var diceTimer = ((float)(diceRollSpeed*0.5f));
+		var diceTimer = diceRollSpeed*0.5f;
 		iTween.RotateTo(io, (new Boo.Lang.Hash { { "rotation", (new UnityEngine.Vector3(x, y, z)) }, { "time", (diceTimer) }, { "easetype", ("easeOutCubic") }, { "oncomplete", ("throwDiceEnd") }, { "oncompleteTarget", (io) } }));
 	}
 
@@ -193,14 +193,14 @@ public class diceControl : MonoBehaviour
 	{
 		//wait for animation
 		float diceWaitTimerStart;
-		diceWaitTimerStart = ((float)(Time.realtimeSinceStartup));
+		diceWaitTimerStart = Time.realtimeSinceStartup;
 		while (true)
 		{
 			if ((Time.realtimeSinceStartup-diceWaitTimerStart)>0.3f)
 			{
 				break;
 			}
-			yield return (new UnityEngine.WaitForSeconds((float)(0.3f)));
+			yield return (new UnityEngine.WaitForSeconds(0.3f));
 		}
 		// The face on top is the local axis that points up: the inverse of setDiceNumber.
 		if ((Mathf.Abs(transform.up.y) > 0.5f))
@@ -238,23 +238,23 @@ public class diceControl : MonoBehaviour
 		var col = RuntimeServices.UnboxInt32(info["col"]);
 		if ((col == 0))
 		{
-			((UnityEngine.Renderer)(GetComponent<Renderer>())).material = diceColors[0];
+			GetComponent<Renderer>().material = diceColors[0];
 		}
 		if ((col == 1))
 		{
-			((UnityEngine.Renderer)(GetComponent<Renderer>())).material = diceColors[1];
+			GetComponent<Renderer>().material = diceColors[1];
 		}
 		if ((col == 2))
 		{
-			((UnityEngine.Renderer)(GetComponent<Renderer>())).material = diceColors[2];
+			GetComponent<Renderer>().material = diceColors[2];
 		}
 		if ((col == 3))
 		{
-			((UnityEngine.Renderer)(GetComponent<Renderer>())).material = diceColors[3];
+			GetComponent<Renderer>().material = diceColors[3];
 		}
 		setDiceNumber(RuntimeServices.UnboxInt32(info["num"]));
 		io.transform.position = (dicePos);
-		io.transform.localScale = (new UnityEngine.Vector3((float)0.2f, (float)0.2f, (float)0.2f));
+		io.transform.localScale = (new UnityEngine.Vector3(0.2f, 0.2f, 0.2f));
 		initDiceDone = false;
 	}
 
@@ -263,44 +263,44 @@ public class diceControl : MonoBehaviour
 	/// </summary>
 	public virtual void setDiceNumber(int num)
 	{
-		UnityEngine.Vector3 a;
+		UnityEngine.Vector3 angles;
 		if ((num == 1))
 		{
-			a = (new UnityEngine.Vector3((float)(-90), (float)0, (float)0));
+			angles = (new UnityEngine.Vector3(-90, 0, 0));
 		}
 		else
 		{
 			if ((num == 2))
 			{
-				a = (new UnityEngine.Vector3((float)180, (float)0, (float)0));
+				angles = (new UnityEngine.Vector3(180, 0, 0));
 			}
 			else
 			{
 				if ((num == 3))
 				{
-					a = (new UnityEngine.Vector3((float)0, (float)0, (float)(-90)));
+					angles = (new UnityEngine.Vector3(0, 0, -90));
 				}
 				else
 				{
 					if ((num == 4))
 					{
-						a = (new UnityEngine.Vector3((float)0, (float)0, (float)90));
+						angles = (new UnityEngine.Vector3(0, 0, 90));
 					}
 					else
 					{
 						if ((num == 5))
 						{
-							a = (UnityEngine.Vector3.zero);
+							angles = (UnityEngine.Vector3.zero);
 						}
 						else
 						{
-							a = (new UnityEngine.Vector3((float)90, (float)0, (float)0));
+							angles = (new UnityEngine.Vector3(90, 0, 0));
 						}
 					}
 				}
 			}
 		}
-		io.transform.eulerAngles = (a);
+		io.transform.eulerAngles = (angles);
 	}
 
 	/// <summary>
