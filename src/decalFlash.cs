@@ -60,18 +60,15 @@ public class decalFlash : MonoBehaviour
 						flashDirection = true;
 					}
 				}
-				var _pos = ((UnityEngine.Component)(transform)).GetComponent<Renderer>().material.color;
-				_pos.r = (float)((float)(flashColors[flashPosition].x));
-				var value = _pos;
-				((UnityEngine.Component)(transform)).GetComponent<Renderer>().material.color = value;
-				var _posG = ((UnityEngine.Component)(transform)).GetComponent<Renderer>().material.color;
-				_posG.g = (float)((float)(flashColors[flashPosition].y));
-				value = _posG;
-				((UnityEngine.Component)(transform)).GetComponent<Renderer>().material.color = value;
-				var _posB = ((UnityEngine.Component)(transform)).GetComponent<Renderer>().material.color;
-				_posB.b = (float)((float)(flashColors[flashPosition].z));
-				value = _posB;
-				((UnityEngine.Component)(transform)).GetComponent<Renderer>().material.color = value;
+				var colorR = transform.GetComponent<Renderer>().material.color;
+				colorR.r = flashColors[flashPosition].x;
+				transform.GetComponent<Renderer>().material.color = colorR;
+				var colorG = transform.GetComponent<Renderer>().material.color;
+				colorG.g = flashColors[flashPosition].y;
+				transform.GetComponent<Renderer>().material.color = colorG;
+				var colorB = transform.GetComponent<Renderer>().material.color;
+				colorB.b = flashColors[flashPosition].z;
+				transform.GetComponent<Renderer>().material.color = colorB;
 			}
 		}
 	}
@@ -86,23 +83,23 @@ public class decalFlash : MonoBehaviour
 		float rDest;
 		float gDest;
 		float bDest;
-		float _rTemp;
-		float _gTemp;
-		float _bTemp;
-		myCol = ((UnityEngine.Component)(transform)).GetComponent<Renderer>().material.color;
+		float currentR;
+		float currentG;
+		float currentB;
+		myCol = transform.GetComponent<Renderer>().material.color;
 		flashColors = new UnityEngine.Vector3[10];
 		rDest = myCol.r * 0.1f;
 		gDest = myCol.g * 0.1f;
 		bDest = myCol.b * 0.1f;
-		_rTemp = rDest * 4;
-		_gTemp = gDest * 4;
-		_bTemp = bDest * 4;
+		currentR = rDest * 4;
+		currentG = gDest * 4;
+		currentB = bDest * 4;
 		for (i = 0; (i < 10); i++)
 		{
-			flashColors[i] = new UnityEngine.Vector3((float)_rTemp, (float)_gTemp, (float)_bTemp);
-			_rTemp += rDest;
-			_gTemp += gDest;
-			_bTemp += bDest;
+			flashColors[i] = new UnityEngine.Vector3(currentR, currentG, currentB);
+			currentR += rDest;
+			currentG += gDest;
+			currentB += bDest;
 		}
 	}
 
@@ -118,24 +115,24 @@ public class decalFlash : MonoBehaviour
 
 	public virtual void setColor(fieldColorEnum c)
 	{
-		((UnityEngine.Component)(transform)).GetComponent<Renderer>().enabled = true;
+		transform.GetComponent<Renderer>().enabled = true;
 		if ((c == fieldColorEnum.Red))
 		{
-			((UnityEngine.Component)(transform)).GetComponent<Renderer>().material = decalMaterials[0];
+			transform.GetComponent<Renderer>().material = decalMaterials[0];
 		}
 		if ((c == fieldColorEnum.Blue))
 		{
-			((UnityEngine.Component)(transform)).GetComponent<Renderer>().material = decalMaterials[1];
+			transform.GetComponent<Renderer>().material = decalMaterials[1];
 		}
 		if ((c == fieldColorEnum.Yellow))
 		{
-			((UnityEngine.Component)(transform)).GetComponent<Renderer>().material = decalMaterials[2];
+			transform.GetComponent<Renderer>().material = decalMaterials[2];
 		}
 		if ((c == fieldColorEnum.Green))
 		{
-			((UnityEngine.Component)(transform)).GetComponent<Renderer>().material = decalMaterials[3];
+			transform.GetComponent<Renderer>().material = decalMaterials[3];
 		}
-		myCol = ((UnityEngine.Component)(transform)).GetComponent<Renderer>().material.color;
+		myCol = transform.GetComponent<Renderer>().material.color;
 	}
 
 	/// <summary>
@@ -148,7 +145,7 @@ public class decalFlash : MonoBehaviour
 		flashPosition = 10;
 		flashDirection = false;
 		delayCounter = 0;
-		((UnityEngine.Component)(transform)).GetComponent<Renderer>().enabled = false;
+		transform.GetComponent<Renderer>().enabled = false;
 	}
 
 	public virtual void Main()

@@ -43,7 +43,7 @@ using UnityEngine;
 		float currentR;
 		float currentG;
 		float currentB;
-		myCol = ((Component)(this.transform)).GetComponent<Renderer>().material.color;
+		myCol = this.transform.GetComponent<Renderer>().material.color;
 		// Ten shades rising linearly from black; e.g. a red channel of 0.8 gives 0, 0.08, ...
 		// 0.72, never quite the original colour.
 		flashColors=new Vector3[10];
@@ -71,7 +71,7 @@ using UnityEngine;
 		flashPosition = 10;
 		flashDirection = false;
 		delayCounter = 0;
-		((Component)(this.transform)).GetComponent<Renderer>().material.color = myCol;
+		this.transform.GetComponent<Renderer>().material.color = myCol;
 	}
 
 	public virtual void FixedUpdate()
@@ -103,17 +103,17 @@ using UnityEngine;
 					}
 				}
 
-				var dstColor=((Component)(this.transform)).GetComponent<Renderer>().material.color;
+				var dstColor=this.transform.GetComponent<Renderer>().material.color;
 				dstColor.r = flashColors[flashPosition].x;
-				((Component)(this.transform)).GetComponent<Renderer>().material.color=dstColor;
+				this.transform.GetComponent<Renderer>().material.color=dstColor;
 
-				dstColor=((Component)(this.transform)).GetComponent<Renderer>().material.color;
+				dstColor=this.transform.GetComponent<Renderer>().material.color;
 				dstColor.g = flashColors[flashPosition].y;
-				((Component)(this.transform)).GetComponent<Renderer>().material.color=dstColor;
+				this.transform.GetComponent<Renderer>().material.color=dstColor;
 
-				dstColor=((Component)(this.transform)).GetComponent<Renderer>().material.color;
+				dstColor=this.transform.GetComponent<Renderer>().material.color;
 				dstColor.b = flashColors[flashPosition].z;
-				((Component)(this.transform)).GetComponent<Renderer>().material.color=dstColor;
+				this.transform.GetComponent<Renderer>().material.color=dstColor;
 			}
 		}
 		else
