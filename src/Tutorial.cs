@@ -45,7 +45,7 @@ public class Tutorial : MonoBehaviour
   /// </summary>
   public virtual void setNextTutorID()
   {
-    if ((Object)arrows[tutor] != (Object)null)
+    if (arrows[tutor] != null)
       arrows[tutor].SetActive(false);
     tutor = tutor + 1;
     Debug.Log("TUTOR = " + tutor);
@@ -96,19 +96,18 @@ public class Tutorial : MonoBehaviour
     if (tutor < 10)
       GameObject.Find("LudoGame").SendMessage("showHideCharactersInPlayerSettings", false);
     // Pads the step to two digits, e.g. 11 gives term "TUTORIAL_11".
-    string str = string.Empty + tutor;
-    if (str.Length == 1)
-      str = "0" + str;
+    string step = string.Empty + tutor;
+    if (step.Length == 1)
+      step = "0" + step;
     tutCounter = tutCounter + 1;
-    Hashtable @params1 = new Hashtable();
+    Hashtable args = new Hashtable();
     // The header counts to 2 because only steps 11 and 13 show messages.
-    @params1.Add("Header", LocalizationManager.GetTermTranslation("TUTORIAL") + " (" + tutCounter + "/2)");
-    @params1.Add("Info", LocalizationManager.GetTermTranslation("TUTORIAL_" + str));
-    @params1.Add("Go", this.gameObject);
-    @params1.Add("Func", "doneTutorMessage");
-    @params1.Add("Height", 360);
-    Hashtable @params2 = @params1;
-    GameObject.Find("Panel-RequesterInfoOK").SendMessage("open", @params2);
+    args.Add("Header", LocalizationManager.GetTermTranslation("TUTORIAL") + " (" + tutCounter + "/2)");
+    args.Add("Info", LocalizationManager.GetTermTranslation("TUTORIAL_" + step));
+    args.Add("Go", this.gameObject);
+    args.Add("Func", "doneTutorMessage");
+    args.Add("Height", 360);
+    GameObject.Find("Panel-RequesterInfoOK").SendMessage("open", args);
   }
 
   public virtual IEnumerator doneTutorMessage()
@@ -129,7 +128,7 @@ public class Tutorial : MonoBehaviour
   public virtual void showArrors()
   {
     // Only steps below 11 have arrows.
-    if (tutor < 11 && (Object)arrows[tutor] != (Object)null)
+    if (tutor < 11 && arrows[tutor] != null)
       arrows[tutor].SetActive(true);
   }
 
@@ -138,13 +137,13 @@ public class Tutorial : MonoBehaviour
   /// </summary>
   public virtual void skipTutorial()
   {
-    if ((Object)arrows[tutor] != (Object)null)
+    if (arrows[tutor] != null)
       arrows[tutor].SetActive(false);
     if (tutor < 11)
       GameObject.Find("LudoGame").SendMessage("showHideCharactersInPlayerSettings", true);
-    GameObject gameObject = GameObject.Find("RequesterInfoOK");
-    if ((Object)gameObject != (Object)null)
-      gameObject.SetActive(false);
+    GameObject infoRequester = GameObject.Find("RequesterInfoOK");
+    if (infoRequester != null)
+      infoRequester.SetActive(false);
     Debug.Log("TUTOR SKIP");
     tutor = 99;
     DBManager.SetPlayerData("Tutor", new JSONData(tutor));
