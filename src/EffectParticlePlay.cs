@@ -14,10 +14,10 @@ public class EffectParticlePlay : MonoBehaviour
 	/// </summary>
 	public virtual void startEmitter()
 	{
-		int num = default(int);
-		for (num = 0; num < emitters.Length; num++)
+		int i = default(int);
+		for (i = 0; i < emitters.Length; i++)
 		{
-			emitters[num].GetComponent<ParticleSystem>().Emit(numParticles[num]);
+			emitters[i].GetComponent<ParticleSystem>().Emit(numParticles[i]);
 		}
 	}
 }

@@ -28,7 +28,7 @@ public class animationController : MonoBehaviour
 
   public virtual void Awake()
   {
-    animator = ((Animator)(GetComponent(typeof(Animator)) as Animator));
+    animator = GetComponent(typeof(Animator)) as Animator;
     resetBoredTimer();
   }
 
@@ -51,12 +51,12 @@ public class animationController : MonoBehaviour
   public virtual void OnAnimatorMove()
   {
     // Without a characterController no speed or triggers are sent.
-    if ((Object)charCon != (Object)null)
+    if (charCon != null)
     {
-      var temp = 0f;
+      var speed = 0f;
       if (charCon.playerState == playerStateEnum.Move)
-        temp = 1;
-      animator.SetFloat("speed", temp);
+        speed = 1;
+      animator.SetFloat("speed", speed);
       if (attackTrigger)
       {
         animator.SetTrigger("attackTrigger");

@@ -14,7 +14,7 @@ public class animationControllerCharChooser : MonoBehaviour
 
   public virtual void Awake()
   {
-    animator = ((Animator)(GetComponent(typeof(Animator)) as Animator));
+    animator = GetComponent(typeof(Animator)) as Animator;
   }
 
   public virtual void Start()
