@@ -639,9 +639,9 @@ public partial class LudoGame : MonoBehaviour
 			
 			// Online, a value of 0 tells the room that no pawn can move. Otherwise the real roll
 			// is sent.
-			int antbrikkerkanFlytte = diceNum;
-			if (count == 0) antbrikkerkanFlytte = 0;
-			ServerRoom.RoomMessage(OnlinePlay.myRoomId, "setdicevalue", antbrikkerkanFlytte + "");
+			int sentDiceNum = diceNum;
+			if (count == 0) sentDiceNum = 0;
+			ServerRoom.RoomMessage(OnlinePlay.myRoomId, "setdicevalue", sentDiceNum + "");
 		}
 
 		((homeFlash)homeBase[curPlayer].GetComponent(typeof(homeFlash))).flash = false;
@@ -760,21 +760,21 @@ public partial class LudoGame : MonoBehaviour
 			youHaveMoved = false;
 			int i = 0;
 			int j = 0;
-			int k = 0;
+			int inGoal = 0;
 
 			for (i = 0; i < 4; i++)
 			{
-				k = 0;
+				inGoal = 0;
 				if (playerCharacterName[i] != "")
 				{
 					for (j = 0; j < 4; j++)
 					{
 						// A pawn is in goal when it sits on the last index of its path.
 						if (((characterController)allCharacters[i*4+j].GetComponent(typeof(characterController))).currentIndex == ((characterController)allCharacters[i*4+j].GetComponent(typeof(characterController))).playerPath.Length-1)
-							k+=1;
+							inGoal+=1;
 					}
 				}
-				charsInGoal[i] = k; 
+				charsInGoal[i] = inGoal; 
 			}
 			
 			for (i = 0; i < 4; i++)
@@ -819,16 +819,16 @@ public partial class LudoGame : MonoBehaviour
 		dice6inARow = 0;
 
 		int i = 0;
-		int j = 0;
+		int playersLeft = 0;
 		
 		for(i=0; i<4; i++)
 		{
 			if (winPosition[i] == 0 && playerCharacterName[i]!="")
-				j+=1;
+				playersLeft+=1;
 		}
 		// The game goes on only while at least two seated players have not finished. Otherwise
 		// gameOver gives the remaining player the next position.
-		if (j > 1)
+		if (playersLeft > 1)
 		{
 			if (playMode == "Online" && curPlayer == myID)
 				ServerRoom.RoomMessage(OnlinePlay.myRoomId, "turnover", "");
@@ -867,15 +867,15 @@ public partial class LudoGame : MonoBehaviour
 	public virtual void setPlayerTurn(int id)
 	{
 		curPlayer = id;
-		bool lokal = false;
+		bool tossAgain = false;
 		diceNum = 0;
 
 		if (Tutorial.tutor != 10)
 		{
-			if (allInHomeOrGoal()) lokal = true;
+			if (allInHomeOrGoal()) tossAgain = true;
 		}
 		
-		((diceControl)dice.GetComponent(typeof(diceControl))).enableTossAgain = lokal;
+		((diceControl)dice.GetComponent(typeof(diceControl))).enableTossAgain = tossAgain;
 
 
 
@@ -924,7 +924,7 @@ public partial class LudoGame : MonoBehaviour
 	{
 		int i =0;
 		int allIn = 0;
-		bool lokal = false;
+		bool allHomeOrGoal = false;
 
 		for (i = 0; i < 4; i++)
 		{
@@ -932,31 +932,31 @@ public partial class LudoGame : MonoBehaviour
 			if (((characterController)allCharacters[curPlayer * 4 + i].GetComponent(typeof(characterController))).currentIndex == -1 || ((characterController)allCharacters[curPlayer * 4 + i].GetComponent(typeof(characterController))).currentIndex == ((characterController)allCharacters[curPlayer * 4 + i].GetComponent(typeof(characterController))).playerPath.Length - 1)
 				allIn++;
 		}
-		if (allIn == 4) lokal = true; 
-		return lokal;
+		if (allIn == 4) allHomeOrGoal = true; 
+		return allHomeOrGoal;
 	}
 
 	public virtual bool canCharacterMove(int cID)
 	{
 		bool move = true;
-		int diceNumTemp = diceNum;
+		int steps = diceNum;
 		int pawnsCurrentIndex = ((characterController)allCharacters[cID].GetComponent(typeof(characterController))).currentIndex;
 
 		// A pawn at home is tested as a one-step move onto path index 0, and it may leave only on
 		// a 6.
 		if (pawnsCurrentIndex == -1)
-			diceNumTemp = 1;
+			steps = 1;
 		
 		// The move must stay on the path, so rolling past the goal is refused. The goal square
 		// itself is never blocked.
-		if (pawnsCurrentIndex + diceNumTemp < ((characterController)allCharacters[cID].GetComponent(typeof(characterController))).playerPath.Length)
+		if (pawnsCurrentIndex + steps < ((characterController)allCharacters[cID].GetComponent(typeof(characterController))).playerPath.Length)
 		{
 			if (pawnsCurrentIndex == -1 && diceNum != 6) move =  false; // out + dice != 6
 			else
 			{
-				if (pawnsCurrentIndex + diceNumTemp != ((characterController)allCharacters[cID].GetComponent(typeof(characterController))).playerPath.Length-1)
+				if (pawnsCurrentIndex + steps != ((characterController)allCharacters[cID].GetComponent(typeof(characterController))).playerPath.Length-1)
 				{
-					Transform path = ((characterController)allCharacters[cID].GetComponent(typeof(characterController))).playerPath[pawnsCurrentIndex + diceNumTemp];
+					Transform path = ((characterController)allCharacters[cID].GetComponent(typeof(characterController))).playerPath[pawnsCurrentIndex + steps];
 									
 					// The move is refused when the landing field holds one of the mover's own
 					// pawns, or a pawn of the colour whose start field it is.
@@ -1038,19 +1038,19 @@ public partial class LudoGame : MonoBehaviour
 	public virtual void saveLocalGame()
 	{
 		int i = 0;
-		string str = "";
+		string compPlayerFlags = "";
 
 		for (i = 0; i < 4; i++)
 		{
 			// SG_CompPlayer is four characters of '1' or '0', one per seat, which loadLocalGame
 			// reads back by position.
-			if ((bool)computerPlayer[i])
-				str += 1;
+			if (computerPlayer[i])
+				compPlayerFlags += 1;
 			else
-				str += 0;
+				compPlayerFlags += 0;
 		}
 		
-		PlayerPrefs.SetString("SG_CompPlayer", str);
+		PlayerPrefs.SetString("SG_CompPlayer", compPlayerFlags);
 		
 		for (i = 0; i < 4; i++)
 			PlayerPrefs.SetString("SG_charName" + i, playerCharacterName[i]);
