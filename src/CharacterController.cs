@@ -111,10 +111,10 @@ public class characterController : MonoBehaviour
 			if (otherPlayerHit)
 				yield return new WaitForSeconds (3);
 
-			LudoGame  lG = (GameObject.Find ("LudoGame").GetComponent(typeof(LudoGame)) as LudoGame);
+			LudoGame  ludoGame = (GameObject.Find ("LudoGame").GetComponent(typeof(LudoGame)) as LudoGame);
 			
 			// Any playMode other than "Local" takes the online turn-over path.
-			if(lG.playMode == "Local")
+			if(ludoGame.playMode == "Local")
 				GameObject.Find ("LudoGame").SendMessage ("playerTurnOver");
 			else
 				GameObject.Find ("LudoGame").SendMessage ("playerTurnOverOnline");
@@ -137,15 +137,15 @@ public class characterController : MonoBehaviour
 	//Field Action (hit/goIn/goHome/attack)
 	public bool isOtherPlayerHit()
 	{
-		bool pHit = false;
+		bool hit = false;
 		// A field of another colour is occupied by an opponent. Goal fields are excluded so several
 		// pawns can share them, and an own-colour pawn is spared as in doMovePlayer.
 		if((playerPath[targetIndex].GetComponent(typeof(FieldStatus)) as FieldStatus).fieldColor != fieldColorEnum.Neutral && (playerPath[targetIndex].GetComponent(typeof(FieldStatus)) as FieldStatus).fieldColor != this.playerColor && (playerPath[targetIndex].GetComponent(typeof(FieldStatus)) as FieldStatus).fieldType != fieldTypeEnum.Goal){
 			GameObject oppPlayer = (playerPath[targetIndex].GetComponent(typeof(FieldStatus)) as FieldStatus).objectOnField;
 			oppPlayer.SendMessage ("iAmDead");
-			pHit = true;
+			hit = true;
 		}
-		return pHit;
+		return hit;
 	}
 
 	public System.Collections.IEnumerator iAmDead()
@@ -221,8 +221,8 @@ public class characterController : MonoBehaviour
 					yield return new WaitForSeconds(this.attackDelay);
 
 
-					GameObject go = (playerPath[targetIndex].GetComponent(typeof(FieldStatus)) as FieldStatus).objectOnField;
-					go.SendMessage ("iAmDead");
+					GameObject victim = (playerPath[targetIndex].GetComponent(typeof(FieldStatus)) as FieldStatus).objectOnField;
+					victim.SendMessage ("iAmDead");
 
 					yield return new WaitForSeconds(1.5f);
 				}else
@@ -383,7 +383,7 @@ public class characterController : MonoBehaviour
 		Transform fieldsTransform = GameObject.Find("Fields").transform;
 
 		UnityScript.Lang.Array sortArray = new UnityScript.Lang.Array();
-		UnityScript.Lang.Array rageArray = new UnityScript.Lang.Array();
+		UnityScript.Lang.Array pathArray = new UnityScript.Lang.Array();
 
 
 
@@ -412,7 +412,7 @@ public class characterController : MonoBehaviour
 			// Start fields. The board must hold at least that many.
 			if(subMove < 51)
 				if((fieldsArray[currPos].GetComponent(typeof(FieldStatus)) as FieldStatus).fieldType == fieldTypeEnum.Normal || (fieldsArray[currPos].GetComponent(typeof(FieldStatus)) as FieldStatus).fieldType == fieldTypeEnum.Start){
-					rageArray.Push(fieldsArray[currPos]);
+					pathArray.Push(fieldsArray[currPos]);
 					subMove++;
 				}
 			currPos++;
@@ -426,20 +426,20 @@ public class characterController : MonoBehaviour
 		for(i=0;i < fieldsArray.Length;i++)
 			if((fieldsArray[i].GetComponent(typeof(FieldStatus)) as FieldStatus).gameBoardColor == this.playerColor)
 				if((fieldsArray[i].GetComponent(typeof(FieldStatus)) as FieldStatus).fieldType == fieldTypeEnum.Safe || (fieldsArray[i].GetComponent(typeof(FieldStatus)) as FieldStatus).fieldType == fieldTypeEnum.Goal)
-					rageArray.Push(fieldsArray[i]);
-		playerPath = rageArray.ToBuiltin(typeof(Transform)) as Transform[];
+					pathArray.Push(fieldsArray[i]);
+		playerPath = pathArray.ToBuiltin(typeof(Transform)) as Transform[];
 
 		//Get starting and homefields
-		int currHabitation = 0;
+		int homeSlot = 0;
 		// Holds at most 4 home fields; a fifth would overflow.
 		homeField = new Transform[4];
 
 		for(i=0;i <  fieldsArray.Length;i++){
 			if((fieldsArray[i].GetComponent(typeof(FieldStatus)) as FieldStatus).fieldColor == this.playerColor) {
 				if ((fieldsArray[i].GetComponent(typeof(FieldStatus)) as FieldStatus).fieldType == fieldTypeEnum.Home) {
-					homeField [currHabitation] = fieldsArray[i];
+					homeField [homeSlot] = fieldsArray[i];
 
-					currHabitation++;
+					homeSlot++;
 				}
 
 				if ((fieldsArray[i].GetComponent(typeof(FieldStatus)) as FieldStatus).fieldType == fieldTypeEnum.Start) {
