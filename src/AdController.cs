@@ -588,13 +588,13 @@ public class AdController : MonoBehaviour
 	public virtual float getConfigVersion(string ctext)
 	{
 		float result = 0f;
-		int num = default(int);
-		int num2 = default(int);
-		num = ctext.IndexOf("||MYVER:");
-		if (num > 0)
+		int index = default(int);
+		int endIndex = default(int);
+		index = ctext.IndexOf("||MYVER:");
+		if (index > 0)
 		{
-			num2 = ctext.IndexOf("||", num + 8);
-			result = UnityScript.Lang.UnityBuiltins.parseFloat(ctext.Substring(num + 8, num2 - num - 8));
+			endIndex = ctext.IndexOf("||", index + 8);
+			result = UnityScript.Lang.UnityBuiltins.parseFloat(ctext.Substring(index + 8, endIndex - index - 8));
 		}
 		return result;
 	}
@@ -605,13 +605,13 @@ public class AdController : MonoBehaviour
 	public virtual string getAppVersion(string ctext)
 	{
 		string result = "0";
-		int num = default(int);
-		int num2 = default(int);
-		num = ctext.IndexOf("||APPVER:");
-		if (num > 0)
+		int index = default(int);
+		int endIndex = default(int);
+		index = ctext.IndexOf("||APPVER:");
+		if (index > 0)
 		{
-			num2 = ctext.IndexOf("||", num + 9);
-			result = ctext.Substring(num + 9, num2 - num - 9);
+			endIndex = ctext.IndexOf("||", index + 9);
+			result = ctext.Substring(index + 9, endIndex - index - 9);
 		}
 		return result;
 	}
@@ -826,38 +826,38 @@ public class AdController : MonoBehaviour
 	/// </summary>
 	public virtual void openAd(string adPlacement)
 	{
-		int num = 0;
-		float num2 = 0f;
+		int networkIndex = 0;
+		float splitValue = 0f;
 		if (splitTestEnable)
 		{
 			if (splitTestType == 1)
 			{
-				num2 = PlayerPrefs.GetFloat("splitTest");
+				splitValue = PlayerPrefs.GetFloat("splitTest");
 			}
 			if (splitTestType == 2)
 			{
-				num2 = UnityEngine.Random.value;
+				splitValue = UnityEngine.Random.value;
 			}
 		}
-		num = (int)Mathf.Floor(num2 * adNetwork.Length);
+		networkIndex = (int)Mathf.Floor(splitValue * adNetwork.Length);
 		// A split value of exactly 1 wraps to the first network, as the loop below wraps.
-		if (num > adNetwork.Length - 1) num = 0;
-		bool flag = false;
+		if (networkIndex > adNetwork.Length - 1) networkIndex = 0;
+		bool adShown = false;
 		for (int i = 0; i < adNetwork.Length; i++)
 		{
-			// The flag check comes first, so that once a network has displayed an ad, isAdReady is
+			// The adShown check comes first, so that once a network has displayed an ad, isAdReady is
 			// not called again. Calling it displays an ad as a side effect.
-			if (!flag && isAdReady(adNetwork[num]))
+			if (!adShown && isAdReady(adNetwork[networkIndex]))
 			{
-				flag = true;
+				adShown = true;
 			}
-			num++;
-			if (num > adNetwork.Length - 1)
+			networkIndex++;
+			if (networkIndex > adNetwork.Length - 1)
 			{
-				num = 0;
+				networkIndex = 0;
 			}
 		}
-		if (flag)
+		if (adShown)
 		{
 			currentAdPlacement = adPlacement;
 		}
@@ -999,9 +999,9 @@ public class AdController : MonoBehaviour
 	public virtual void setRevMobStatus(string myStatus)
 	{
 		revMobStatus = myStatus;
-		float num = default(float);
-		num = Time.realtimeSinceStartup - revMobTimer;
-		myDebug(Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition("revMobStatus=", revMobStatus), " in "), num), " s"));
+		float elapsed = default(float);
+		elapsed = Time.realtimeSinceStartup - revMobTimer;
+		myDebug(Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition("revMobStatus=", revMobStatus), " in "), elapsed), " s"));
 		revMobStatus = string.Empty;
 		if (displayingBanner != string.Empty && myStatus == "ok")
 		{
@@ -1133,9 +1133,9 @@ public class AdController : MonoBehaviour
 	{
 		if (showAdOnNextSceneLoad != string.Empty)
 		{
-			string text = showAdOnNextSceneLoad;
+			string placement = showAdOnNextSceneLoad;
 			showAdOnNextSceneLoad = string.Empty;
-			showAd(text);
+			showAd(placement);
 		}
 	}
 
