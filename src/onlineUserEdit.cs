@@ -26,17 +26,14 @@ using UnityEngine;
 		// is shown.
 		if (requestedDeleteFriendId > (-1))
 		{
-			Hashtable hash;
-			Hashtable tempObject_184;
-			tempObject_184 = (Hashtable)new Boo.Lang.Hash();
-			tempObject_184.Add("Info", (string)LocalizationManager.GetTermTranslation("LOBBY_REALLYDELETE")
+			Hashtable requesterArgs = new Boo.Lang.Hash();
+			requesterArgs.Add("Info", LocalizationManager.GetTermTranslation("LOBBY_REALLYDELETE")
 				 + " '" + (stripedUsername) + "' ?");
-			tempObject_184.Add("Go", (GameObject)gameObject);
-			tempObject_184.Add("Func", (string)"answerDeleteFriend");
-			tempObject_184.Add("Height", (int)200);
-			hash = tempObject_184;
+			requesterArgs.Add("Go", gameObject);
+			requesterArgs.Add("Func", "answerDeleteFriend");
+			requesterArgs.Add("Height", 200);
 			// The requester later calls answerDeleteFriend on this object with the yes/no result.
-			GameObject.Find("Panel-RequesterYesNo").SendMessage("open", (object)hash);
+			GameObject.Find("Panel-RequesterYesNo").SendMessage("open", requesterArgs);
 		}
 	}
 
@@ -51,7 +48,7 @@ using UnityEngine;
 			ServerPlayer.DelFriend((uint)requestedDeleteFriendId);
 			NGUITools.Destroy(GameObject.Find(("friendsScrollView/Table/") + (requestedDeleteFriendUsername)));
 			((UITable)(GameObject.Find("friendsScrollView/Table").GetComponent(typeof(UITable)))).Reposition();
-			GameObject.Find("LudoGame").SendMessage("deleteFriend", (object)requestedDeleteFriendId);
+			GameObject.Find("LudoGame").SendMessage("deleteFriend", requestedDeleteFriendId);
 			Debug.Log("User '" + (requestedDeleteFriendUsername) + "' deleted.");
 		}
 	}
@@ -61,7 +58,7 @@ using UnityEngine;
 		int n;
 		n = 0;
 		OnlinePlay oLScript;
-		oLScript = (OnlinePlay)((OnlinePlay)(GameObject.Find("LudoGame").GetComponent(typeof(OnlinePlay))));
+		oLScript = (OnlinePlay)GameObject.Find("LudoGame").GetComponent(typeof(OnlinePlay));
 		bool friendOnlineBool;
 		friendOnlineBool = false;
 		string friendName;
@@ -76,9 +73,9 @@ using UnityEngine;
 				friendOnlineBool = oLScript.friendsOnlineStatus[n];
 				friendName = oLScript.friendsNames[n];
 				// A name such as "x@_Bob" becomes "Bob"; names under three characters stay as they are.
-				if (friendName.Length > 2 && (friendName.Substring(1, 2)).Equals((string)("@_")))
+				if (friendName.Length > 2 && (friendName.Substring(1, 2)).Equals("@_"))
 				{
-					friendName = (string)friendName.Substring(3);
+					friendName = friendName.Substring(3);
 				}
 			}
 			++n;
@@ -86,16 +83,13 @@ using UnityEngine;
 		// An id not found in the list counts as offline and shows the message with an empty name.
 		if (friendOnlineBool)
 		{
-			GameObject.Find("LudoGame").SendMessage("invitePlayerToGame", (object)friendId);
+			GameObject.Find("LudoGame").SendMessage("invitePlayerToGame", friendId);
 		}
 		else
 		{
-			Hashtable hash2;
-			Hashtable tempObject_1300;
-			tempObject_1300 = (Hashtable)new Boo.Lang.Hash();
-			tempObject_1300.Add("Info", (string)friendName + (string)(" ") + (string)LocalizationManager.GetTermTranslation("ISNOTONLINE"));
-			hash2 = tempObject_1300;
-			GameObject.Find("Panel-RequesterInfoOK").SendMessage("open", (object)hash2);
+			Hashtable requesterArgs = new Boo.Lang.Hash();
+			requesterArgs.Add("Info", friendName + " " + LocalizationManager.GetTermTranslation("ISNOTONLINE"));
+			GameObject.Find("Panel-RequesterInfoOK").SendMessage("open", requesterArgs);
 		}
 	}
 
@@ -104,7 +98,7 @@ using UnityEngine;
 		int n;
 		n = 0;
 		OnlinePlay oLScript;
-		oLScript = (OnlinePlay)((OnlinePlay)(GameObject.Find("LudoGame").GetComponent(typeof(OnlinePlay))));
+		oLScript = (OnlinePlay)GameObject.Find("LudoGame").GetComponent(typeof(OnlinePlay));
 		bool friendOnlineBool;
 		friendOnlineBool = false;
 		string friendName;
@@ -117,9 +111,9 @@ using UnityEngine;
 				friendOnlineBool = oLScript.friendsOnlineStatus[n];
 				friendName = oLScript.friendsNames[n];
 				// Same prefix stripping as sendInvite.
-				if (friendName.Length > 2 && (friendName.Substring(1, 2)).Equals((string)("@_")))
+				if (friendName.Length > 2 && (friendName.Substring(1, 2)).Equals("@_"))
 				{
-					friendName = (string)friendName.Substring(3);
+					friendName = friendName.Substring(3);
 				}
 			}
 			++n;
@@ -127,45 +121,36 @@ using UnityEngine;
 		if (friendOnlineBool)
 		{
 			// Stored for inputLobbyChat, which the input requester calls back by name.
-			sendingLobbyChatToFriendId = (int)friendId;
+			sendingLobbyChatToFriendId = friendId;
 			// Moves the search panel far off screen while the text input is open; inputLobbyChat
 			// moves it back to y = 0.
-			GameObject.Find("SearchNewFriends").transform.localPosition = new Vector3(GameObject.Find("SearchNewFriends").transform.localPosition.x, (float)5000, GameObject.Find("SearchNewFriends").transform.localPosition.z);
-			Hashtable hash3;
-			Hashtable tempObject_1311;
-			tempObject_1311 = (Hashtable)new Boo.Lang.Hash();
-			tempObject_1311.Add("Info", (string)LocalizationManager.GetTermTranslation("CHAT_INPUT_MESSAGE"));
-			tempObject_1311.Add("Submit", (string)LocalizationManager.GetTermTranslation("SEND"));
-			tempObject_1311.Add("Go", (GameObject)gameObject);
-			tempObject_1311.Add("Func", (string)"inputLobbyChat");
-			hash3 = tempObject_1311;
-			GameObject.Find("Panel-Requester-InputText").SendMessage("open", (object)hash3);
+			GameObject.Find("SearchNewFriends").transform.localPosition = new Vector3(GameObject.Find("SearchNewFriends").transform.localPosition.x, 5000, GameObject.Find("SearchNewFriends").transform.localPosition.z);
+			Hashtable requesterArgs = new Boo.Lang.Hash();
+			requesterArgs.Add("Info", LocalizationManager.GetTermTranslation("CHAT_INPUT_MESSAGE"));
+			requesterArgs.Add("Submit", LocalizationManager.GetTermTranslation("SEND"));
+			requesterArgs.Add("Go", gameObject);
+			requesterArgs.Add("Func", "inputLobbyChat");
+			GameObject.Find("Panel-Requester-InputText").SendMessage("open", requesterArgs);
 		}
 		else
 		{
-			Hashtable hash4;
-			Hashtable tempObject_1368;
-			tempObject_1368 = (Hashtable)new Boo.Lang.Hash();
-			tempObject_1368.Add("Info", (string)friendName + (string)(" ") + (string)LocalizationManager.GetTermTranslation("ISNOTONLINE"));
-			hash4 = tempObject_1368;
-			GameObject.Find("Panel-RequesterInfoOK").SendMessage("open", (object)hash4);
+			Hashtable requesterArgs = new Boo.Lang.Hash();
+			requesterArgs.Add("Info", friendName + " " + LocalizationManager.GetTermTranslation("ISNOTONLINE"));
+			GameObject.Find("Panel-RequesterInfoOK").SendMessage("open", requesterArgs);
 		}
 	}
 
 	public virtual void inputLobbyChat(string text)
 	{
-		Hashtable hash5;
 		// Restored before the length check so the panel returns even when nothing is sent.
-		GameObject.Find("SearchNewFriends").transform.localPosition = new Vector3(GameObject.Find("SearchNewFriends").transform.localPosition.x, (float)0, GameObject.Find("SearchNewFriends").transform.localPosition.z);
+		GameObject.Find("SearchNewFriends").transform.localPosition = new Vector3(GameObject.Find("SearchNewFriends").transform.localPosition.x, 0, GameObject.Find("SearchNewFriends").transform.localPosition.z);
 		// Empty input sends nothing.
 		if (text.Length > 0)
 		{
-			Hashtable tempObject_1415;
-			tempObject_1415 = (Hashtable)new Boo.Lang.Hash();
-			tempObject_1415.Add("friendId", (int)sendingLobbyChatToFriendId);
-			tempObject_1415.Add("Message", (string)text);
-			hash5 = tempObject_1415;
-			GameObject.Find("LudoGame").SendMessage("sendLobbyChatMessage", (object)hash5);
+			Hashtable chatParams = new Boo.Lang.Hash();
+			chatParams.Add("friendId", sendingLobbyChatToFriendId);
+			chatParams.Add("Message", text);
+			GameObject.Find("LudoGame").SendMessage("sendLobbyChatMessage", chatParams);
 		}
 	}
 
