@@ -20,13 +20,10 @@ using UnityEngine;
 	/// </summary>
 	public virtual void buttonPressed()
 	{
-		Hashtable hash3;
-		Hashtable tempObject_8666;
-		tempObject_8666 = (Hashtable)new Boo.Lang.Hash();
-		tempObject_8666.Add("Info", "Test Message");
-		tempObject_8666.Add("Placement", "Bottom");
-		hash3 = tempObject_8666;
-		GameObject.Find("Panel-QuickMessage").SendMessage("open", (object)hash3);
+		Hashtable messageArgs = new Boo.Lang.Hash();
+		messageArgs.Add("Info", "Test Message");
+		messageArgs.Add("Placement", "Bottom");
+		GameObject.Find("Panel-QuickMessage").SendMessage("open", messageArgs);
 	}
 
 	public virtual void button2Pressed()

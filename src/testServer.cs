@@ -13,7 +13,7 @@ using UnityEngine;
 	{
 		// OnlinePlay is expected to call "testing" by name once login completes.
 		OnlinePlay.afterLoginFunction = "testing";
-		gameObject.SendMessage("loginUser", (object)"admin");
+		gameObject.SendMessage("loginUser", "admin");
 		// Also called directly, so the lookup runs before login has finished as well as after.
 		testing();
 	}
@@ -47,7 +47,7 @@ using UnityEngine;
 			}
 		}));
 		// Stays in the room for two seconds before leaving and listing rooms.
-		yield return new WaitForSeconds((float)2);
+		yield return new WaitForSeconds(2);
 		ServerRoom.LeaveRoom((uint)roomId);
 		ServerRoom.GetRoomList(new RoomListCallback((List<RoomInfo> rooms) =>
 		{
