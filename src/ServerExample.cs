@@ -48,12 +48,12 @@ public class ServerExample : MonoBehaviour {
 			Debug.Log("EXAMPLE: GetFriends: "+ friends.Count);
 		});
 		
-		var tempList = new List<uint>();
-		tempList.Add(1);
-		tempList.Add(2);
-		ServerPlayer.PlayerMessage(tempList, "test_message", "test_data");
+		var recipients = new List<uint>();
+		recipients.Add(1);
+		recipients.Add(2);
+		ServerPlayer.PlayerMessage(recipients, "test_message", "test_data");
 		// No handler is registered for "wrong_message" here, and the data is null.
-		ServerPlayer.PlayerMessage(tempList, "wrong_message", null);
+		ServerPlayer.PlayerMessage(recipients, "wrong_message", null);
 	}
 	
 	/// <summary>
@@ -93,8 +93,8 @@ public class ServerExample : MonoBehaviour {
 		ServerRoom.GetPlayers(newRoomId, (Hashtable players) => {
 			// GetPlayers keys the table by boxed uint ids, so the key must be 2u. A boxed int 2
 			// would not match. A room without player 2 logs no value.
-			var player2_data = players[ 2u ] as Hashtable;
-			Debug.Log("EXAMPLE: Room GetPlayers player [2]: "+ player2_data?["test_prd"]);
+			var player2Data = players[ 2u ] as Hashtable;
+			Debug.Log("EXAMPLE: Room GetPlayers player [2]: "+ player2Data?["test_prd"]);
 		});
 		
 		ServerRoom.RoomMessage(newRoomId, "room_test_message", "bar");

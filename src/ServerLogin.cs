@@ -18,16 +18,14 @@ public class ServerLogin {
 	) {
 		//if already connected and logged in then logout
 		if(isLoggedIn) Logout();
-		var onsuc = onSuccess;
-		var onfail = onFail;
 		Singleton<INetworkDispatcher>.Instance.Login(host, port, accountId, accountSource, auth,
 			(uint id, bool isNew) => {
 				isLoggedIn = true;
-				onsuc(id, isNew);
+				onSuccess(id, isNew);
 			},
 			(string err) => {
 				Logout();
-				onfail(err);
+				onFail(err);
 			}
 		);
 	}

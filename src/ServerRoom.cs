@@ -61,9 +61,9 @@ public class ServerRoom {
 		var rpc = Singleton<INetworkDispatcher>.Instance.ServiceRoom.GetPlayers(roomId);
 		Singleton<INetworkDispatcher>.Instance.OnRpcResponse( rpc, () => {
 			var copy = new Hashtable();
-			foreach(KeyValuePair<uint, Dictionary<string, string> > d in rpc.Players){
+			foreach(KeyValuePair<uint, Dictionary<string, string> > player in rpc.Players){
 				// Each player's dictionary is copied into its own Hashtable, so edits stay local.
-				copy[ d.Key ] = new Hashtable( d.Value );
+				copy[ player.Key ] = new Hashtable( player.Value );
 			}
 			handler(copy);
 		}, null);
