@@ -133,26 +133,26 @@ public class LudoOnlineMessages : MonoBehaviour
             }
             // The message is the pawn index as its first character, then one character that is
             // skipped, then the target index. For example, "3,27" moves pawn 3 to index 27.
-            int pawnColorId = UnityBuiltins.parseInt(messageData.Substring(0, 1));
-            int pawnMoveValue = UnityBuiltins.parseInt(messageData.Substring(2));
+            int pawnIndex = UnityBuiltins.parseInt(messageData.Substring(0, 1));
+            int targetIndex = UnityBuiltins.parseInt(messageData.Substring(2));
             int senderColorId = getPlayerColorId((int)senderId);
             // Both ids must be 0 to 3 so the flat character index stays within 0 to 15. An unknown
             // sender gives -1 and is dropped here.
-            if (senderColorId < 0 || senderColorId >= 4 || pawnColorId < 0 || pawnColorId >= 4)
+            if (senderColorId < 0 || senderColorId >= 4 || pawnIndex < 0 || pawnIndex >= 4)
             {
                 return;
             }
             // Pawns are stored four per colour, so the flat index is colour * 4 + pawn; for
             // example, colour 2 and pawn 3 give slot 11 of the 16 characters.
-            int pawnCurrentIndex = ((characterController)((LudoGame)this.ludoGameGO.GetComponent(typeof(LudoGame))).allCharacters[senderColorId * 4 + pawnColorId].GetComponent(typeof(characterController))).currentIndex;
+            int pawnCurrentIndex = ((characterController)((LudoGame)this.ludoGameGO.GetComponent(typeof(LudoGame))).allCharacters[senderColorId * 4 + pawnIndex].GetComponent(typeof(characterController))).currentIndex;
             // Pawns only move forward here. A target that is not ahead of the pawn's current index
             // is ignored, so a repeated or stale move message does nothing.
-            if (pawnMoveValue > pawnCurrentIndex)
+            if (targetIndex > pawnCurrentIndex)
             {
                 // Set before the move starts so that Update holds back a pending turn over until
                 // the pawn has stopped.
                 pawnMoving = true;
-                ((LudoGame)this.ludoGameGO.GetComponent(typeof(LudoGame))).allCharacters[senderColorId * 4 + pawnColorId].SendMessage("doMoveOnlinePlayer", pawnMoveValue);
+                ((LudoGame)this.ludoGameGO.GetComponent(typeof(LudoGame))).allCharacters[senderColorId * 4 + pawnIndex].SendMessage("doMoveOnlinePlayer", targetIndex);
             }
         }
     }
@@ -172,9 +172,9 @@ public class LudoOnlineMessages : MonoBehaviour
             GameObject messagePanel = ((guiController)GameObject.Find("LudoGame").GetComponent(typeof(guiController))).chatMessage;
             messagePanel.SetActive(true);
             ((UILabel)GameObject.Find("Panel-Chat/Label-Message").GetComponent(typeof(UILabel))).text = messageData;
-            string fromStr = playerIdToUsername((int)senderId);
-            fromStr = ((guiController)this.ludoGameGO.GetComponent(typeof(guiController))).stripUsernameCode(fromStr);
-            ((UILabel)GameObject.Find("Panel-Chat/Label-Header").GetComponent(typeof(UILabel))).text = fromStr + ":";
+            string senderName = playerIdToUsername((int)senderId);
+            senderName = ((guiController)this.ludoGameGO.GetComponent(typeof(guiController))).stripUsernameCode(senderName);
+            ((UILabel)GameObject.Find("Panel-Chat/Label-Header").GetComponent(typeof(UILabel))).text = senderName + ":";
         }
     }
 
@@ -200,7 +200,7 @@ public class LudoOnlineMessages : MonoBehaviour
 
     public virtual void infoMessage(uint roomId, uint senderId, string messageData)
     {
-        Hashtable hashtable = null;
+        Hashtable panelArgs = null;
         if (messageData == "playerPausedGame")
         {
             pausedPlayerUsername = playerIdToUsername((int)senderId);
@@ -208,8 +208,8 @@ public class LudoOnlineMessages : MonoBehaviour
             messageData = pausedPlayerUsername + " " + LocalizationManager.GetTermTranslation("PAUSE_PAUSED");
             // Opens a 60-second timer. When it ends, pauseRequesterFinished on this object is
             // called.
-            hashtable = new Boo.Lang.Hash { { "Info", messageData }, { "Time", 60 }, { "Go", this.gameObject }, { "Func", "pauseRequesterFinished" } };
-            GameObject.Find("Panel-RequesterTimer").SendMessage("open", hashtable);
+            panelArgs = new Boo.Lang.Hash { { "Info", messageData }, { "Time", 60 }, { "Go", this.gameObject }, { "Func", "pauseRequesterFinished" } };
+            GameObject.Find("Panel-RequesterTimer").SendMessage("open", panelArgs);
             ((LudoGame)this.ludoGameGO.GetComponent(typeof(LudoGame))).opponentInPause = true;
         }
         else
@@ -222,8 +222,8 @@ public class LudoOnlineMessages : MonoBehaviour
             }
             else
             {
-                hashtable = new Boo.Lang.Hash { { "Info", messageData }, { "Placement", "Left" } };
-                GameObject.Find("Panel-QuickMessage").SendMessage("open", hashtable);
+                panelArgs = new Boo.Lang.Hash { { "Info", messageData }, { "Placement", "Left" } };
+                GameObject.Find("Panel-QuickMessage").SendMessage("open", panelArgs);
             }
         }
     }
@@ -234,9 +234,9 @@ public class LudoOnlineMessages : MonoBehaviour
         // player's name.
         if (timedOut)
         {
-            GameObject ludoGameGO = GameObject.Find("LudoGame");
-            ((OnlinePlay)ludoGameGO.GetComponent(typeof(OnlinePlay))).leaveMyRoom();
-            ludoGameGO.SendMessage("gameOverOnline", pausedPlayerUsername);
+            GameObject ludoGame = GameObject.Find("LudoGame");
+            ((OnlinePlay)ludoGame.GetComponent(typeof(OnlinePlay))).leaveMyRoom();
+            ludoGame.SendMessage("gameOverOnline", pausedPlayerUsername);
         }
     }
 
@@ -277,14 +277,14 @@ public class LudoOnlineMessages : MonoBehaviour
             onlinePlayerColorId -= 4;
         }
         // Every player except the local one is written into that same opposite slot.
-        foreach (DictionaryEntry item in players)
+        foreach (DictionaryEntry player in players)
         {
             // Keys are player ids. The local player's entry is skipped because its slot was
             // already filled above.
-            if (!RuntimeServices.EqualityOperator(item.Key, OnlinePlay.myPlayerId))
+            if (!RuntimeServices.EqualityOperator(player.Key, OnlinePlay.myPlayerId))
             {
-                onlineIds[onlinePlayerColorId] = RuntimeServices.UnboxInt32(item.Key);
-                onlineUsernames[onlinePlayerColorId] = playerIdToUsername(RuntimeServices.UnboxInt32(item.Key));
+                onlineIds[onlinePlayerColorId] = RuntimeServices.UnboxInt32(player.Key);
+                onlineUsernames[onlinePlayerColorId] = playerIdToUsername(RuntimeServices.UnboxInt32(player.Key));
                 // An opponent who is not a friend gets the name from the server.
                 if (onlineUsernames[onlinePlayerColorId] == String.Empty)
                 {
@@ -298,7 +298,7 @@ public class LudoOnlineMessages : MonoBehaviour
                 }
                 onlinePlayers++;
                 // Each value is the player's own key/value table. Only "charname" is used from it.
-                foreach (DictionaryEntry kvp in (IEnumerable)item.Value)
+                foreach (DictionaryEntry kvp in (IEnumerable)player.Value)
                 {
                     if (RuntimeServices.EqualityOperator(kvp.Key, "charname"))
                     {
@@ -386,8 +386,8 @@ public class LudoOnlineMessages : MonoBehaviour
             }
             else
             {
-                Hashtable ht = new Boo.Lang.Hash { { "Info", LocalizationManager.GetTermTranslation("UPGRADE_CHARNOTFOUND") } };
-                GameObject.Find("Panel-RequesterInfoOK").SendMessage("open", ht);
+                Hashtable panelArgs = new Boo.Lang.Hash { { "Info", LocalizationManager.GetTermTranslation("UPGRADE_CHARNOTFOUND") } };
+                GameObject.Find("Panel-RequesterInfoOK").SendMessage("open", panelArgs);
                 onlineCharacterName[colorId] = ((Tutorial)GameObject.Find("Tutorial").GetComponent(typeof(Tutorial))).tutorialChooseCharacters[1];
             }
             // Refreshes every remote slot, not just colorId. The local slot is left untouched.
