@@ -334,9 +334,9 @@ public class OnlinePlay : MonoBehaviour {
 	}
 	
 	public virtual void sendGameInvite() {
-		List<uint> idsToDelete=new List<uint>();
-		idsToDelete.Add((uint)sendGameInviteTo);
-		ServerPlayer.PlayerMessage(idsToDelete, "GameInvite", myRoomId+""  );
+		List<uint> recipients=new List<uint>();
+		recipients.Add((uint)sendGameInviteTo);
+		ServerPlayer.PlayerMessage(recipients, "GameInvite", myRoomId+""  );
 		sendGameInviteTo=0;
 		Hashtable h=new Hashtable();
 		h.Add("Info", I2.Loc.LocalizationManager.GetTermTranslation("INVITESENT") );
@@ -519,8 +519,8 @@ public class OnlinePlay : MonoBehaviour {
 		// While the post-pause check is running, leave events are ignored. The resume handler
 		// decides the outcome then.
 		if (roomId==myRoomId && !checkingAfterPause) {
-			ServerRoom.GetPlayers(roomId, delegate(Hashtable tmpplayers) {
-            	if (tmpplayers.Count==1) {
+			ServerRoom.GetPlayers(roomId, delegate(Hashtable players) {
+            	if (players.Count==1) {
             		leaveMyRoom();
 					GameObject.Find("LudoGame").SendMessage("gameOverOnline", playerIdToUsername((int)playerId));
 				} 
@@ -671,7 +671,7 @@ public class OnlinePlay : MonoBehaviour {
 		// Only the first numFriends slots are searched. If an id appears twice, the last match
 		// wins.
 		for (i=0; i<numFriends; i++) {
-			if (playerId==friendsIds[i]) res=(string)friendsNames[i];
+			if (playerId==friendsIds[i]) res=friendsNames[i];
 		}
 		return res;
 	}
@@ -689,7 +689,7 @@ public class OnlinePlay : MonoBehaviour {
 		int i;
 		string res=string.Empty;
 		for (i=0; i<numFriends; i++) {
-			if (playerId==friendsIds[i]) res=(string)friendsNames[i];
+			if (playerId==friendsIds[i]) res=friendsNames[i];
 		}
 		return res;
 	}
