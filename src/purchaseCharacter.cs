@@ -37,10 +37,9 @@ using UnityEngine;
 
 	public virtual void open(Hashtable @params)
 	{
-		int charId;
-		// Despite the name, this holds the price shown in the label.
-		charId = RuntimeServices.UnboxInt32(@params["Price"]);
-		priceText.text = string.Empty + charId;
+		int price;
+		price = RuntimeServices.UnboxInt32(@params["Price"]);
+		priceText.text = string.Empty + price;
 		SIS.DBManager.GetFunds("Coins");
 		returnGO = (GameObject)RuntimeServices.Coerce(@params["Go"], typeof(GameObject));
 		returnFunc = (string)RuntimeServices.Coerce(@params["Func"], typeof(string));
@@ -60,25 +59,23 @@ using UnityEngine;
 		// Starts at a tenth of full size so the ScaleTo to one gives a pop-in, with easeOutBack
 		// overshooting slightly.
 		gameObject.transform.localScale = new Vector3(0.1f, 0.1f, 0.1f);
-		Hashtable hash;
-		Hashtable tempObject_7786;
-		tempObject_7786 = (Hashtable)new Boo.Lang.Hash();
-		tempObject_7786.Add("scale", Vector3.one);
-		tempObject_7786.Add("time", 0.6f);
-		tempObject_7786.Add("islocal", (bool)true);
-		tempObject_7786.Add("easetype", (string)"easeOutBack");
-		tempObject_7786.Add("oncompletetarget", (GameObject)gameObject);
-		tempObject_7786.Add("oncomplete", (string)"animCharacter");
-		hash = tempObject_7786;
-		iTween.ScaleTo(gameObject, (Hashtable)hash);
+		Hashtable args;
+		args = new Boo.Lang.Hash();
+		args.Add("scale", Vector3.one);
+		args.Add("time", 0.6f);
+		args.Add("islocal", true);
+		args.Add("easetype", "easeOutBack");
+		args.Add("oncompletetarget", gameObject);
+		args.Add("oncomplete", "animCharacter");
+		iTween.ScaleTo(gameObject, args);
 	}
 
 	public virtual void setCharacter(int id)
 	{
 		GameObject charSelectGO;
-		GameObject charactertGo;
+		GameObject characterGo;
 		charSelectGO = null;
-		charactertGo = null;
+		characterGo = null;
 		charSelectGO = GameObject.Find("PurchaseCharacter/CharacterWidget/SelectCharacter");
 		if (charSelectGO.transform.childCount > 0)
 		{
@@ -86,12 +83,12 @@ using UnityEngine;
 			// character at a time.
 			UnityEngine.Object.Destroy(charSelectGO.transform.GetChild(0).gameObject);
 		}
-		charactertGo = NGUITools.AddChild(charSelectGO, characterList.characterPrefabs[id]);
-		NGUITools.SetChildLayer(charactertGo.transform, LayerMask.NameToLayer("NGUI"));
-		((Animator)(charactertGo.GetComponent(typeof(Animator)))).runtimeAnimatorController = animalAnimations;
-		charactertGo.AddComponent(typeof(animationControllerCharChooser));
+		characterGo = NGUITools.AddChild(charSelectGO, characterList.characterPrefabs[id]);
+		NGUITools.SetChildLayer(characterGo.transform, LayerMask.NameToLayer("NGUI"));
+		((Animator)(characterGo.GetComponent(typeof(Animator)))).runtimeAnimatorController = animalAnimations;
+		characterGo.AddComponent(typeof(animationControllerCharChooser));
 		// z = 2 places the character model at a fixed depth inside the widget.
-		charactertGo.transform.localPosition = new Vector3(charactertGo.transform.localPosition.x, charactertGo.transform.localPosition.y, (float)2);
+		characterGo.transform.localPosition = new Vector3(characterGo.transform.localPosition.x, characterGo.transform.localPosition.y, 2);
 	}
 
 	public virtual void animCharacter()
@@ -121,19 +118,17 @@ using UnityEngine;
 
 	public virtual void closeRequester()
 	{
-		Hashtable hash2;
-		Hashtable tempObject_8438;
-		tempObject_8438 = (Hashtable)new Boo.Lang.Hash();
-		tempObject_8438.Add("scale", new UnityEngine.Vector3(0.1f, 0.1f, 0.1f));
-		tempObject_8438.Add("time", 0.3f);
-		tempObject_8438.Add("islocal", (bool)true);
-		tempObject_8438.Add("easetype", (string)"easeInQuad");
-		tempObject_8438.Add("oncompletetarget", (GameObject)gameObject);
+		Hashtable args;
+		args = new Boo.Lang.Hash();
+		args.Add("scale", new UnityEngine.Vector3(0.1f, 0.1f, 0.1f));
+		args.Add("time", 0.3f);
+		args.Add("islocal", true);
+		args.Add("easetype", "easeInQuad");
+		args.Add("oncompletetarget", gameObject);
 		// The panel is deactivated only after the shrink finishes, so it stays visible during the
 		// animation.
-		tempObject_8438.Add("oncomplete", (string)"endCloseRequester");
-		hash2 = tempObject_8438;
-		iTween.ScaleTo(gameObject, (Hashtable)hash2);
+		args.Add("oncomplete", "endCloseRequester");
+		iTween.ScaleTo(gameObject, args);
 	}
 
 	public virtual void endCloseRequester()

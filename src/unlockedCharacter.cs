@@ -41,36 +41,34 @@ using UnityEngine;
 		characterName.text = characterList.characterNames[RuntimeServices.UnboxInt32(@params["id"])];
 		// Pop-in from a tenth of full size, like purchaseCharacter.
 		gameObject.transform.localScale = new Vector3(0.1f, 0.1f, 0.1f);
-		Hashtable hash;
-		Hashtable tempObject_8351;
-		tempObject_8351 = (Hashtable)new Boo.Lang.Hash();
-		tempObject_8351.Add("scale", Vector3.one);
-		tempObject_8351.Add("time", 0.6f);
-		tempObject_8351.Add("islocal", (bool)true);
-		tempObject_8351.Add("easetype", (string)"easeOutBack");
-		tempObject_8351.Add("oncompletetarget", (GameObject)gameObject);
-		tempObject_8351.Add("oncomplete", (string)"animCharacter");
-		hash = tempObject_8351;
-		iTween.ScaleTo(gameObject, (Hashtable)hash);
+		Hashtable args;
+		args = new Boo.Lang.Hash();
+		args.Add("scale", Vector3.one);
+		args.Add("time", 0.6f);
+		args.Add("islocal", true);
+		args.Add("easetype", "easeOutBack");
+		args.Add("oncompletetarget", gameObject);
+		args.Add("oncomplete", "animCharacter");
+		iTween.ScaleTo(gameObject, args);
 	}
 
 	public virtual void setCharacter(int id)
 	{
 		GameObject charSelectGO;
-		GameObject charactertGo;
+		GameObject characterGo;
 		charSelectGO = null;
-		charactertGo = null;
+		characterGo = null;
 		charSelectGO = GameObject.Find("UnlockCharacter/CharacterWidget/SelectCharacter");
 		if (charSelectGO.transform.childCount > 0)
 		{
 			// Removes the previously shown character so only one is displayed.
 			UnityEngine.Object.Destroy(charSelectGO.transform.GetChild(0).gameObject);
 		}
-		charactertGo = NGUITools.AddChild(charSelectGO, characterList.characterPrefabs[id]);
-		NGUITools.SetChildLayer(charactertGo.transform, LayerMask.NameToLayer("NGUI"));
-		((Animator)(charactertGo.GetComponent(typeof(Animator)))).runtimeAnimatorController = animalAnimations;
-		charactertGo.AddComponent(typeof(animationControllerCharChooser));
-		charactertGo.transform.localPosition = new Vector3(charactertGo.transform.localPosition.x, charactertGo.transform.localPosition.y, (float)2);
+		characterGo = NGUITools.AddChild(charSelectGO, characterList.characterPrefabs[id]);
+		NGUITools.SetChildLayer(characterGo.transform, LayerMask.NameToLayer("NGUI"));
+		((Animator)(characterGo.GetComponent(typeof(Animator)))).runtimeAnimatorController = animalAnimations;
+		characterGo.AddComponent(typeof(animationControllerCharChooser));
+		characterGo.transform.localPosition = new Vector3(characterGo.transform.localPosition.x, characterGo.transform.localPosition.y, 2);
 	}
 
 	public virtual void animCharacter()
@@ -90,18 +88,16 @@ using UnityEngine;
 
 	public virtual void closeRequester()
 	{
-		Hashtable hash3;
-		Hashtable tempObject_8452;
-		tempObject_8452 = (Hashtable)new Boo.Lang.Hash();
-		tempObject_8452.Add("scale", new UnityEngine.Vector3(0.1f, 0.1f, 0.1f));
-		tempObject_8452.Add("time", 0.3f);
-		tempObject_8452.Add("islocal", (bool)true);
-		tempObject_8452.Add("easetype", (string)"easeInQuad");
-		tempObject_8452.Add("oncompletetarget", (GameObject)gameObject);
-		tempObject_8452.Add("oncomplete", (string)"endCloseRequester");
-		hash3 = tempObject_8452;
+		Hashtable args;
+		args = new Boo.Lang.Hash();
+		args.Add("scale", new UnityEngine.Vector3(0.1f, 0.1f, 0.1f));
+		args.Add("time", 0.3f);
+		args.Add("islocal", true);
+		args.Add("easetype", "easeInQuad");
+		args.Add("oncompletetarget", gameObject);
+		args.Add("oncomplete", "endCloseRequester");
 		// Shrinks the panel; endCloseRequester then deactivates it.
-		iTween.ScaleTo(gameObject, (Hashtable)hash3);
+		iTween.ScaleTo(gameObject, args);
 	}
 
 	public virtual void endCloseRequester()
