@@ -50,15 +50,15 @@ public class BuyAllCharacters : MonoBehaviour
 	{
 		requesterGO.SetActive(true);
 		string charName = (string) @params["charName"];
-		string stTemp = (string) @params["charName"];
-		stTemp = stTemp.ToUpper();
+		string displayName = (string) @params["charName"];
+		displayName = displayName.ToUpper();
 		// Localization key, e.g. "Big Cat" becomes "CHARNAME_BIG_CAT".
-		stTemp = "CHARNAME_" + stTemp.Replace(" ", "_");
-		stTemp = LocalizationManager.GetTermTranslation(stTemp);
+		displayName = "CHARNAME_" + displayName.Replace(" ", "_");
+		displayName = LocalizationManager.GetTermTranslation(displayName);
 		if (Equals(@params["callFrom"], "ResultScreen")) {
-			headerText.text = LocalizationManager.GetTermTranslation("PURCHASE_CONTINUE_USING") + " '" + stTemp + "'";
+			headerText.text = LocalizationManager.GetTermTranslation("PURCHASE_CONTINUE_USING") + " '" + displayName + "'";
 		} else {
-			headerText.text = LocalizationManager.GetTermTranslation("USE") + " '" + stTemp + "'";
+			headerText.text = LocalizationManager.GetTermTranslation("USE") + " '" + displayName + "'";
 		}
 		string charNameLo = (string) @params["charName"];
 		charNameLo = charNameLo.ToLower();
@@ -68,25 +68,25 @@ public class BuyAllCharacters : MonoBehaviour
 		iapIdentifier = idtm + "." + charNameLo;
 		// "1" is shown when the store has no product for this id, such as before the catalog
 		// loads.
-		string pName = "1";
+		string price = "1";
 		Product iapProduct = IAPManager.controller.products.WithID(iapIdentifier);
 		if (!(iapProduct == null))
 		{
-			pName = iapProduct.metadata.localizedPriceString;
+			price = iapProduct.metadata.localizedPriceString;
 		}
-		priceText.text = pName;
+		priceText.text = price;
 		iapProduct = IAPManager.controller.products.WithID(unlockAllBundleId);
 		if (!(iapProduct == null))
 		{
-			pName = iapProduct.metadata.localizedPriceString;
+			price = iapProduct.metadata.localizedPriceString;
 		}
 		else
 		{
 			// Reset here, because otherwise the single-character price would be shown for the
 			// bundle.
-			pName = "1";
+			price = "1";
 		}
-		priceUnlockAll.text = pName;
+		priceUnlockAll.text = price;
 		returnGO = (GameObject) @params["Go"];
 		returnFunc = (string) @params["Func"];
 		setCharacter(characterNameToId(charName));
@@ -109,20 +109,20 @@ public class BuyAllCharacters : MonoBehaviour
 	public virtual void setCharacter(int id)
 	{
 		GameObject selChar = null;
-		GameObject tempChar = null;
+		GameObject preview = null;
 		selChar = GameObject.Find("BuyAllCharacters/CharacterWidget/SelectCharacter");
 		if (selChar.transform.childCount > 0)
 		{
 			UnityEngine.Object.Destroy(selChar.transform.GetChild(0).gameObject);
 		}
-		tempChar = NGUITools.AddChild(selChar, characterList.characterPrefabs[id]);
-		NGUITools.SetChildLayer(tempChar.transform, LayerMask.NameToLayer("NGUI"));
-		((Animator) tempChar.GetComponent(typeof(Animator))).runtimeAnimatorController = animalAnimations;
-		tempChar.AddComponent(typeof(animationControllerCharChooser));
-		Vector3 tempPos = tempChar.transform.localPosition;
+		preview = NGUITools.AddChild(selChar, characterList.characterPrefabs[id]);
+		NGUITools.SetChildLayer(preview.transform, LayerMask.NameToLayer("NGUI"));
+		((Animator) preview.GetComponent(typeof(Animator))).runtimeAnimatorController = animalAnimations;
+		preview.AddComponent(typeof(animationControllerCharChooser));
+		Vector3 tempPos = preview.transform.localPosition;
 		// z = 2 places the model in depth relative to the widget.
 		tempPos.z = 2;
-		tempChar.transform.localPosition = tempPos;
+		preview.transform.localPosition = tempPos;
 	}
 	
 	/// <summary>
@@ -197,9 +197,9 @@ public class BuyAllCharacters : MonoBehaviour
 	{
 		if (chooserPanel.activeInHierarchy)
 		{
-			int tempX = 0;
+			int y = 0;
 			Vector3 temp = chooserPanel.transform.localPosition;
-			temp.y = tempX;
+			temp.y = y;
 			chooserPanel.transform.localPosition = temp;
 		}
 	}

@@ -90,19 +90,19 @@ public class BuyOrTryAgain : MonoBehaviour
 	public virtual void setCharacter(int id)
 	{
 		GameObject selChar = null;
-		GameObject tempChar = null;
+		GameObject preview = null;
 		selChar = GameObject.Find("BuyOrTryAgain/CharacterWidget/SelectCharacter");
 		if (selChar.transform.childCount > 0)
 		{
 			UnityEngine.Object.Destroy(selChar.transform.GetChild(0).gameObject);
 		}
-		tempChar = NGUITools.AddChild(selChar, characterList.characterPrefabs[id]);
-		NGUITools.SetChildLayer(tempChar.transform, LayerMask.NameToLayer("NGUI"));
-		((Animator) tempChar.GetComponent(typeof(Animator))).runtimeAnimatorController = animalAnimations;
-		tempChar.AddComponent(typeof(animationControllerCharChooser));
-		Vector3 tempPos = tempChar.transform.localPosition;
+		preview = NGUITools.AddChild(selChar, characterList.characterPrefabs[id]);
+		NGUITools.SetChildLayer(preview.transform, LayerMask.NameToLayer("NGUI"));
+		((Animator) preview.GetComponent(typeof(Animator))).runtimeAnimatorController = animalAnimations;
+		preview.AddComponent(typeof(animationControllerCharChooser));
+		Vector3 tempPos = preview.transform.localPosition;
 		tempPos.z = 2;
-		tempChar.transform.localPosition = tempPos;
+		preview.transform.localPosition = tempPos;
 	}
 	
 	public virtual int characterNameToId(string findName)

@@ -37,13 +37,13 @@ public class BuyPremiumBoards : MonoBehaviour
 	public virtual void open(Hashtable @params)
 	{
 		requesterGO.SetActive(true);
-		string pName = "1";
+		string price = "1";
 		Product iapProduct = IAPManager.controller.products.WithID(iapIdentifier);
 		if (!(iapProduct == null))
 		{
-			pName = iapProduct.metadata.localizedPriceString;
+			price = iapProduct.metadata.localizedPriceString;
 		}
-		priceText.text = pName;
+		priceText.text = price;
 		returnGO = (GameObject) @params["Go"];
 		returnFunc = (string) @params["Func"];
 		transform.localScale = new Vector3(0.1f, 0.1f, 0.1f);
