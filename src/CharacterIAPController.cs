@@ -226,15 +226,14 @@ public class CharacterIAPController : MonoBehaviour
 	/// </summary>
 	public virtual void tweenCharacterDown()
 	{
-		GameObject gameObject = tweeningCharacter;
 		System.Collections.Hashtable args = new Hash();
-		((System.Collections.Hashtable)args).Add((object)"y", (object)0f);
-		((System.Collections.Hashtable)args).Add((object)"time", (object)0.5f);
-		((System.Collections.Hashtable)args).Add((object)"islocal", (object)true);
-		((System.Collections.Hashtable)args).Add((object)"easetype", (object)"easeInCubic");
-		((System.Collections.Hashtable)args).Add((object)"oncomplete", (object)"showButtonsAfterCarouselDone");
-		((System.Collections.Hashtable)args).Add((object)"oncompletetarget", (object)this.gameObject);
-		iTween.MoveTo(gameObject, args);
+		args.Add("y", 0f);
+		args.Add("time", 0.5f);
+		args.Add("islocal", true);
+		args.Add("easetype", "easeInCubic");
+		args.Add("oncomplete", "showButtonsAfterCarouselDone");
+		args.Add("oncompletetarget", gameObject);
+		iTween.MoveTo(tweeningCharacter, args);
 	}
 
 	/// <summary>
