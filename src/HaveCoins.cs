@@ -13,7 +13,6 @@ public class HaveCoins : MonoBehaviour
 	/// </summary>
 	public virtual void addCoinsButton()
 	{
-		System.Collections.Hashtable value = default(System.Collections.Hashtable);
 		if (chooserPanel.activeInHierarchy)
 		{
 			int y = -3000;
@@ -21,10 +20,9 @@ public class HaveCoins : MonoBehaviour
 			chooserPanel.transform.localPosition = new Vector3(localPosition.x, y, localPosition.z);
 		}
 		System.Collections.Hashtable hash = new Hash();
-		((System.Collections.Hashtable)hash).Add((object)"Go", (object)gameObject);
-		((System.Collections.Hashtable)hash).Add((object)"Func", (object)"shopExit");
-		value = hash;
-		GameObject.Find("Panel-IAP").SendMessage("showIAP", value);
+		hash.Add("Go", gameObject);
+		hash.Add("Func", "shopExit");
+		GameObject.Find("Panel-IAP").SendMessage("showIAP", hash);
 	}
 
 	public virtual void shopExit()

@@ -74,10 +74,10 @@ public class coinHandler : MonoBehaviour
 		panelAddCoins.SetActive(true);
 		var moveToY = -32;
 		var _pos = panelAddCoins.transform.localPosition;
-		_pos.y = (float)((int)(moveToY));
+		_pos.y = moveToY;
 		panelAddCoins.transform.localPosition = _pos;
-		((UILabel)(((UILabel)(coinLabel.GetComponent(typeof(UILabel)))))).text = ((string)(((string)(string.Empty)) + SIS.DBManager.GetFunds("Coins")));
-		youWon.text = ((string)(((string)(((string)(((string)(((string)(I2.Loc.LocalizationManager.GetTermTranslation("YOUWON"))) + " ")) + amount)) + " ")) + I2.Loc.LocalizationManager.GetTermTranslation("COINS")));
+		((UILabel)coinLabel.GetComponent(typeof(UILabel))).text = string.Empty + SIS.DBManager.GetFunds("Coins");
+		youWon.text = I2.Loc.LocalizationManager.GetTermTranslation("YOUWON") + " " + amount + " " + I2.Loc.LocalizationManager.GetTermTranslation("COINS");
 		// The panel slides from y -32 up to 60 in 0.3 s and then hands amount to resultAddCoins2
 		// on this object.
 		iTween.MoveTo(panelAddCoins, (new Boo.Lang.Hash { { "y", (60) }, { "time", (0.3f) }, { "islocal", (true) }, { "easetype", ("easeOutCubic") }, { "oncomplete", ("resultAddCoins2") }, { "oncompletetarget", (gameObject) }, { "oncompleteparams", (amount) } }));

@@ -22,7 +22,7 @@ public class coinLabelCounter : MonoBehaviour
 	public virtual void UpdateValue()
 	{
 		UILabel label = (UILabel)GetComponent(typeof(UILabel));
-		toValue = (int)SIS.DBManager.GetFunds("Coins");
+		toValue = SIS.DBManager.GetFunds("Coins");
 		// A label that shows no number jumps straight to the balance.
 		if (!int.TryParse(label.text, out fromValue))
 		{
