@@ -121,13 +121,13 @@ public class CharacterList : MonoBehaviour
 	/// </summary>
 	public virtual int characterNameToId(string charName)
 	{
-		int num = default(int);
+		int i = default(int);
 		int result = -1;
-		for (num = 0; num < characterNames.Length; num++)
+		for (i = 0; i < characterNames.Length; i++)
 		{
-			if (charName == characterNames[num])
+			if (charName == characterNames[i])
 			{
-				result = num;
+				result = i;
 			}
 		}
 		return result;

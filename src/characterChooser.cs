@@ -133,12 +133,12 @@ public partial class characterChooser : MonoBehaviour {
 			else{
 				findId = characterNameToId(tut9Char);
 			}			
-			float val = characterList.characterPrefabs.Length-2;
+			float scrollValue = characterList.characterPrefabs.Length-2;
 			// Maps the target index onto the scrollbar range 0..1 over Length-2 steps. Example: 10
-			// characters gives val = 8, so index 4 scrolls to 4*100/800 = 0.5; an index of
+			// characters gives scrollValue = 8, so index 4 scrolls to 4*100/800 = 0.5; an index of
 			// Length-1 gives a value above 1.
-			val = findId*100 / (val*100);
-			((UIScrollBar)GameObject.Find("Panel-CharacterChooser/ScrollBar-CMS").GetComponent(typeof(UIScrollBar))).value = val;
+			scrollValue = findId*100 / (scrollValue*100);
+			((UIScrollBar)GameObject.Find("Panel-CharacterChooser/ScrollBar-CMS").GetComponent(typeof(UIScrollBar))).value = scrollValue;
 		}
 	}
 	
