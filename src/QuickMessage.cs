@@ -95,9 +95,9 @@ public class QuickMessage : MonoBehaviour
 		{
 			NGUITools.PlaySound(messageSnd);
 		}
-		infoText.text = (string)RuntimeServices.Coerce(@params[(object)"Info"], typeof(string));
-		returnGO = (GameObject)RuntimeServices.Coerce(@params[(object)"Go"], typeof(GameObject));
-		returnFunc = (string)RuntimeServices.Coerce(@params[(object)"Func"], typeof(string));
+		infoText.text = (string)RuntimeServices.Coerce(@params["Info"], typeof(string));
+		returnGO = (GameObject)RuntimeServices.Coerce(@params["Go"], typeof(GameObject));
+		returnFunc = (string)RuntimeServices.Coerce(@params["Func"], typeof(string));
 		requesterGO.SetActive(true);
 		// Looked up by scene path; the height read below does not check for null, so this object
 		// must exist.
@@ -111,9 +111,9 @@ public class QuickMessage : MonoBehaviour
 			((UISprite)background.GetComponent(typeof(UISprite))).height = RuntimeServices.UnboxInt32(@params["Height"]);
 		}
 		float height = ((UISprite)background.GetComponent(typeof(UISprite))).height;
-		if (!RuntimeServices.EqualityOperator(@params[(object)"Duration"], null))
+		if (!RuntimeServices.EqualityOperator(@params["Duration"], null))
 		{
-			showDuration = RuntimeServices.UnboxSingle(@params[(object)"Duration"]);
+			showDuration = RuntimeServices.UnboxSingle(@params["Duration"]);
 		}
 		else
 		{
@@ -128,9 +128,9 @@ public class QuickMessage : MonoBehaviour
 		// Screen height in UI units, used to place the notice just off or just inside the top or
 		// bottom edge.
 		float screenHeight = NGUITools.screenSize.y * ((UIRoot)GameObject.Find("UI Root").GetComponent(typeof(UIRoot))).pixelSizeAdjustment;
-		if (!RuntimeServices.EqualityOperator(@params[(object)"Placement"], null))
+		if (!RuntimeServices.EqualityOperator(@params["Placement"], null))
 		{
-			placement = (string)RuntimeServices.Coerce(@params[(object)"Placement"], typeof(string));
+			placement = (string)RuntimeServices.Coerce(@params["Placement"], typeof(string));
 		}
 		// Right slides in from x -1500, Left from 1500, both ending at the centre; Top and Bottom
 		// slide vertically.

@@ -29,23 +29,23 @@ public class RequesterInfoOK : MonoBehaviour
 	/// </summary>
 	public virtual void open(Hashtable @params)
 	{
-		if (!RuntimeServices.EqualityOperator(@params[(object)"Header"], null))
+		if (!RuntimeServices.EqualityOperator(@params["Header"], null))
 		{
-			headerText.text = (string)RuntimeServices.Coerce(@params[(object)"Header"], typeof(string));
+			headerText.text = (string)RuntimeServices.Coerce(@params["Header"], typeof(string));
 		}
 		else
 		{
 			headerText.text = "Info";
 		}
-		if (!RuntimeServices.EqualityOperator(@params[(object)"Info"], null))
+		if (!RuntimeServices.EqualityOperator(@params["Info"], null))
 		{
-			infoText.text = (string)RuntimeServices.Coerce(@params[(object)"Info"], typeof(string));
+			infoText.text = (string)RuntimeServices.Coerce(@params["Info"], typeof(string));
 		}
-		returnGO = (GameObject)RuntimeServices.Coerce(@params[(object)"Go"], typeof(GameObject));
-		returnFunc = (string)RuntimeServices.Coerce(@params[(object)"Func"], typeof(string));
+		returnGO = (GameObject)RuntimeServices.Coerce(@params["Go"], typeof(GameObject));
+		returnFunc = (string)RuntimeServices.Coerce(@params["Func"], typeof(string));
 		requesterGO.SetActive(true);
 		// Any BG value, including false, enables the dark background.
-		if (!RuntimeServices.EqualityOperator(@params[(object)"BG"], null))
+		if (!RuntimeServices.EqualityOperator(@params["BG"], null))
 		{
 			blackBG.SetActive(true);
 		}

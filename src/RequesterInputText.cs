@@ -43,45 +43,45 @@ public class RequesterInputText : MonoBehaviour
 	/// </summary>
 	public virtual void open(Hashtable @params)
 	{
-		if (!RuntimeServices.EqualityOperator(@params[(object)"Header"], null))
+		if (!RuntimeServices.EqualityOperator(@params["Header"], null))
 		{
-			headerText.text = (string)RuntimeServices.Coerce(@params[(object)"Header"], typeof(string));
+			headerText.text = (string)RuntimeServices.Coerce(@params["Header"], typeof(string));
 		}
 		else
 		{
 			headerText.text = "Info";
 		}
-		if (!RuntimeServices.EqualityOperator(@params[(object)"Info"], null))
+		if (!RuntimeServices.EqualityOperator(@params["Info"], null))
 		{
-			infoText.text = (string)RuntimeServices.Coerce(@params[(object)"Info"], typeof(string));
+			infoText.text = (string)RuntimeServices.Coerce(@params["Info"], typeof(string));
 		}
-		if (!RuntimeServices.EqualityOperator(@params[(object)"Submit"], null))
+		if (!RuntimeServices.EqualityOperator(@params["Submit"], null))
 		{
-			submitButtonText.text = (string)RuntimeServices.Coerce(@params[(object)"Submit"], typeof(string));
+			submitButtonText.text = (string)RuntimeServices.Coerce(@params["Submit"], typeof(string));
 		}
-		returnGO = (GameObject)RuntimeServices.Coerce(@params[(object)"Go"], typeof(GameObject));
-		returnFunc = (string)RuntimeServices.Coerce(@params[(object)"Func"], typeof(string));
+		returnGO = (GameObject)RuntimeServices.Coerce(@params["Go"], typeof(GameObject));
+		returnFunc = (string)RuntimeServices.Coerce(@params["Func"], typeof(string));
 		Content.SetActive(true);
 		// Without Width or Height the dialog keeps its current background size.
 		int height = (int)BG.rect.height;
 		int width = (int)BG.rect.width;
-		if (!RuntimeServices.EqualityOperator(@params[(object)"Width"], null))
+		if (!RuntimeServices.EqualityOperator(@params["Width"], null))
 		{
 			width = RuntimeServices.UnboxInt32(@params["Width"]);
 		}
-		if (!RuntimeServices.EqualityOperator(@params[(object)"Height"], null))
+		if (!RuntimeServices.EqualityOperator(@params["Height"], null))
 		{
 			height = RuntimeServices.UnboxInt32(@params["Height"]);
 		}
 		// BG must be present and true to darken the screen; it is only cleared again in
 		// endCloseRequester.
-		if (!RuntimeServices.EqualityOperator(@params[(object)"BG"], null) && RuntimeServices.ToBool(@params[(object)"BG"]))
+		if (!RuntimeServices.EqualityOperator(@params["BG"], null) && RuntimeServices.ToBool(@params["BG"]))
 		{
 			blackBG.SetActive(true);
 		}
-		if (!RuntimeServices.EqualityOperator(@params[(object)"MaxChars"], null))
+		if (!RuntimeServices.EqualityOperator(@params["MaxChars"], null))
 		{
-			maxChars = RuntimeServices.UnboxInt32(@params[(object)"MaxChars"]);
+			maxChars = RuntimeServices.UnboxInt32(@params["MaxChars"]);
 			charsLeft.text = RuntimeServices.op_Addition(string.Empty, maxChars);
 			inputField.characterLimit = maxChars;
 		}
@@ -94,7 +94,7 @@ public class RequesterInputText : MonoBehaviour
 			inputField.characterLimit = 0;
 		}
 		inputField.text = string.Empty;
-		BG.sizeDelta = new Vector2((float)width, (float)height);
+		BG.sizeDelta = new Vector2(width, height);
 		// The glow is 34 larger in each dimension, 17 per side, so a 400 by 200 box gets a 434 by
 		// 234 glow.
 		Glow.sizeDelta = new Vector2(width + 34f, height + 34f);

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using Boo.Lang;
 using Boo.Lang.Runtime;
-using UnityScript.Lang;
 
 /// <summary>
 /// Menu dialog with up to six items, taken from a comma-separated "Menu" string. The callback
@@ -34,12 +33,12 @@ public class RequesterMenu : UnityEngine.MonoBehaviour
 
 	public virtual void open(Hashtable @params)
 	{
-		if (@params[(object)"Header"] != null)
+		if (@params["Header"] != null)
 		{
-			headerText.text = (string)((object)@params[(object)"Header"] is string ? @params[(object)"Header"] : RuntimeServices.Coerce(@params[(object)"Header"], typeof(string)));
+			headerText.text = (string)(@params["Header"] is string ? @params["Header"] : RuntimeServices.Coerce(@params["Header"], typeof(string)));
 		}
-		returnGO = (UnityEngine.GameObject)((object)@params[(object)"Go"] is UnityEngine.GameObject ? @params[(object)"Go"] : RuntimeServices.Coerce(@params[(object)"Go"], typeof(UnityEngine.GameObject)));
-		returnFunc = (string)((object)@params[(object)"Func"] is string ? @params[(object)"Func"] : RuntimeServices.Coerce(@params[(object)"Func"], typeof(string)));
+		returnGO = (UnityEngine.GameObject)(@params["Go"] is UnityEngine.GameObject ? @params["Go"] : RuntimeServices.Coerce(@params["Go"], typeof(UnityEngine.GameObject)));
+		returnFunc = (string)(@params["Func"] is string ? @params["Func"] : RuntimeServices.Coerce(@params["Func"], typeof(string)));
 		// "Menu" is required, since Split runs on it without a null check. An empty string still
 		// yields one item.
 		string menu = (string)(@params["Menu"] is string ? @params["Menu"] : RuntimeServices.Coerce(@params["Menu"], typeof(string)));
@@ -47,9 +46,9 @@ public class RequesterMenu : UnityEngine.MonoBehaviour
 		string[] items = menu.Split(new char[1] { ',' });
 		// An open that omits CloseType gets the empty default.
 		closeType = string.Empty;
-		if (@params[(object)"CloseType"] != null)
+		if (@params["CloseType"] != null)
 		{
-			closeType = (string)((object)@params[(object)"CloseType"] is string ? @params[(object)"CloseType"] : RuntimeServices.Coerce(@params[(object)"CloseType"], typeof(string)));
+			closeType = (string)(@params["CloseType"] is string ? @params["CloseType"] : RuntimeServices.Coerce(@params["CloseType"], typeof(string)));
 		}
 		requesterGO.SetActive(true);
 		for (i = 0; i < 6; i++)
@@ -65,14 +64,14 @@ public class RequesterMenu : UnityEngine.MonoBehaviour
 		}
 		i = 0;
 		// More than six entries would index past the slot arrays.
-		for (; i < Extensions.get_length(items); i++)
+		for (; i < items.Length; i++)
 		{
 			menuNames[i] = items[i];
 			menuGO[i].SetActive(true);
 			((UILabel)menuGO[i].GetComponentInChildren(typeof(UILabel))).text = items[i];
 		}
 		UnityEngine.GameObject background = UnityEngine.GameObject.Find("RequesterMenu/Sprite-BG");
-		if (@params[(object)"Width"] != null)
+		if (@params["Width"] != null)
 		{
 			if (background != null)
 			{
@@ -87,12 +86,12 @@ public class RequesterMenu : UnityEngine.MonoBehaviour
 			((UISprite)background.GetComponent(typeof(UISprite))).height = height;
 		}
 		gameObject.transform.localScale = new UnityEngine.Vector3(0.1f, 0.1f, 0.1f);
-		Hashtable dictionary = new Hash();
-		dictionary.Add((object)"scale", (object)UnityEngine.Vector3.one);
-		dictionary.Add((object)"time", (object)0.6f);
-		dictionary.Add((object)"islocal", (object)true);
-		dictionary.Add((object)"easetype", (object)"easeOutBack");
-		iTween.ScaleTo(gameObject, dictionary);
+		Hashtable tweenArgs = new Hash();
+		tweenArgs.Add("scale", UnityEngine.Vector3.one);
+		tweenArgs.Add("time", 0.6f);
+		tweenArgs.Add("islocal", true);
+		tweenArgs.Add("easetype", "easeOutBack");
+		iTween.ScaleTo(gameObject, tweenArgs);
 	}
 
 	public virtual void menu0Pressed()
@@ -157,14 +156,14 @@ public class RequesterMenu : UnityEngine.MonoBehaviour
 	{
 		if (closeType == "Tween")
 		{
-			Hashtable dictionary = new Hash();
-			dictionary.Add((object)"scale", (object)new UnityEngine.Vector3(0.1f, 0.1f, 0.1f));
-			dictionary.Add((object)"time", (object)0.3f);
-			dictionary.Add((object)"islocal", (object)true);
-			dictionary.Add((object)"easetype", (object)"easeInQuad");
-			dictionary.Add((object)"oncompletetarget", (object)((UnityEngine.Component)this).gameObject);
-			dictionary.Add((object)"oncomplete", (object)"endCloseRequester");
-			iTween.ScaleTo(gameObject, dictionary);
+			Hashtable tweenArgs = new Hash();
+			tweenArgs.Add("scale", new UnityEngine.Vector3(0.1f, 0.1f, 0.1f));
+			tweenArgs.Add("time", 0.3f);
+			tweenArgs.Add("islocal", true);
+			tweenArgs.Add("easetype", "easeInQuad");
+			tweenArgs.Add("oncompletetarget", gameObject);
+			tweenArgs.Add("oncomplete", "endCloseRequester");
+			iTween.ScaleTo(gameObject, tweenArgs);
 			return;
 		}
 		if (!(closeType == string.Empty))

@@ -53,8 +53,8 @@ public class RequesterQuitGame : UnityEngine.MonoBehaviour
 
 	public virtual void open(Hashtable @params)
 	{
-		returnGO = (UnityEngine.GameObject)((object)@params[(object)"Go"] is UnityEngine.GameObject ? @params[(object)"Go"] : RuntimeServices.Coerce(@params[(object)"Go"], typeof(UnityEngine.GameObject)));
-		returnFunc = (string)((object)@params[(object)"Func"] is string ? @params[(object)"Func"] : RuntimeServices.Coerce(@params[(object)"Func"], typeof(string)));
+		returnGO = (UnityEngine.GameObject)(@params["Go"] is UnityEngine.GameObject ? @params["Go"] : RuntimeServices.Coerce(@params["Go"], typeof(UnityEngine.GameObject)));
+		returnFunc = (string)(@params["Func"] is string ? @params["Func"] : RuntimeServices.Coerce(@params["Func"], typeof(string)));
 		// A missing "Func" is mapped to empty so the later comparison in endCloseRequester works.
 		if (returnFunc == (string)null)
 		{
@@ -62,12 +62,12 @@ public class RequesterQuitGame : UnityEngine.MonoBehaviour
 		}
 		requesterGO.SetActive(true);
 		gameObject.transform.localScale = new UnityEngine.Vector3(0.1f, 0.1f, 0.1f);
-		Hashtable dictionary = new Hash();
-		dictionary.Add((object)"scale", (object)UnityEngine.Vector3.one);
-		dictionary.Add((object)"time", (object)0.6f);
-		dictionary.Add((object)"islocal", (object)true);
-		dictionary.Add((object)"easetype", (object)"easeOutBack");
-		iTween.ScaleTo(gameObject, dictionary);
+		Hashtable tweenArgs = new Hash();
+		tweenArgs.Add("scale", UnityEngine.Vector3.one);
+		tweenArgs.Add("time", 0.6f);
+		tweenArgs.Add("islocal", true);
+		tweenArgs.Add("easetype", "easeOutBack");
+		iTween.ScaleTo(gameObject, tweenArgs);
 	}
 
 	public virtual void hideGames()
@@ -91,14 +91,14 @@ public class RequesterQuitGame : UnityEngine.MonoBehaviour
 
 	public virtual void closeRequester()
 	{
-		Hashtable dictionary = new Hash();
-		dictionary.Add((object)"scale", (object)new UnityEngine.Vector3(0.1f, 0.1f, 0.1f));
-		dictionary.Add((object)"time", (object)0.3f);
-		dictionary.Add((object)"islocal", (object)true);
-		dictionary.Add((object)"easetype", (object)"easeInQuad");
-		dictionary.Add((object)"oncompletetarget", (object)((UnityEngine.Component)this).gameObject);
-		dictionary.Add((object)"oncomplete", (object)"endCloseRequester");
-		iTween.ScaleTo(gameObject, dictionary);
+		Hashtable tweenArgs = new Hash();
+		tweenArgs.Add("scale", new UnityEngine.Vector3(0.1f, 0.1f, 0.1f));
+		tweenArgs.Add("time", 0.3f);
+		tweenArgs.Add("islocal", true);
+		tweenArgs.Add("easetype", "easeInQuad");
+		tweenArgs.Add("oncompletetarget", gameObject);
+		tweenArgs.Add("oncomplete", "endCloseRequester");
+		iTween.ScaleTo(gameObject, tweenArgs);
 	}
 
 	/// <summary>

@@ -25,21 +25,21 @@ public class RequesterShare : UnityEngine.MonoBehaviour
 
 	public virtual void open(Hashtable @params)
 	{
-		if (@params[(object)"Header"] != null)
+		if (@params["Header"] != null)
 		{
-			headerText.text = (string)((object)@params[(object)"Header"] is string ? @params[(object)"Header"] : RuntimeServices.Coerce(@params[(object)"Header"], typeof(string)));
+			headerText.text = (string)(@params["Header"] is string ? @params["Header"] : RuntimeServices.Coerce(@params["Header"], typeof(string)));
 		}
 		// "Info" is always written, so a missing entry leaves the label empty.
-		infoText.text = (string)((object)@params[(object)"Info"] is string ? @params[(object)"Info"] : RuntimeServices.Coerce(@params[(object)"Info"], typeof(string)));
+		infoText.text = (string)(@params["Info"] is string ? @params["Info"] : RuntimeServices.Coerce(@params["Info"], typeof(string)));
 		UnityEngine.GameObject background = UnityEngine.GameObject.Find("RequesterShare/Sprite-BG");
-		if (@params[(object)"Width"] != null)
+		if (@params["Width"] != null)
 		{
 			if (background != null)
 			{
 				((UISprite)background.GetComponent(typeof(UISprite))).width = RuntimeServices.UnboxInt32(@params["Width"]);
 			}
 		}
-		if (@params[(object)"Height"] != null)
+		if (@params["Height"] != null)
 		{
 			if (background != null)
 			{
@@ -61,24 +61,24 @@ public class RequesterShare : UnityEngine.MonoBehaviour
 		}
 		requesterGO.SetActive(true);
 		gameObject.transform.localScale = new UnityEngine.Vector3(0.1f, 0.1f, 0.1f);
-		Hashtable dictionary = new Hash();
-		dictionary.Add((object)"scale", (object)UnityEngine.Vector3.one);
-		dictionary.Add((object)"time", (object)0.6f);
-		dictionary.Add((object)"islocal", (object)true);
-		dictionary.Add((object)"easetype", (object)"easeOutBack");
-		iTween.ScaleTo(gameObject, dictionary);
+		Hashtable tweenArgs = new Hash();
+		tweenArgs.Add("scale", UnityEngine.Vector3.one);
+		tweenArgs.Add("time", 0.6f);
+		tweenArgs.Add("islocal", true);
+		tweenArgs.Add("easetype", "easeOutBack");
+		iTween.ScaleTo(gameObject, tweenArgs);
 	}
 
 	public virtual void closeRequester()
 	{
-		Hashtable dictionary = new Hash();
-		dictionary.Add((object)"scale", (object)new UnityEngine.Vector3(0.1f, 0.1f, 0.1f));
-		dictionary.Add((object)"time", (object)0.3f);
-		dictionary.Add((object)"islocal", (object)true);
-		dictionary.Add((object)"easetype", (object)"easeInQuad");
-		dictionary.Add((object)"oncompletetarget", (object)((UnityEngine.Component)this).gameObject);
-		dictionary.Add((object)"oncomplete", (object)"endCloseRequester");
-		iTween.ScaleTo(gameObject, dictionary);
+		Hashtable tweenArgs = new Hash();
+		tweenArgs.Add("scale", new UnityEngine.Vector3(0.1f, 0.1f, 0.1f));
+		tweenArgs.Add("time", 0.3f);
+		tweenArgs.Add("islocal", true);
+		tweenArgs.Add("easetype", "easeInQuad");
+		tweenArgs.Add("oncompletetarget", gameObject);
+		tweenArgs.Add("oncomplete", "endCloseRequester");
+		iTween.ScaleTo(gameObject, tweenArgs);
 	}
 
 	public virtual void endCloseRequester()

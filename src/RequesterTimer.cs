@@ -27,23 +27,23 @@ public class RequesterTimer : UnityEngine.MonoBehaviour
 
 	public virtual void open(Hashtable @params)
 	{
-		if (@params[(object)"Header"] != null)
+		if (@params["Header"] != null)
 		{
-			headerText.text = (string)((object)@params[(object)"Header"] is string ? @params[(object)"Header"] : RuntimeServices.Coerce(@params[(object)"Header"], typeof(string)));
+			headerText.text = (string)(@params["Header"] is string ? @params["Header"] : RuntimeServices.Coerce(@params["Header"], typeof(string)));
 		}
-		if (@params[(object)"Info"] != null)
+		if (@params["Info"] != null)
 		{
-			infoText.text = (string)((object)@params[(object)"Info"] is string ? @params[(object)"Info"] : RuntimeServices.Coerce(@params[(object)"Info"], typeof(string)));
+			infoText.text = (string)(@params["Info"] is string ? @params["Info"] : RuntimeServices.Coerce(@params["Info"], typeof(string)));
 		}
-		returnGO = (UnityEngine.GameObject)((object)@params[(object)"Go"] is UnityEngine.GameObject ? @params[(object)"Go"] : RuntimeServices.Coerce(@params[(object)"Go"], typeof(UnityEngine.GameObject)));
-		returnFunc = (string)((object)@params[(object)"Func"] is string ? @params[(object)"Func"] : RuntimeServices.Coerce(@params[(object)"Func"], typeof(string)));
+		returnGO = (UnityEngine.GameObject)(@params["Go"] is UnityEngine.GameObject ? @params["Go"] : RuntimeServices.Coerce(@params["Go"], typeof(UnityEngine.GameObject)));
+		returnFunc = (string)(@params["Func"] is string ? @params["Func"] : RuntimeServices.Coerce(@params["Func"], typeof(string)));
 		requesterGO.SetActive(true);
 		// "Time" is in seconds and required, since a missing entry cannot be unboxed to a float.
-		timer = RuntimeServices.UnboxSingle(@params[(object)"Time"]);
+		timer = RuntimeServices.UnboxSingle(@params["Time"]);
 		timerActive = true;
 		timerReachedGoal = false;
 		// Any non-null "BG" value turns the dimming backdrop on, whatever its contents.
-		if (@params[(object)"BG"] != null)
+		if (@params["BG"] != null)
 		{
 			blackBG.SetActive(true);
 		}
@@ -52,14 +52,14 @@ public class RequesterTimer : UnityEngine.MonoBehaviour
 			blackBG.SetActive(false);
 		}
 		UnityEngine.GameObject background = UnityEngine.GameObject.Find("RequesterTimer/Sprite-BG");
-		if (@params[(object)"Width"] != null)
+		if (@params["Width"] != null)
 		{
 			if (background != null)
 			{
 				((UISprite)background.GetComponent(typeof(UISprite))).width = RuntimeServices.UnboxInt32(@params["Width"]);
 			}
 		}
-		if (@params[(object)"Height"] != null)
+		if (@params["Height"] != null)
 		{
 			if (background != null)
 			{
@@ -67,12 +67,12 @@ public class RequesterTimer : UnityEngine.MonoBehaviour
 			}
 		}
 		gameObject.transform.localScale = new UnityEngine.Vector3(0.1f, 0.1f, 0.1f);
-		Hashtable dictionary = new Hash();
-		dictionary.Add((object)"scale", (object)UnityEngine.Vector3.one);
-		dictionary.Add((object)"time", (object)0.6f);
-		dictionary.Add((object)"islocal", (object)true);
-		dictionary.Add((object)"easetype", (object)"easeOutBack");
-		iTween.ScaleTo(gameObject, dictionary);
+		Hashtable tweenArgs = new Hash();
+		tweenArgs.Add("scale", UnityEngine.Vector3.one);
+		tweenArgs.Add("time", 0.6f);
+		tweenArgs.Add("islocal", true);
+		tweenArgs.Add("easetype", "easeOutBack");
+		iTween.ScaleTo(gameObject, tweenArgs);
 	}
 
 	public virtual void Update()
@@ -109,14 +109,14 @@ public class RequesterTimer : UnityEngine.MonoBehaviour
 
 	public virtual void closeRequester()
 	{
-		Hashtable dictionary = new Hash();
-		dictionary.Add((object)"scale", (object)new UnityEngine.Vector3(0.1f, 0.1f, 0.1f));
-		dictionary.Add((object)"time", (object)0.3f);
-		dictionary.Add((object)"islocal", (object)true);
-		dictionary.Add((object)"easetype", (object)"easeInQuad");
-		dictionary.Add((object)"oncompletetarget", (object)((UnityEngine.Component)this).gameObject);
-		dictionary.Add((object)"oncomplete", (object)"endCloseRequester");
-		iTween.ScaleTo(gameObject, dictionary);
+		Hashtable tweenArgs = new Hash();
+		tweenArgs.Add("scale", new UnityEngine.Vector3(0.1f, 0.1f, 0.1f));
+		tweenArgs.Add("time", 0.3f);
+		tweenArgs.Add("islocal", true);
+		tweenArgs.Add("easetype", "easeInQuad");
+		tweenArgs.Add("oncompletetarget", gameObject);
+		tweenArgs.Add("oncomplete", "endCloseRequester");
+		iTween.ScaleTo(gameObject, tweenArgs);
 	}
 
 	public virtual void endCloseRequester()

@@ -30,19 +30,19 @@ public class ScrollableInfoRequester : MonoBehaviour
 
 	public virtual void open(Hashtable @params)
 	{
-		if (!RuntimeServices.EqualityOperator(@params[(object)"Header"], null))
+		if (!RuntimeServices.EqualityOperator(@params["Header"], null))
 		{
-			headerText.text = (string)RuntimeServices.Coerce(@params[(object)"Header"], typeof(string));
+			headerText.text = (string)RuntimeServices.Coerce(@params["Header"], typeof(string));
 		}
-		if (!RuntimeServices.EqualityOperator(@params[(object)"Info"], null))
+		if (!RuntimeServices.EqualityOperator(@params["Info"], null))
 		{
-			infoText.text = (string)RuntimeServices.Coerce(@params[(object)"Info"], typeof(string));
+			infoText.text = (string)RuntimeServices.Coerce(@params["Info"], typeof(string));
 		}
-		returnGO = (GameObject)RuntimeServices.Coerce(@params[(object)"Go"], typeof(GameObject));
-		returnFunc = (string)RuntimeServices.Coerce(@params[(object)"Func"], typeof(string));
+		returnGO = (GameObject)RuntimeServices.Coerce(@params["Go"], typeof(GameObject));
+		returnFunc = (string)RuntimeServices.Coerce(@params["Func"], typeof(string));
 		requesterGO.SetActive(true);
 		// Any BG value, even false, turns on the dark background.
-		if (!RuntimeServices.EqualityOperator(@params[(object)"BG"], null))
+		if (!RuntimeServices.EqualityOperator(@params["BG"], null))
 		{
 			blackBG.SetActive(true);
 		}
@@ -61,13 +61,13 @@ public class ScrollableInfoRequester : MonoBehaviour
 			((UISprite)background.GetComponent(typeof(UISprite))).height = RuntimeServices.UnboxInt32(@params["Height"]);
 		}
 		// ScrollHeight is applied only when InfoPart carries a UILabel.
-		if (!RuntimeServices.EqualityOperator(@params[(object)"ScrollHeight"], null) && InfoPart != (UnityEngine.Object)null)
+		if (!RuntimeServices.EqualityOperator(@params["ScrollHeight"], null) && InfoPart != null)
 		{
 			UILabel infoLabel = (UILabel)InfoPart.GetComponent(typeof(UILabel));
 			if (infoLabel != null)
 			{
 				infoLabel.height = RuntimeServices.UnboxInt32(@params["ScrollHeight"]);
-				Debug.Log(RuntimeServices.op_Addition("Dette var en UILabel, og er satt til ", @params[(object)"ScrollHeight"]));
+				Debug.Log(RuntimeServices.op_Addition("Dette var en UILabel, og er satt til ", @params["ScrollHeight"]));
 			}
 		}
 		((UIProgressBar)scollBar).value = 0.02f;

@@ -1,5 +1,5 @@
 // Stand-in for the UnityScript runtime library (UnityScript.Lang): the dynamic Array,
-// UnityBuiltins parse functions, Extensions and UnityRuntimeServices as the scripts call them.
+// UnityBuiltins parse functions and UnityRuntimeServices as the scripts call them.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -50,14 +50,6 @@ namespace UnityScript.Lang
 		public static float parseFloat(string value)
 		{
 			return float.Parse(value, CultureInfo.InvariantCulture);
-		}
-	}
-
-	public static class Extensions
-	{
-		public static int get_length(System.Array a)
-		{
-			return a.Length;
 		}
 	}
 
