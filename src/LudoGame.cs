@@ -364,9 +364,9 @@ public partial class LudoGame : MonoBehaviour
 		for (i = 0; i < 4; i++)
 			tryCharPaid[i] = false;
 		
-		Transform path = GameObject.Find("Fields").transform;
-		for (i = 0; i < path.childCount; i++)
-			((FieldStatus)path.GetChild(i).gameObject.GetComponent(typeof(FieldStatus))).restart();
+		Transform fields = GameObject.Find("Fields").transform;
+		for (i = 0; i < fields.childCount; i++)
+			((FieldStatus)fields.GetChild(i).gameObject.GetComponent(typeof(FieldStatus))).restart();
 
 		
 		// A saved local game is used once: loadLocalGame deletes SG_Present, so the next start
@@ -956,16 +956,16 @@ public partial class LudoGame : MonoBehaviour
 			{
 				if (pawnsCurrentIndex + steps != ((characterController)allCharacters[cID].GetComponent(typeof(characterController))).playerPath.Length-1)
 				{
-					Transform path = ((characterController)allCharacters[cID].GetComponent(typeof(characterController))).playerPath[pawnsCurrentIndex + steps];
+					Transform field = ((characterController)allCharacters[cID].GetComponent(typeof(characterController))).playerPath[pawnsCurrentIndex + steps];
 									
 					// The move is refused when the landing field holds one of the mover's own
 					// pawns, or a pawn of the colour whose start field it is.
-					if ( ((FieldStatus)path.GetComponent(typeof(FieldStatus))).fieldColor != fieldColorEnum.Neutral)
+					if ( ((FieldStatus)field.GetComponent(typeof(FieldStatus))).fieldColor != fieldColorEnum.Neutral)
 					{
 						
-						if (((FieldStatus)path.GetComponent(typeof(FieldStatus))).fieldColor == playerColor[curPlayer])
+						if (((FieldStatus)field.GetComponent(typeof(FieldStatus))).fieldColor == playerColor[curPlayer])
 							move = false;	
-						else if (((FieldStatus)path.GetComponent(typeof(FieldStatus))).fieldColor == ((FieldStatus)path.GetComponent(typeof(FieldStatus))).gameBoardColor)
+						else if (((FieldStatus)field.GetComponent(typeof(FieldStatus))).fieldColor == ((FieldStatus)field.GetComponent(typeof(FieldStatus))).gameBoardColor)
 							move = false;
 					}	
 				}
@@ -1138,7 +1138,7 @@ public partial class LudoGame : MonoBehaviour
 		int cID = 0;
 		bool pieceMoved = false;
 		int curPos = 0;
-		Transform path = null;
+		Transform field = null;
 		
 		// The computer picks its move by priority: first a move onto a field held by an opponent,
 		// then leaving home on a 6, then (below difficulty 3) moving a pawn off its start field.
@@ -1153,8 +1153,8 @@ public partial class LudoGame : MonoBehaviour
 				{
 					if (curPos > -1)
 					{
-						path = ((characterController)allCharacters[curPlayer * 4 + i].GetComponent(typeof(characterController))).playerPath[curPos + diceNum];
-						if (((FieldStatus)path.GetComponent(typeof(FieldStatus))).fieldColor != fieldColorEnum.Neutral &&  ((FieldStatus)path.GetComponent(typeof(FieldStatus))).fieldColor != playerColor[curPlayer])
+						field = ((characterController)allCharacters[curPlayer * 4 + i].GetComponent(typeof(characterController))).playerPath[curPos + diceNum];
+						if (((FieldStatus)field.GetComponent(typeof(FieldStatus))).fieldColor != fieldColorEnum.Neutral &&  ((FieldStatus)field.GetComponent(typeof(FieldStatus))).fieldColor != playerColor[curPlayer])
 						{
 							StartCoroutine(doComputerMove(curPlayer * 4 + i));
 							pieceMoved = true;
@@ -1242,7 +1242,7 @@ public partial class LudoGame : MonoBehaviour
 	public virtual void showDecals(int cID)
 	{
 		int i = 0;
-		Transform path = null;
+		Transform field = null;
 		
 		// Decals mark the fields the move will cross, starting at the next field. For a pawn at 10
 		// with a roll of 4, that is fields 11 to 14. A pawn leaving home marks only field 0.
@@ -1252,22 +1252,22 @@ public partial class LudoGame : MonoBehaviour
 		
 		for(i = 0; i < decalRemoveCount; i++)
 		{
-			path = ((characterController)allCharacters[cID].GetComponent(typeof(characterController))).playerPath[decalRemoveStartIndex + i];
-			path.GetChild(0).gameObject.SendMessage("setColor", ((characterController)allCharacters[cID].GetComponent(typeof(characterController))).playerColor);
+			field = ((characterController)allCharacters[cID].GetComponent(typeof(characterController))).playerPath[decalRemoveStartIndex + i];
+			field.GetChild(0).gameObject.SendMessage("setColor", ((characterController)allCharacters[cID].GetComponent(typeof(characterController))).playerColor);
 		}
 	}
 	
 	public virtual void hideDecals(int cID)
 	{
 		int i = 0;
-		Transform path = null;
+		Transform field = null;
 
 		for(i = 0; i < decalRemoveCount; i++)
 		{
 			if (allCharacters[cID] != null)
 			{
-				path =  ((characterController)allCharacters[cID].GetComponent(typeof(characterController))).playerPath[decalRemoveStartIndex + i];
-				((decalFlash)path.GetChild(0).GetComponent(typeof(decalFlash))).stop();
+				field =  ((characterController)allCharacters[cID].GetComponent(typeof(characterController))).playerPath[decalRemoveStartIndex + i];
+				((decalFlash)field.GetChild(0).GetComponent(typeof(decalFlash))).stop();
 			}
 		}
 		// A value of -1 means no decals are showing. Callers check this before calling hideDecals

@@ -80,26 +80,26 @@ public class decalFlash : MonoBehaviour
 	public virtual void initFlash()
 	{
 		int i;
-		float rDest;
-		float gDest;
-		float bDest;
+		float rStep;
+		float gStep;
+		float bStep;
 		float currentR;
 		float currentG;
 		float currentB;
 		myCol = transform.GetComponent<Renderer>().material.color;
 		flashColors = new UnityEngine.Vector3[10];
-		rDest = myCol.r * 0.1f;
-		gDest = myCol.g * 0.1f;
-		bDest = myCol.b * 0.1f;
-		currentR = rDest * 4;
-		currentG = gDest * 4;
-		currentB = bDest * 4;
+		rStep = myCol.r * 0.1f;
+		gStep = myCol.g * 0.1f;
+		bStep = myCol.b * 0.1f;
+		currentR = rStep * 4;
+		currentG = gStep * 4;
+		currentB = bStep * 4;
 		for (i = 0; (i < 10); i++)
 		{
 			flashColors[i] = new UnityEngine.Vector3(currentR, currentG, currentB);
-			currentR += rDest;
-			currentG += gDest;
-			currentB += bDest;
+			currentR += rStep;
+			currentG += gStep;
+			currentB += bStep;
 		}
 	}
 

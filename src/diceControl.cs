@@ -11,7 +11,7 @@ using UnityEngine;
 [Serializable]
 public class diceControl : MonoBehaviour
 {
-	private UnityEngine.GameObject io;
+	private UnityEngine.GameObject die;
 
 	private UnityEngine.Vector3 dicePos;
 
@@ -49,14 +49,14 @@ public class diceControl : MonoBehaviour
 
 	public virtual void Start()
 	{
-		io = gameObject;
+		die = gameObject;
 		// The start position is stored, then the die is moved far up out of view until initDice
 		// brings it back.
-		dicePos = io.transform.position;
+		dicePos = die.transform.position;
 		var moveToY = 1000;
-		var pos = io.transform.position;
+		var pos = die.transform.position;
 		pos.y = moveToY;
-		io.transform.position = pos;
+		die.transform.position = pos;
 		diceHoldXPos = diceCam.aspect - 0.15f;
 		// A 2436-pixel-wide screen moves the held position 0.3 further in from the edge.
 		if ((UnityEngine.Screen.width == 2436))
@@ -128,9 +128,9 @@ public class diceControl : MonoBehaviour
 		{
 			GetComponent<Renderer>().material = diceColors[3];
 		}
-		io.transform.position = (dicePos);
-		io.transform.localScale = (new UnityEngine.Vector3(0.2f, 0.2f, 0.2f));
-		io.transform.eulerAngles = (new UnityEngine.Vector3(UnityEngine.Random.Range(0, 359), UnityEngine.Random.Range(0, 359), UnityEngine.Random.Range(0, 359)));
+		die.transform.position = (dicePos);
+		die.transform.localScale = (new UnityEngine.Vector3(0.2f, 0.2f, 0.2f));
+		die.transform.eulerAngles = (new UnityEngine.Vector3(UnityEngine.Random.Range(0, 359), UnityEngine.Random.Range(0, 359), UnityEngine.Random.Range(0, 359)));
 		initDiceDone = true;
 		if ((((LudoGame)game.GetComponent(typeof(LudoGame))).playMode == "Local"))
 		{
@@ -160,7 +160,7 @@ public class diceControl : MonoBehaviour
 		enableTossAgainCounter++;
 		if (!(initDiceDone))
 		{
-			io.transform.eulerAngles = (new UnityEngine.Vector3(UnityEngine.Random.Range(0, 359), UnityEngine.Random.Range(0, 359), UnityEngine.Random.Range(0, 359)));
+			die.transform.eulerAngles = (new UnityEngine.Vector3(UnityEngine.Random.Range(0, 359), UnityEngine.Random.Range(0, 359), UnityEngine.Random.Range(0, 359)));
 		}
 		// Cleared here so Update's click timer stops while the die is rolling.
 		initDiceDone = false;
@@ -171,7 +171,7 @@ public class diceControl : MonoBehaviour
 		{
 			diceTimerReduce = diceRollSpeed*0.5f;
 		}
-		iTween.RotateBy(io, (new Boo.Lang.Hash { { "amount", (randRot) }, { "time", (diceTimerReduce) }, { "easetype", ("easeInQuint") }, { "oncomplete", ("throwDice2") }, { "oncompleteTarget", (io) } }));
+		iTween.RotateBy(die, (new Boo.Lang.Hash { { "amount", (randRot) }, { "time", (diceTimerReduce) }, { "easetype", ("easeInQuint") }, { "oncomplete", ("throwDice2") }, { "oncompleteTarget", (die) } }));
 	}
 
 	/// <summary>
@@ -186,7 +186,7 @@ public class diceControl : MonoBehaviour
 		y = getAngle(y);
 		z = getAngle(z);
 		var diceTimer = diceRollSpeed*0.5f;
-		iTween.RotateTo(io, (new Boo.Lang.Hash { { "rotation", (new UnityEngine.Vector3(x, y, z)) }, { "time", (diceTimer) }, { "easetype", ("easeOutCubic") }, { "oncomplete", ("throwDiceEnd") }, { "oncompleteTarget", (io) } }));
+		iTween.RotateTo(die, (new Boo.Lang.Hash { { "rotation", (new UnityEngine.Vector3(x, y, z)) }, { "time", (diceTimer) }, { "easetype", ("easeOutCubic") }, { "oncomplete", ("throwDiceEnd") }, { "oncompleteTarget", (die) } }));
 	}
 
 	public virtual IEnumerator throwDiceEnd()
@@ -253,8 +253,8 @@ public class diceControl : MonoBehaviour
 			GetComponent<Renderer>().material = diceColors[3];
 		}
 		setDiceNumber(RuntimeServices.UnboxInt32(info["num"]));
-		io.transform.position = (dicePos);
-		io.transform.localScale = (new UnityEngine.Vector3(0.2f, 0.2f, 0.2f));
+		die.transform.position = (dicePos);
+		die.transform.localScale = (new UnityEngine.Vector3(0.2f, 0.2f, 0.2f));
 		initDiceDone = false;
 	}
 
@@ -300,7 +300,7 @@ public class diceControl : MonoBehaviour
 				}
 			}
 		}
-		io.transform.eulerAngles = (angles);
+		die.transform.eulerAngles = (angles);
 	}
 
 	/// <summary>
