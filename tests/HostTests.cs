@@ -33,7 +33,7 @@ public class HostTests
 		Assert.NotNull(GameObject.Find("Panel-RequesterQuitGame/RequesterQuitGame"));
 	}
 
-	// Issues 15, 21, 25: `send` reaches no method behind the store's "paid" answer, a watched video, the game's own rules or a shown
+	// `send` reaches no method behind the store's "paid" answer, a watched video, the game's own rules or a shown
 	// button, and a closed dialog takes no answer.
 	[Fact]
 	public void SendGrantsNoPurchaseCoinsOrBoard()
